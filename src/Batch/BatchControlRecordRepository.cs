@@ -1,0 +1,82 @@
+using System;
+using System.Data.Common;
+using System.Threading.Tasks;
+using Peltafen.Compliance.EntityFrameworkCore;
+using Peltafen.Compliance.EntityFrameworkCore.Repositories;
+using Peltafen.Compliance.LdiModule.Usage;
+
+namespace Peltafen.Compliance.LdiModule.Batch
+{
+    /// <summary>
+    /// BCR - Batch Control Record
+    /// </summary>
+    public class BatchControlRecordRepository : ComplianceRepositoryBase<ServiceUsage, long>
+    {
+        /// <summary>
+        /// Usage per batch type for one tenant within the half-open range [f, t). A null tenant id
+        /// covers every tenant.
+        /// </summary>
+        public async Task<LdiPortfolioBatchControlUsage> GetServiceUsageAsync(int tenantId, DateTime f, DateTime t)
+        {
+            // BulletinsCount is the current total of bulletin rows, not a figure bounded by the
+            // date range.
+            const string sql = @"
+SELECT
+    (SELECT COUNT(*) FROM [dbo].[Bulletins]) AS [BulletinsCount],
+    S.[TenantId],
+    
+    SUM(IIF(S.[BatchType] = 2, S.[ClientsCount], 0)) AS [NewSearchPortfoliosCount],
+    SUM(IIF(S.[BatchType] = 3, S.[ClientsCount], 0)) AS [UpdatePortfoliosCount],
+    SUM(IIF(S.[BatchType] = 4, S.[ClientsCount], 0)) AS [UpdateWithResultsPortfoliosCount],
+    SUM(IIF(S.[BatchType] = 5, S.[ClientsCount], 0)) AS [ClientListPortfoliosCount],
+    SUM(IIF(S.[BatchType] = 6, S.[ClientsCount], 0)) AS [GeneratedPublicListPortfoliosCount],
+    SUM(IIF(S.[BatchType] = 7, S.[ClientsCount], 0)) AS [DailyReportPortfoliosCount],
+    SUM(IIF(S.[BatchType] = 8, S.[ClientsCount], 0)) AS [ReportGenerationPortfolios],
+    
+    SUM(IIF(S.[BatchType] = 2, S.[ClientsCount] * S.[BulletinsCount], 0)) AS [NewSearchPortfoliosTransactionsCount],
+    SUM(IIF(S.[BatchType] = 3, S.[ClientsCount] * S.[BulletinsCount], 0)) AS [UpdatePortfoliosTransactionsCount],
+    SUM(IIF(S.[BatchType] = 4, S.[ClientsCount] * S.[BulletinsCount], 0)) AS [UpdateWithResultsPortfoliosTransactionsCount],
+    SUM(IIF(S.[BatchType] = 5, S.[ClientsCount] * S.[BulletinsCount], 0)) AS [ClientListPortfoliosTransactionsCount],
+    SUM(IIF(S.[BatchType] = 6, S.[ClientsCount] * S.[BulletinsCount], 0)) AS [GeneratedPublicListPortfoliosTransactionsCount],
+    
+    SUM(IIF(S.[BatchType] = 4, S.[RestrictedClientsCount] * S.[BulletinsCount], 0)) AS [RestrictionPortfoliosTransactionsCount],
+    SUM(IIF(S.[BatchType] = 4, S.[SanctionedClientsCount] * S.[BulletinsCount], 0)) AS [SanctionPortfoliosTransactionsCount],
+    SUM(IIF(S.[BatchType] = 4, S.[PepClientsCount]        * S.[BulletinsCount], 0)) AS [PoliticallyExposedPortfoliosTransactionsCount],
+    
+    SUM(IIF(S.[BatchType] = 2, S.[ClientsCount], 0)) AS [NewSearchPortfoliosClientsCount],
+    SUM(IIF(S.[BatchType] = 3, S.[ClientsCount], 0)) AS [UpdatePortfoliosClientsCount],
+    SUM(IIF(S.[BatchType] = 4, S.[ClientsCount], 0)) AS [UpdateWithResultsPortfoliosClientsCount],
+    SUM(IIF(S.[BatchType] = 5, S.[ClientsCount], 0)) AS [ClientListPortfoliosClientsCount],
+    SUM(IIF(S.[BatchType] = 6, S.[ClientsCount], 0)) AS [GeneratedPublicListPortfoliosClientsCount],
+    
+    SUM(IIF(S.[BatchType] = 4, S.[RestrictedClientsCount], 0)) AS [RestrictionPortfoliosClientsCount],
+    SUM(IIF(S.[BatchType] = 4, S.[SanctionedClientsCount], 0)) AS [SanctionPortfoliosClientsCount],
+    SUM(IIF(S.[BatchType] = 4, S.[PepClientsCount],        0)) AS [PoliticallyExposedPortfoliosClientsCount]
+FROM
+    [dbo].[SearchPortfolios] S
+WHERE
+    ({0} = S.[TenantId] OR {0} IS NULL) AND
+    S.[CreationTime] >= {1} AND S.[CreationTime] < {2}
+GROUP BY
+    S.[TenantId]
+FOR JSON AUTO;";
+            
+            var iMap = new Action<DbDataReader, LdiPortfolioBatchControlUsage>((rd, usage) =>
+            {
+                var jsonString = rd.GetString(0);
+                var usageJson = jsonString.FromJsonString<LdiPortfolioBatchControlUsage[]>();
+                // An empty result, meaning no usage in the range, throws rather than returning
+                // zero counts.
+                if ((usageJson?.Length ?? 0) == 0)
+                    throw new Exception("Failed to fetch Usage Infromation.");
+                // Copies every property from the first JSON element onto the target object. With a
+                // null tenant id, only the first tenant's row is used.
+                foreach (var prop in typeof(LdiPortfolioBatchControlUsage).GetProperties())
+                    prop.SetValue(usage, prop.GetValue(usageJson![0]));
+            });
+            
+            var usage = await DbContextProvider.GetDbContext().FromSqlAsyncAs<LdiPortfolioBatchControlUsage>(sql, tenantId, f, t, isJson: true, map: iMap);
+            return usage;
+        }
+    }
+}

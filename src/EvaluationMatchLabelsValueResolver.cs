@@ -1,0 +1,32 @@
+using AutoMapper;
+using Newtonsoft.Json;
+using System.Collections.Generic;
+using System.Linq;
+using Peltafen.Compliance.LdiModule.Evaluations;
+
+namespace Peltafen.Compliance.LdiModule
+{
+    internal class EvaluationMatchLabelsValueResolver : IValueResolver<EvaluationMatch, EvaluationMatchDto, string[]>
+    {
+        public string[] Resolve(EvaluationMatch source, EvaluationMatchDto destination, string[] destMember, ResolutionContext context)
+        {
+            var labels = new List<string>();
+
+            var list = source.TermTexts.Split('\n').Select(s => s.Trim()).Where(s => !string.IsNullOrEmpty(s)).ToList();
+
+            foreach (var item in list)
+            {
+                var jsonParent = JsonConvert.DeserializeObject<dynamic>(item);
+
+                if (jsonParent[0].isChildren == null)
+                    continue;
+
+                labels.Add((string)jsonParent[1].tree.textNoXML);
+            }
+
+            labels.Add((string)source.Motto);
+
+            return labels.ToArray();
+        }
+    }
+}

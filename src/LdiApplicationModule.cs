@@ -1,0 +1,29 @@
+using Abp.Modules;
+using Abp.Reflection.Extensions;
+using Abp.Zero;
+using Abp.Zero.Configuration;
+using Peltafen.Compliance.Authorization;
+
+namespace Peltafen.Compliance.LdiModule
+{
+    [DependsOn(typeof(LdiApplicationSharedModule), typeof(LdiCoreModule))]
+    public class LdiApplicationModule : AbpModule
+    {
+        public override void PreInitialize()
+        {
+            Configuration.Authorization.Providers.Add<LdiAuthorizationProvider>();
+            Configuration.Features.Providers.Add<LdiFeaturesProvider>();
+        }
+
+        public override void Initialize()
+        {
+            var thisAssembly = typeof(LdiApplicationModule).GetAssembly();
+
+            IocManager.RegisterAssemblyByConvention(thisAssembly);
+        }
+
+        public override void PostInitialize()
+        {
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using AutoMapper;
+using Newtonsoft.Json;
+using System.Collections.Generic;
+using System.Linq;
+using Peltafen.Compliance.LdiModule.Evaluations;
+using Peltafen.Compliance.LdiModule.Search;
+
+namespace Peltafen.Compliance.LdiModule
+{
+    internal class OnLineEvaluationInputMatchLabelsValueResolver : IValueResolver<EvaluationMatch, OnLineEvaluationInputMatch, string[]>
+    {
+        public string[] Resolve(EvaluationMatch source, OnLineEvaluationInputMatch destination, string[] destMember, ResolutionContext context)
+        {
+            var labels = new List<string>();
+
+            var list = source.TermTexts.Split('\n').Select(s => s.Trim()).Where(s => !string.IsNullOrEmpty(s)).ToList();
+
+            foreach (var item in list)
+            {
+                var jsonParent = JsonConvert.DeserializeObject<dynamic>(item);
+
+                if (jsonParent[0].isChildren == null)
+                    continue;
+
+                labels.Add((string)jsonParent[1].tree.textNoXML);
+            }
+
+            labels.Add((string)source.Motto);
+
+            return labels.ToArray();
+        }
+    }
+}

@@ -1,0 +1,236 @@
+using Nest;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading.Tasks;
+using Peltafen.Compliance.Configurations;
+using Peltafen.Compliance.Diagnostics;
+using Peltafen.Compliance.Errors;
+using Peltafen.Compliance.LdiModule.Api;
+using Peltafen.Compliance.LdiModule.Search;
+using Peltafen.Compliance.LdiModule.Search.Converters;
+using Peltafen.Compliance.Serializations;
+
+namespace Peltafen.Compliance.LdiModule.SearchEngines
+{
+    internal class ElasticSearchService
+    {
+        #region --- Events ---
+
+        /// <summary>
+        /// Evento de preparacion.
+        /// </summary>
+        public event StopwatchEventHandler PreparationDuration;
+
+        /// <summary>
+        /// Evento de comunicacion con la fuente.
+        /// </summary> 
+        public event StopwatchEventHandler GatewayDuration;
+
+        /// <summary>
+        /// Evento de procesamiento.
+        /// </summary>        
+        public event StopwatchEventHandler ProcessDuration;
+
+        #endregion
+
+        #region --- Fecha de novedad ---
+
+        public Task<GetFechaNovedadResponse> GetFechaNovedadAsync(string indexName = "")
+        {
+            return Task.FromResult<GetFechaNovedadResponse>(default);
+        }
+        #endregion
+
+        #region --- acceso a servicio de más información ---
+        public Task<List<MoreInformationHistoryDto>> GetMoreInformationHistoryAsync(string groupId)
+        {
+            var errors = new ErrorCollection();
+
+            var preparationDuration = Stopwatch.StartNew();
+
+            OnPreparationDuration(preparationDuration);
+
+            var stopwatchGateway = Stopwatch.StartNew();
+
+            if (errors.Any())
+                throw new ValidationErrorException(errors);
+
+            OnGatewayDuration(stopwatchGateway);
+
+            var stopwatchProcess = Stopwatch.StartNew();
+
+            var moreInformationHistory = JsonConverter.ToObject<List<MoreInformationHistoryDto>>(
+                converter: new MoreInformationHistoryListConverter(),
+                json: ""
+            );
+
+            OnProcessDuration(stopwatchProcess);
+
+            return Task.FromResult(moreInformationHistory);
+        }
+
+        public IgjAutoridad FindOneAutoridadDelDocumento(string numeroDocumento, string tipoDocumento = "1")
+        {
+            var autoridad = GetAutoridadesDelDocumentoAgrupandoNumeroCorrelativo(numeroDocumento, tipoDocumento)?.FirstOrDefault();
+
+            return autoridad;
+        }
+
+        public List<IgjAutoridad> GetAutoridadesDelDocumentoAgrupandoNumeroCorrelativo(string numeroDocumento, string tipoDocumento = "1")
+        {
+            var autoridadesIndex = AppSettings.AutoridadesIgjIndex;
+
+            // Construir filtros
+            var filterContainers = new List<QueryContainer>();
+
+            filterContainers.Add(Query<IgjAutoridad>.Match(m => m.Field(p => p.Identificacion).Query(numeroDocumento)));
+            filterContainers.Add(Query<IgjAutoridad>.Match(m => m.Field(p => p.TipoIdentificacion).Query(tipoDocumento)));
+
+            var body = new SearchDescriptor<IgjAutoridad>()
+                .Index(autoridadesIndex ?? "")
+                .Query(filterQuery => filterQuery.Bool(boolQuery => boolQuery.Filter(filterContainers)))
+                .Aggregations(selector => selector.Terms("numeros-correlativos", c => c.Field(f => f.NumeroCorrelativo).Size(ElasticSearchPagination.MAX_PAGE_SIZE)))
+                .Sort(ssd => ssd.Descending(d => d.Id))
+                .From(0)
+                .Size(0)
+                .Source(new Nest.SourceFilter
+                {
+                    Includes = SourcesIncludeFields.IgjAutoridadesFields
+                });
+
+            // Search
+            var results = ElasticClientWrapper.ElasticClient.Search<IgjAutoridad>(s => body);
+
+            var numeroCorrelaticos = results
+                .Aggregations
+                .Terms("numeros-correlativos")
+                .Buckets
+                .Select(b => b.Key)
+                .ToArray() ?? Array.Empty<string>();
+
+            return numeroCorrelaticos
+                .SelectMany(numeroCorrelativo => GetAutoridadesPorNumeroCorrelativo(numeroCorrelativo))
+                .ToList();
+        }
+
+        public List<IgjAutoridad> GetAutoridadesPorNumeroCorrelativo(string numeroCorrelativo)
+        {
+            var autoridadesIndex = AppSettings.AutoridadesIgjIndex;
+
+            // Construir filtros
+            var filterContainers = new List<QueryContainer>();
+
+            filterContainers.Add(Query<IgjAutoridad>.Match(m => m.Field(p => p.NumeroCorrelativo).Query(numeroCorrelativo)));
+
+            var body = new SearchDescriptor<IgjAutoridad>()
+                .Index(autoridadesIndex ?? "")
+                .Query(filterQuery => filterQuery.Bool(boolQuery => boolQuery.Filter(filterContainers)))
+                .Sort(ssd => ssd.Descending(d => d.Id))
+                .From(0)
+                .Size(10)
+                .Source(new Nest.SourceFilter
+                {
+                    Includes = SourcesIncludeFields.IgjAutoridadesFields
+                });
+
+            // Search
+            var results = ElasticClientWrapper.ElasticClient.Search<IgjAutoridad>(s => body);
+
+            return results.Hits.Select(h => h.Source).ToList();
+        }
+
+        public List<IgjSociedad> GetSociedadesPorNumeroCorrelativo(params string[] numerosCorrelativos)
+        {
+            var autoridadesIndex = AppSettings.SociedadesIgjIndex;
+
+            // Construir filtros
+            var filterContainers = new List<QueryContainer>();
+
+            foreach (var numeroCorrelativo in numerosCorrelativos)
+            {
+                filterContainers.Add(Query<IgjSociedad>.Match(m => m.Field(p => p.NumeroCorrelativo).Query(numeroCorrelativo)));
+            }
+
+            var body = new SearchDescriptor<IgjSociedad>()
+                .Index(autoridadesIndex ?? "")
+                .Query(filterQuery => filterQuery.Bool(boolQuery => boolQuery.Filter(filterContainers)))
+                .Sort(ssd => ssd.Descending(d => d.Id))
+                .From(0)
+                .Size(10);
+
+            // Search
+            var results = ElasticClientWrapper.ElasticClient.Search<IgjSociedad>(s => body);
+
+            return results.Hits.Select(h => h.Source).ToList();
+        }
+
+        public TResult Search<TResult, TResultConverter>(SourcesSearchTerms terms, TResultConverter converter)
+            where TResult : ISourcesSearchResult, new()
+            where TResultConverter : JsonConverter<TResult>, ISourcesSearchResultConverter
+        {
+            var errors = new ErrorCollection();
+
+            var result = new TResult();
+
+            var preparationDuration = Stopwatch.StartNew();
+
+            if (converter is null)
+            {
+                errors.Add(new Error(Resources.PackSearchResourceConverterNotFound));
+
+                throw new ValidationErrorException(errors);
+            };
+
+            RequestContentValidator.Validate(terms, PackSearchResourceSource.Ecuador, 
+                PackSearchResourceCommand.AntecedentesPenalesPack, errors);
+
+            if (errors.Any())
+                throw new ValidationErrorException(errors);
+
+            OnPreparationDuration(preparationDuration);
+
+            var stopwatchGateway = Stopwatch.StartNew();
+
+            if (errors.Any())
+                throw new ValidationErrorException(errors);
+
+            OnGatewayDuration(stopwatchGateway);
+
+            var stopwatchProcess = Stopwatch.StartNew();
+
+            OnProcessDuration(stopwatchProcess);
+
+            return result;
+        }
+
+        #endregion
+
+        #region --- OnEvents ---
+
+        private void OnPreparationDuration(Stopwatch stopwatch)
+        {
+            stopwatch.Stop();
+
+            PreparationDuration?.Invoke(this, new StopwatchEventArgs(stopwatch.Elapsed));
+        }
+
+        private void OnGatewayDuration(Stopwatch stopwatch)
+        {
+            stopwatch.Stop();
+
+            GatewayDuration?.Invoke(this, new StopwatchEventArgs(stopwatch.Elapsed));
+        }
+
+        private void OnProcessDuration(Stopwatch stopwatch)
+        {
+            stopwatch.Stop();
+
+            ProcessDuration?.Invoke(this, new StopwatchEventArgs(stopwatch.Elapsed));
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,42 @@
+using Newtonsoft.Json;
+using System;
+using Peltafen.Compliance.LdiModule.Api;
+
+namespace Peltafen.Compliance.LdiModule.SearchEngines
+{
+    internal class FechaNovedadResultConverter : JsonConverter<GetFechaNovedadResponse>
+    {
+        public override bool CanRead => true;
+
+        public override bool CanWrite => true;
+
+        public override GetFechaNovedadResponse ReadJson(JsonReader reader, Type objectType, GetFechaNovedadResponse? existingValue, bool hasExistingValue, JsonSerializer serializer)
+        {
+            var propertyName = string.Empty;
+            while (reader.Read())
+            {
+                if (reader.Value is null) continue;
+
+                if (reader.TokenType == JsonToken.PropertyName)
+                    propertyName = (string)reader.Value;
+
+                if (reader.TokenType != JsonToken.Comment) continue;
+
+                switch (propertyName)
+                {
+                    default:
+
+                        break;
+                }
+            }
+
+
+            return new GetFechaNovedadResponse();
+        }
+
+        public override void WriteJson(JsonWriter writer, GetFechaNovedadResponse value, JsonSerializer serializer)
+        {
+            writer.WriteRawValue(JsonConvert.SerializeObject(value));
+        }
+    }
+}
