@@ -13,7 +13,7 @@ using Peltafen.Compliance.LdiModule;
 
 namespace Peltafen.Compliance.LdiModule
 {
-    public class EvaluationMatchRepository : ComplianceRepositoryBase<EvaluationMatch, long>
+    public partial class EvaluationMatchRepository : ComplianceRepositoryBase<EvaluationMatch, long>
     {
         public async Task<ChartData[]> GetMatchesBySourceKindChartDataAsync(int tenantId, DateTime f, DateTime t)
         {

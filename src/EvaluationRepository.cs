@@ -14,7 +14,7 @@ using Peltafen.Compliance.LdiModule.Dashboard;
 
 namespace Peltafen.Compliance.LdiModule
 {
-    public class EvaluationRepository : ComplianceRepositoryBase<Evaluation, long>
+    public partial class EvaluationRepository : ComplianceRepositoryBase<Evaluation, long>
     {
         public async Task<int> CountEvaluationsForBatchControlWithEvaluationResultAsync(int tenantId, long controlId, EvaluationResultType evaluationResult)
         {

@@ -12,7 +12,7 @@ using Peltafen.Compliance.LdiModule.Dashboard;
 
 namespace Peltafen.Compliance.LdiModule
 {
-    public abstract class LdiApplicationServiceBase : ApplicationService
+    public abstract partial class LdiApplicationServiceBase : ApplicationService
     {
         public IHttpContextAccessor HttpContextAccessor { get; set; }
         public IRepository<HostSourceKind> HostSourceKindRepository { get; set; }

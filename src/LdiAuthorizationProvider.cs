@@ -5,7 +5,6 @@ using Abp.Authorization;
 using Abp.Localization;
 using Abp.MultiTenancy;
 using Peltafen.Compliance.Authorization;
-using Peltafen.Compliance.Configuration;
 using Peltafen.Compliance.LdiModule.Permissions;
 
 namespace Peltafen.Compliance.LdiModule

@@ -5,7 +5,6 @@ using Peltafen.Compliance.LdiModule.Evaluations;
 using System;
 using Peltafen.Compliance.RiskMatrix.Functions;
 using Peltafen.Compliance.RiskMatrix.Parametrization;
-using Peltafen.Compliance.States;
 using Microsoft.EntityFrameworkCore;
 using Abp.Extensions;
 using Abp;

@@ -221,7 +221,7 @@ namespace Peltafen.Compliance.LdiModule
                 // closed with a right bracket after the parameters.
                 foreach (var ruleGroup in ps.Groups)
                 {
-                    if (ruleGroup.Criteria == string.Empty) continue;
+                    if (ruleGroup.Criteria.Count == 0) continue;
 
                     ssc = new SearchCondition(SearchCondition.LeftBracket, true);
                     sscs.Push(ssc);

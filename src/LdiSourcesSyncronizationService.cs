@@ -56,7 +56,7 @@ namespace Peltafen.Compliance.LdiModule
             _ = XmlFileSource.GetManifest();
 
             var tenants = default(List<Tenant>);
-            var registeredKinds = default(HashSet<string>);
+            var registeredKinds = default(HashSet<int>);
             // When the database function is missing, each tenant's own connection string is read,
             // falling back to the host connection; otherwise tenants are read without connection
             // strings.
@@ -91,7 +91,7 @@ namespace Peltafen.Compliance.LdiModule
                 }
 
             // A kind is recorded once it has been saved in one database, so later tenants skip it.
-            registeredKinds = new HashSet<string>();
+            registeredKinds = new HashSet<int>();
 
             // Try to handle host tenant database first
             foreach (var tenant in tenants)
@@ -205,7 +205,7 @@ namespace Peltafen.Compliance.LdiModule
             if(s == 0)
             {
               var tenants = default(List<Tenant>);
-              var non = default(HashSet<string>);
+              var non = default(HashSet<int>);
 
               using (var uow = UnitOfWorkManager.Begin(TransactionScopeOption.Suppress))
               {

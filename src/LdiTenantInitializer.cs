@@ -8,7 +8,6 @@ using Abp.Runtime.Security;
 using Microsoft.Data.SqlClient;
 using Microsoft.EntityFrameworkCore;
 using Peltafen.Compliance.EntityFrameworkCore;
-using Peltafen.Compliance.Extensions;
 using Peltafen.Compliance.MultiTenancy;
 using Peltafen.Compliance.XmlFileSources;
 
@@ -63,7 +62,7 @@ namespace Peltafen.Compliance.LdiModule
 
                         if ((await context.HostSourceKinds.AnyAsync(x => x.Id == source.KindId)) == false)
                         {
-                            var hostSourceKind = context.HostSourceKinds.Add(new HostSourceKind() { Id = source.KindId, Name = source.KindId });
+                            var hostSourceKind = context.HostSourceKinds.Add(new HostSourceKind() { Id = source.KindId, Name = source.KindId.ToString() });
                             await context.SaveChangesAsync();
                             // Adding a kind clears the tenant cache.
                             Tenant.Cache.Clear();
@@ -79,7 +78,7 @@ namespace Peltafen.Compliance.LdiModule
                     // Each configuration is saved as persistent and private only if its key is not
                     // yet present.
                     foreach (var k in persistentSearchConfigurations)
-                        if ((await context.SearchConfigurations.AnyAsync(x => x.Id == k.Key)) == false)
+                        if ((await context.SearchConfigurations.AnyAsync(x => x.Key == k.Key)) == false)
                         {
                             var configuration = new SearchConfiguration.Builder(k.Key).Persistent().Private().Value(k.Value).Build();
                             context.SearchConfigurations.Add(configuration);

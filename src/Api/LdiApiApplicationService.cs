@@ -12,7 +12,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
-using Peltafen.Compliance.Application.Shared;
 using Peltafen.Compliance.Authorization.Users;
 using Peltafen.Compliance.Data.Query;
 using Peltafen.Compliance.Diagnostics;

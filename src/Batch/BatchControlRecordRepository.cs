@@ -1,6 +1,7 @@
 using System;
 using System.Data.Common;
 using System.Threading.Tasks;
+using Abp.Application.Services.Dto;
 using Peltafen.Compliance.EntityFrameworkCore;
 using Peltafen.Compliance.EntityFrameworkCore.Repositories;
 using Peltafen.Compliance.LdiModule.Usage;
@@ -16,7 +17,7 @@ namespace Peltafen.Compliance.LdiModule.Batch
         /// Usage per batch type for one tenant within the half-open range [f, t). A null tenant id
         /// covers every tenant.
         /// </summary>
-        public async Task<LdiPortfolioBatchControlUsage> GetServiceUsageAsync(int tenantId, DateTime f, DateTime t)
+        public async Task<LdiPortfolioBatchControlUsage> GetServiceUsageAsync(int? tenantId, DateTime f, DateTime t)
         {
             // BulletinsCount is the current total of bulletin rows, not a figure bounded by the
             // date range.
@@ -77,6 +78,23 @@ FOR JSON AUTO;";
             
             var usage = await DbContextProvider.GetDbContext().FromSqlAsyncAs<LdiPortfolioBatchControlUsage>(sql, tenantId, f, t, isJson: true, map: iMap);
             return usage;
+        }
+
+        /// <summary>
+        /// Portfolio batch usage per tenant within [from, to), filtered and paged.
+        /// </summary>
+        public Task<PagedResultDto<LdiPortfolioBatchControlUsage>> GetPagedPortfolioBatchControlUsageAndCount(DateTime from, DateTime to, int? tenantId,
+            OfacPortfolioType? ofac, AbiPortfolioType? abi, TplPortfolioType? tpl, string filter, string sort, int skipCount, int maxResultCount)
+        {
+            throw new NotImplementedException("Host administration");
+        }
+
+        /// <summary>
+        /// Query and service-error counts within [from, to); a null tenant id covers every tenant.
+        /// </summary>
+        public Task<LdiServiceUsageSummary> GetServiceUsage(DateTime from, DateTime to, int? tenantId)
+        {
+            throw new NotImplementedException("Host administration");
         }
     }
 }

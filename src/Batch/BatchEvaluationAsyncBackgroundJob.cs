@@ -1,5 +1,6 @@
 using Abp.BackgroundJobs;
 using Abp.Dependency;
+using Abp.Linq.Extensions;
 using Abp.Domain.Uow;
 using Abp.EntityFrameworkCore;
 using Abp.Threading;
@@ -20,7 +21,6 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 
 using Peltafen.Compliance.Agent;
-using Peltafen.Compliance.Core.Shared.Crypto;
 using Peltafen.Compliance.Crypto;
 using Peltafen.Compliance.Data.Evaluation;
 using Peltafen.Compliance.Data.Evaluation.Fields;

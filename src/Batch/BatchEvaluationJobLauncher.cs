@@ -29,7 +29,7 @@ namespace Peltafen.Compliance.LdiModule.Batch
                 Id = batchControlConfigId
             };
 
-            this.LaunchAgentJobIfNotRunning(recurringJobId, jobArgs);
+            this.LaunchAgentJobIfNotRunning<BatchEvaluationAsyncBackgroundJob>(recurringJobId, jobArgs);
 
         }
 

@@ -19,7 +19,6 @@ using Peltafen.Compliance.EntityFrameworkCore.Extensions;
 using Peltafen.Compliance.LdiModule.Evaluations;
 using Peltafen.Compliance.LdiModule.Parsers;
 using Peltafen.Compliance.LdiModule.Search;
-using Peltafen.Compliance.Net.MimeTypes;
 using Peltafen.Compliance.Storage;
 
 namespace Peltafen.Compliance.LdiModule.Batch

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Peltafen.Compliance.LdiModule.BulletinManagement.Matches.Dto;
 using Peltafen.Compliance.LdiModule.Configuration.Dto;
 using Peltafen.Compliance.LdiModule.Search;
 

@@ -13,5 +13,6 @@ namespace Peltafen.Compliance.LdiModule.Certificates
         public DateTime CreatedOnUtc { get; set; }
         public EvaluationHistoryInput Input { get; set; }
         public List<Evaluation> Evaluations { get; set; }
+        public WorkerBasicData WorkerBasicData { get; set; }
     }
 }

@@ -10,6 +10,7 @@ using Abp.Linq.Extensions;
 using Abp.Runtime.Session;
 using Abp.UI;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.EntityFrameworkCore;
 using Peltafen.Compliance.LdiModule.Configuration.Dto;
 using Abp.MultiTenancy;
 using System.Threading.Tasks;
@@ -97,7 +98,7 @@ namespace Peltafen.Compliance.LdiModule.Configuration
         [HttpGet]
         public async Task<ClientSourceEditInput> GetClientSourceForEdit(EntityDto input)
         {
-            long id = input.Id;
+            int id = input.Id;
             var entity = await HostSourceRepo.GetAsync(id);
             return GetClientSourceForEdit(entity);
         }
@@ -108,9 +109,9 @@ namespace Peltafen.Compliance.LdiModule.Configuration
             var tenantId = AbpSession.GetTenantId();
             // An inner join, so a client source with no bulletin sources never shows up in the
             // list or in the total count.
-            var query = from hs in HostSourceRepo
+            var query = from hs in HostSourceRepo.GetAll()
                         where hs.TenantId == tenantId && hs.Kind == HostSourceKind.Client
-                        join bs in BulletinsSourceRepo on hs.Id equals bs.HostSourceId
+                        join bs in BulletinsSourceRepo.GetAll() on hs.Id equals bs.HostSourceId
                         group new { hs, bs } by hs into g
                         select new ClientSourceListOutput(g.Key.Id,
                                                           g.Key,
@@ -145,7 +146,7 @@ namespace Peltafen.Compliance.LdiModule.Configuration
             long id = input.Id;
             var tenantId = AbpSession.GetTenantId();
             var entity = await _searchConfigurationRepo.GetPresetAsync(id, tenantId);
-            var bulletinsCountries = await _hostBulletinsCountryRepo.GetAllListAsync(o => o.Country.TenantId == tenantId);
+            var bulletinsCountries = await _hostBulletinsCountryRepo.GetAllListAsync(o => o.TenantId == tenantId);
             var clientSources = await HostSourceRepo.GetAllListAsync(o => o.TenantId == tenantId && o.Kind == HostSourceKind.Client);
 
             return new SearchConfigurationEditSettings

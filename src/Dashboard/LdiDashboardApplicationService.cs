@@ -21,13 +21,16 @@ namespace Peltafen.Compliance.LdiModule.Dashboard
 	/// </summary>
 	[AbpAuthorize("Ldi.Tenant.Ui")]
 	[MultiTenancySide(Abp.MultiTenancy.MultiTenancySides.Tenant)]
-	public class LdiDashboardApplicationService : LdiApplicationServiceBase, ILdiDashboardApplicationService
+	public partial class LdiDashboardApplicationService : LdiApplicationServiceBase, ILdiDashboardApplicationService
 	{
 		public LdiDashboardApplicationService(
 			IRepository<HostSourceKind> hostSourceKindRepo,
 			EvaluationRepository evaluationRepo,
 			EvaluationMatchRepository evaluationMatchRepo)
 		{
+			_hostSourceKindRepo = hostSourceKindRepo;
+			_evaluationRepo = evaluationRepo;
+			_evaluationMatchRepo = evaluationMatchRepo;
 		}
 
 		/// <summary>
@@ -82,7 +85,7 @@ namespace Peltafen.Compliance.LdiModule.Dashboard
 		[HttpGet]
 		public async Task<ChartData[]> GetMatchesBySourceKindChartData(DateTime from, DateTime to)
 		{
-			return await GetMatchesBySourceKindChartDataAsync();
+			return await GetMatchesBySourceKindChartDataAsync(from, to);
 		}
 
 		/// <summary>
@@ -112,7 +115,7 @@ namespace Peltafen.Compliance.LdiModule.Dashboard
 			{
 				var index = 0;
 
-				var registered = GetRegisteredSourceKind();
+				var registered = await GetRegisteredSourceKindAsync();
 				// index becomes the position of groupId in the registered list. A hidden group
 				// sets it to -1 so no title is set, and an unknown id leaves it equal to the list
 				// length.
@@ -159,7 +162,7 @@ namespace Peltafen.Compliance.LdiModule.Dashboard
 		/// </summary>
 		public async Task<HostSourceKindDto[]> GetRegisteredSourceKinds()
 		{
-			return await Task.FromResult(GetRegisteredSourceKind());
+			return await GetRegisteredSourceKindAsync();
 		}
 	}
 }

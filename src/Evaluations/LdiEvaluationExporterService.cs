@@ -9,7 +9,6 @@ using System.IO;
 using Peltafen.Compliance.LdiModule.Certificates;
 using Peltafen.Compliance.LdiModule.Core.Constants;
 using Peltafen.Compliance.LdiModule.Dto;
-using Radio = Peltafen.Compliance.LdiModule.Evaluations.Radiography;
 
 namespace Peltafen.Compliance.LdiModule.Evaluations
 {

@@ -17,11 +17,9 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using System.Transactions;
-using Peltafen.Compliance.Controllers;
 
 using Peltafen.Compliance.EntityFrameworkCore;
 using Peltafen.Compliance.Storage;
-using Peltafen.Compliance.Module;
 using Peltafen.Compliance.Dto;
 using Peltafen.Compliance.LdiModule.Configuration;
 using Microsoft.EntityFrameworkCore;
@@ -41,7 +39,7 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 	/// </summary>
 	[AbpAuthorize("Ldi.Tenant.Ui", "Ldi.Tenant.Ui.Evaluations")]
 	[MultiTenancySide(Abp.MultiTenancy.MultiTenancySides.Tenant)]
-	public class LdiEvaluationsApplicationService : LdiApplicationServiceBase, ILdiEvaluationsApplicationService
+	public partial class LdiEvaluationsApplicationService : LdiApplicationServiceBase, ILdiEvaluationsApplicationService
 	{
 		public LdiEvaluationsApplicationService(
 			IWebHostEnvironment hostingEnvironment,
@@ -51,6 +49,9 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 			EvaluationMatchRepository evaluationMatchRepo,
 			IRepository<EvaluationBulletin, long> evaluationBulletinRepo)
 		{
+			WebHostEnv = hostingEnvironment;
+			EvaluationRepo = evaluationRepo;
+			EvaluationMatchRepo = evaluationMatchRepo;
 		}
 
 		/// <summary>
@@ -101,8 +102,8 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 			var r = new EvaluationDetailsBulletins();
 			// A missing clob row or empty text leaves Data null rather than failing in the
 			// deserializer.
-			if (data != null && string.IsNullOrEmpty(data.D) == false)
-				r.Data = JsonConvert.DeserializeObject(data.D);
+			if (data != null && string.IsNullOrEmpty(data.Data) == false)
+				r.Data = JsonConvert.DeserializeObject(data.Data);
 
 			// 정보 게시문 가져오기
 			if (eval.BulletinIds.Length > 0)
@@ -274,7 +275,7 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 				q = q.Take(input.MaxResultCount);
 
 			list = await q.ToListAsync();
-			r.Items = MappedObjectMapper.Map(list);
+			r.Items = list;
 
 			// 서비스 형태 식별자를 외부에서 입력해주었다면,
 			// 식별된 이름은 항상 같으므로 DB 다시 액세스하지 않는다.
@@ -396,7 +397,7 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 				q = q.Take(input.MaxResultCount);
 
 			list = await q.ToListAsync();
-			r.Items = MappedObjectMapper.Map(list);
+			r.Items = list;
 			r.Items.ForEach(x =>
 			{
 				// Personal identifiers are masked in this source-kind listing regardless of the

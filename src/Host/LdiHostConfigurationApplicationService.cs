@@ -1,8 +1,10 @@
 using Abp.Application.Services.Dto;
+using Abp.AutoMapper;
 using Abp.Authorization;
 using Abp.Domain.Repositories;
 using Abp.MultiTenancy;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.EntityFrameworkCore;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Peltafen.Compliance.LdiModule.Core.Constants;

@@ -205,7 +205,7 @@ namespace Peltafen.Compliance.LdiModule.Search
         [HttpGet]
         public async Task<Peltafen.Compliance.LdiModule.SearchEngines.GafiSearchResult[]> GetGafiInfo()
         {
-            return await GafiSearchService.SearchAsync(LocalizationSourceName, Logger, LocalizationManager, await GetExternalEndpointGafiAsync());
+            return await new GafiSearchService(await GetExternalEndpointGafiAsync()).GetGafiInfoAsync();
         }
 
         /// <summary>
@@ -324,7 +324,7 @@ namespace Peltafen.Compliance.LdiModule.Search
                     EmailAddress = m.EmailAddress,
                     EntitySource = m.EntitySource,
                     EntitySourceId = m.EntitySourceId,
-                    Ispep = m.Ispep,
+                    IsPep = m.IsPep,
                     LastName = m.LastName,
                     MaternalLastName = m.MaternalLastName,
                     KnownAs = m.KnownAs,
@@ -430,7 +430,7 @@ namespace Peltafen.Compliance.LdiModule.Search
 
                     var bulletinsSearchService = new BulletinsSearchService(endpoint, countries);
 
-                    var result = await bulletinsSearchService.SearchAsync(searchTerms);
+                    var result = await bulletinsSearchService.SearchAsync(searchTerms, new SearchBulletinsOutputConverter());
 
                     // Only a search that finds something counts against the quota. A NotFound
                     // result is free, while other statuses are charged.
@@ -979,7 +979,7 @@ namespace Peltafen.Compliance.LdiModule.Search
                 {
                     Handle.ElasticOperationStarted?.Invoke(this, new StopwatchEventArgs("InformacionFiscalSearchService.BuscarInformacionFiscal", stopwatch));
 
-                    result.Data = await informacionFiscalSearchService.BuscarInformacionFiscal(idTributaria);
+                    result.Data = await informacionFiscalSearchService.GetInformacionFiscalAsync(idTributaria);
 
                     await usage.Increase();
                 }
@@ -1119,7 +1119,7 @@ namespace Peltafen.Compliance.LdiModule.Search
                     var packArgentinaSOSearchService = new PackArgentinaSOSearchService(url);
                     var result = new PackArgentinaSOOutput();
                     var dto = new PackArgentinaSODto();
-                    result.Data = await packArgentinaSOSearchService.GetInformation(url, identificacion);
+                    result.Data = await packArgentinaSOSearchService.GetPackArgentinaSOAsync(identificacion);
 
                     // If the service returns no rows, indexing throws here, before usage is
                     // increased, so the call is not charged.
@@ -1193,7 +1193,7 @@ namespace Peltafen.Compliance.LdiModule.Search
                     // to the CUIT/CUIL lookup.
                     if (tipo_documento == "DNI" && sexo != "")
                     {
-                        result.Data = await packArgentinaDCSearchService.GetInformation(url, tipo_documento, identificacion, sexo);
+                        result.Data = await packArgentinaDCSearchService.GetPackArgentinaDCAsync(tipo_documento, identificacion, sexo);
                         {
                         // Both branches map the same fields from the first returned record.
                         dto.customer = result.Data[0].cliente;
@@ -1211,7 +1211,7 @@ namespace Peltafen.Compliance.LdiModule.Search
                     }
                     else
                     {
-                        result.Data = await packArgentinaDCSearchService.GetInformationCUITCUIL(url, tipo_documento, identificacion);
+                        result.Data = await packArgentinaDCSearchService.GetPackArgentinaDCCuitCuilAsync(tipo_documento, identificacion);
                         {
                         dto.customer = result.Data[0].cliente;
                         dto.customerType = result.Data[0].tipo_cliente;
@@ -1283,7 +1283,7 @@ namespace Peltafen.Compliance.LdiModule.Search
                 {
                     Handle.ElasticOperationStarted?.Invoke(this, new StopwatchEventArgs("MoreInformationSearchService.GetMoreInfo", stopwatch));
 
-                    var dto = await moreInformationSearchService.GetMoreInfo(url, codigo, fuente);
+                    var dto = await moreInformationSearchService.GetMoreInformationAsync(codigo, fuente);
 
                     // idDataSource and documentSourceId are both taken from documentoiddatasource.
                     dto.idDataSource = dto.documentoiddatasource ?? "";
@@ -1349,7 +1349,7 @@ namespace Peltafen.Compliance.LdiModule.Search
                 {
                     Handle.ElasticOperationStarted?.Invoke(this, new StopwatchEventArgs("ElasticSearchService.GetMoreInfoHistoryAsync", stopwatch));
 
-                    result.Data = (await elasticSearchService.GetMoreInfoHistoryAsync(grupoId)).ToArray();
+                    result.Data = (await elasticSearchService.GetMoreInformationHistoryAsync(grupoId)).ToArray();
 
                     await usage.Increase();
 

@@ -6,14 +6,11 @@ using Abp.MultiTenancy;
 using Microsoft.AspNetCore.Mvc;
 using Peltafen.Compliance.Diagnostics;
 using Peltafen.Compliance.LdiModule.Search.Converters;
-using Peltafen.Compliance.LdiModule.ServicesUsages.Dto;
-using Peltafen.Compliance.LdiModule.ServicesUsages.Dto.Mappers;
 using Peltafen.Compliance.LdiModule.ServicesUsages.Rules;
 using Peltafen.Compliance.LdiModule.SearchEngines;
 using Peltafen.Compliance.LdiModule.SearchEngines.Packs;
 using Peltafen.Compliance.LdiModule.SearchEngines.Packs.Ecuador;
 using Peltafen.Compliance.LdiModule.SearchEngines.Packs.Ecuador.Converters;
-using Peltafen.Compliance.Logging;
 using Peltafen.Compliance.SettingsModels;
 
 namespace Peltafen.Compliance.LdiModule.Search

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net.Http;
 using System.Net.Mime;
@@ -13,6 +14,16 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 {
     internal sealed class BulletinsSearchService
     {
+        private readonly ExternalServiceEndpoint endpoint;
+
+        private readonly List<HostBulletinsCountryDto> countries;
+
+        public BulletinsSearchService(ExternalServiceEndpoint endpoint, List<HostBulletinsCountryDto> countries)
+        {
+            this.endpoint = endpoint;
+            this.countries = countries;
+        }
+
         #region --- Events ---
 
         /// <summary>
@@ -61,11 +72,11 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
             var contentBase64String =
                 RequestContentConverter.ToBase64(terms, PackSearchResourceCommand.AntecedentesPenalesPack);
 
-            var requestUri = "http://203.0.113.10:8000/buscarService/Buscar/";
+            var requestUri = $"{endpoint.GetUrl()}/buscarService/Buscar/";
             var authenication = new
             {
-                username = "<username>",
-                password = "<password>"
+                username = endpoint.Username,
+                password = endpoint.Password
             };
 
             var authenticationContent = SerializerUtils.Serialize(authenication);
@@ -75,7 +86,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 
             using (var httpClient = new HttpClient())
             {
-                httpClient.DefaultRequestHeaders.Add("Authorization", authenticationContentBase64String);
+                httpClient.DefaultRequestHeaders.TryAddWithoutValidation("Authorization", authenticationContentBase64String);
 
                 var body = new
                 {

@@ -15,7 +15,7 @@ using Peltafen.Compliance.Serializations;
 
 namespace Peltafen.Compliance.LdiModule.SearchEngines
 {
-    internal class ElasticSearchService
+    internal partial class ElasticSearchService
     {
         #region --- Events ---
 
@@ -102,7 +102,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
                 });
 
             // Search
-            var results = ElasticClientWrapper.ElasticClient.Search<IgjAutoridad>(s => body);
+            var results = elasticClient.Search<IgjAutoridad>(s => body);
 
             var numeroCorrelaticos = results
                 .Aggregations
@@ -137,7 +137,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
                 });
 
             // Search
-            var results = ElasticClientWrapper.ElasticClient.Search<IgjAutoridad>(s => body);
+            var results = elasticClient.Search<IgjAutoridad>(s => body);
 
             return results.Hits.Select(h => h.Source).ToList();
         }
@@ -162,7 +162,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
                 .Size(10);
 
             // Search
-            var results = ElasticClientWrapper.ElasticClient.Search<IgjSociedad>(s => body);
+            var results = elasticClient.Search<IgjSociedad>(s => body);
 
             return results.Hits.Select(h => h.Source).ToList();
         }

@@ -10,6 +10,13 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 {
     internal class GafiSearchService
     {
+        private readonly ExternalServiceEndpoint endpoint;
+
+        public GafiSearchService(ExternalServiceEndpoint endpoint)
+        {
+            this.endpoint = endpoint;
+        }
+
         #region --- Servicio GAFI ---
 
         public async Task<GafiSearchResult[]> GetGafiInfoAsync()
@@ -19,11 +26,11 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
             if (errors.Any())
                 throw new ValidationErrorException(errors);
 
-            var requestUri = "http://203.0.113.10:8000/buscarService/gafi";
+            var requestUri = $"{endpoint.GetUrl()}/buscarService/gafi";
             var authenication = new
             {
-                username = "<username>",
-                password = "<password>"
+                username = endpoint.Username,
+                password = endpoint.Password
             };
 
             var authenticationContent = SerializerUtils.Serialize(authenication);
@@ -31,7 +38,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 
             using (var httpClient = new HttpClient())
             {
-                httpClient.DefaultRequestHeaders.Add("Authorization", authenticationContentBase64String);
+                httpClient.DefaultRequestHeaders.TryAddWithoutValidation("Authorization", authenticationContentBase64String);
 
                 var httpResponseMessage = await httpClient.GetAsync(requestUri);
 

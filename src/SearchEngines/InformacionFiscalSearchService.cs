@@ -15,6 +15,13 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 {
     internal sealed class InformacionFiscalSearchService
     {
+        private readonly ExternalServiceEndpoint endpoint;
+
+        public InformacionFiscalSearchService(ExternalServiceEndpoint endpoint)
+        {
+            this.endpoint = endpoint;
+        }
+
         #region --- Events ---
 
         /// <summary>
@@ -49,11 +56,11 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 
             var stopwatchGateway = Stopwatch.StartNew();
 
-            var requestUri = "http://203.0.113.10:8000/buscarService/buscar/InformacionFiscalPack";
+            var requestUri = $"{endpoint.GetUrl()}/buscarService/buscar/InformacionFiscalPack";
             var authenication = new
             {
-                username = "<username>",
-                password = "<password>"
+                username = endpoint.Username,
+                password = endpoint.Password
             };
 
             var authenticationContent = SerializerUtils.Serialize(authenication);
@@ -61,7 +68,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 
             using (var httpClient = new HttpClient())
             {
-                httpClient.DefaultRequestHeaders.Add("Authorization", authenticationContentBase64String);
+                httpClient.DefaultRequestHeaders.TryAddWithoutValidation("Authorization", authenticationContentBase64String);
 
                 var body = new
                 {

@@ -15,6 +15,16 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 {
     internal sealed class MoreInformationSearchService
     {
+        private readonly ExternalServiceEndpoint endpoint;
+
+        private readonly int tenantId;
+
+        public MoreInformationSearchService(ExternalServiceEndpoint endpoint, int tenantId)
+        {
+            this.endpoint = endpoint;
+            this.tenantId = tenantId;
+        }
+
         #region --- Events ---
 
         /// <summary>
@@ -49,11 +59,11 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 
             var stopwatchGateway = Stopwatch.StartNew();
 
-            var requestUri = "http://203.0.113.10:8000/buscarService/buscar/MasInformacionPack";
+            var requestUri = $"{endpoint.GetUrl()}/buscarService/buscar/MasInformacionPack";
             var authenication = new
             {
-                username = "<username>",
-                password = "<password>"
+                username = endpoint.Username,
+                password = endpoint.Password
             };
 
             var authenticationContent = SerializerUtils.Serialize(authenication);
@@ -61,7 +71,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 
             using (var httpClient = new HttpClient())
             {
-                httpClient.DefaultRequestHeaders.Add("Authorization", authenticationContentBase64String);
+                httpClient.DefaultRequestHeaders.TryAddWithoutValidation("Authorization", authenticationContentBase64String);
 
                 var body = new
                 {

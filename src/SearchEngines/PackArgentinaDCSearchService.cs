@@ -15,6 +15,13 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 {
     internal sealed class PackArgentinaDCSearchService
     {
+        private readonly ExternalServiceEndpoint endpoint;
+
+        public PackArgentinaDCSearchService(ExternalServiceEndpoint endpoint)
+        {
+            this.endpoint = endpoint;
+        }
+
         #region --- Events ---
 
         /// <summary>
@@ -48,11 +55,11 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 
             var stopwatchGateway = Stopwatch.StartNew();
 
-            var requestUri = "http://203.0.113.10:8000/buscarService/buscar/GafiPack";
+            var requestUri = $"{endpoint.GetUrl()}/buscarService/buscar/GafiPack";
             var authenication = new
             {
-                username = "<username>",
-                password = "<password>"
+                username = endpoint.Username,
+                password = endpoint.Password
             };
 
             var authenticationContent = SerializerUtils.Serialize(authenication);
@@ -60,7 +67,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 
             using (var httpClient = new HttpClient())
             {
-                httpClient.DefaultRequestHeaders.Add("Authorization", authenticationContentBase64String);
+                httpClient.DefaultRequestHeaders.TryAddWithoutValidation("Authorization", authenticationContentBase64String);
 
                 var body = new
                 {
@@ -92,6 +99,14 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 
                 return asset;
             }
+        }
+
+        /// <summary>
+        /// Looks up the record of a CUIT or CUIL.
+        /// </summary>
+        public Task<PackArgentinaDCDto[]> GetPackArgentinaDCCuitCuilAsync(string tipo_documento, string identificacion)
+        {
+            throw new NotImplementedException("Outside search services");
         }
         #endregion
 

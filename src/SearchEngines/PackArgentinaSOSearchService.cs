@@ -15,6 +15,13 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 {
     internal sealed class PackArgentinaSOSearchService
     {
+        private readonly ExternalServiceEndpoint endpoint;
+
+        public PackArgentinaSOSearchService(ExternalServiceEndpoint endpoint)
+        {
+            this.endpoint = endpoint;
+        }
+
         #region --- Events ---
 
         /// <summary>
@@ -48,11 +55,11 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 
             var stopwatchGateway = Stopwatch.StartNew();
 
-            var requestUri = "http://203.0.113.10:8000/BuscarServices/buscar/PackArgentinaSO";
+            var requestUri = $"{endpoint.GetUrl()}/BuscarServices/buscar/PackArgentinaSO";
             var authenication = new
             {
-                username = "<username>",
-                password = "<password>"
+                username = endpoint.Username,
+                password = endpoint.Password
             };
 
             var authenticationContent = SerializerUtils.Serialize(authenication);
@@ -60,7 +67,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 
             using (var httpClient = new HttpClient())
             {
-                httpClient.DefaultRequestHeaders.Add("Authorization", authenticationContentBase64String);
+                httpClient.DefaultRequestHeaders.TryAddWithoutValidation("Authorization", authenticationContentBase64String);
 
                 var body = new
                 {

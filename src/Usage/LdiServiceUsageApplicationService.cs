@@ -10,6 +10,7 @@ using Abp.Extensions;
 using Abp.Linq.Extensions;
 using Abp.MultiTenancy;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.EntityFrameworkCore;
 using Peltafen.Compliance.LdiModule.Batch;
 using Peltafen.Compliance.MultiTenancy;
 using Peltafen.Compliance.MultiTenancy.Dto;

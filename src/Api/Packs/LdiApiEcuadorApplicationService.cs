@@ -187,15 +187,15 @@ namespace Peltafen.Compliance.LdiModule.Api.Packs
 
                         ExternalServicesManager.AddServiceUsage(serviceUsage);
 
-                        var serviceTransaction = new ExternalServiceTransaction();
-                        serviceTransaction.ServiceUsages.Add(serviceUsage);
-                        serviceTransaction.Intervention = Interventions.Query;
-                        serviceTransaction.Service = (Peltafen.Compliance.LdiModule.Services)Enum.Parse(typeof(Peltafen.Compliance.LdiModule.Services), configuration.ExternalService.Slug);
-                        ExternalServicesManager.AddServiceTransaction(serviceTransaction);
+                        var refusedServiceTransaction = new ExternalServiceTransaction();
+                        refusedServiceTransaction.ServiceUsages.Add(serviceUsage);
+                        refusedServiceTransaction.Intervention = Interventions.Query;
+                        refusedServiceTransaction.Service = (Peltafen.Compliance.LdiModule.Services)Enum.Parse(typeof(Peltafen.Compliance.LdiModule.Services), configuration.ExternalService.Slug);
+                        ExternalServicesManager.AddServiceTransaction(refusedServiceTransaction);
 
-                        var ldiTransaction = new LdiTransaction();
-                        ldiTransaction.ExternalServiceTransactions.Add(serviceTransaction);
-                        LdiLogsManager.AddTransaction(ldiTransaction);
+                        var refusedLdiTransaction = new LdiTransaction();
+                        refusedLdiTransaction.ExternalServiceTransactions.Add(refusedServiceTransaction);
+                        LdiLogsManager.AddTransaction(refusedLdiTransaction);
 
                         // The empty result returned here makes the final response take its status
                         // code from a default-constructed result.
@@ -458,15 +458,15 @@ namespace Peltafen.Compliance.LdiModule.Api.Packs
 
                         ExternalServicesManager.AddServiceUsage(serviceUsage);
 
-                        var serviceTransaction = new ExternalServiceTransaction();
-                        serviceTransaction.ServiceUsages.Add(serviceUsage);
-                        serviceTransaction.Intervention = Interventions.Query;
-                        serviceTransaction.Service = (Peltafen.Compliance.LdiModule.Services)Enum.Parse(typeof(Peltafen.Compliance.LdiModule.Services), configuration.ExternalService.Slug);
-                        ExternalServicesManager.AddServiceTransaction(serviceTransaction);
+                        var refusedServiceTransaction = new ExternalServiceTransaction();
+                        refusedServiceTransaction.ServiceUsages.Add(serviceUsage);
+                        refusedServiceTransaction.Intervention = Interventions.Query;
+                        refusedServiceTransaction.Service = (Peltafen.Compliance.LdiModule.Services)Enum.Parse(typeof(Peltafen.Compliance.LdiModule.Services), configuration.ExternalService.Slug);
+                        ExternalServicesManager.AddServiceTransaction(refusedServiceTransaction);
 
-                        var ldiTransaction = new LdiTransaction();
-                        ldiTransaction.ExternalServiceTransactions.Add(serviceTransaction);
-                        LdiLogsManager.AddTransaction(ldiTransaction);
+                        var refusedLdiTransaction = new LdiTransaction();
+                        refusedLdiTransaction.ExternalServiceTransactions.Add(refusedServiceTransaction);
+                        LdiLogsManager.AddTransaction(refusedLdiTransaction);
 
                         // A refused call returns a new, empty result. The JudicialProcesses check
                         // below depends on that collection existing.

@@ -14,7 +14,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines.Packs
     /// Both searches follow the same steps: validate terms, build the client, call the source, then
     /// convert the JSON while the stopwatch logger records each phase.
     /// </summary>
-    internal class EcuadorSearchService
+    internal partial class EcuadorSearchService
     {
         /// <summary>
         /// Subscriptions are forwarded to the shared stopwatch logger, so handlers live as long as

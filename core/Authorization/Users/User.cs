@@ -1,0 +1,8 @@
+using Abp.Authorization.Users;
+
+namespace Peltafen.Compliance.Authorization.Users
+{
+    public class User : AbpUser<User>
+    {
+    }
+}

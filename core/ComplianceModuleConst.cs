@@ -1,0 +1,7 @@
+namespace Peltafen.Compliance
+{
+    public static class ComplianceModuleConst
+    {
+        public const string LocalizationSourceName = "Compliance";
+    }
+}

@@ -1,0 +1,9 @@
+namespace Peltafen.Compliance.Crypto
+{
+    /// <summary>
+    /// Gives the encrypters of source credentials.
+    /// </summary>
+    public interface IEncrypterFactory
+    {
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.ComponentModel.DataAnnotations.Schema;
+using Abp.Domain.Entities;
+using Peltafen.Compliance.Data.Catalogues;
+
+namespace Peltafen.Compliance.Data.Export
+{
+    /// <summary>
+    /// An export template: the data model it reads and the output it writes.
+    /// </summary>
+    public class ExportConfiguration : Entity<long>
+    {
+        public int? ModelTypeId { get; set; }
+        [ForeignKey(nameof(ModelTypeId))]
+        public virtual ModelType ModelType { get; set; }
+
+        /// <summary>
+        /// The output configuration of the template; its first entry configures the exporter.
+        /// </summary>
+        public dynamic ToOutputDataConfig()
+        {
+            throw new NotImplementedException("Batch controls");
+        }
+    }
+}

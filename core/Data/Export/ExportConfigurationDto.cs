@@ -1,0 +1,8 @@
+using Abp.Application.Services.Dto;
+
+namespace Peltafen.Compliance.Data.Export
+{
+    public class ExportConfigurationDto : EntityDto<long>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace Peltafen.Compliance.Data.Query
+{
+    public enum DataSetViewColumnType
+    {
+        Boolean,
+        Number
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace Peltafen.Compliance.Data.Query
+{
+    public static class QueryGeneratorHelper
+    {
+        /// <summary>
+        /// The SQL expression that reads the column's value.
+        /// </summary>
+        public static string BuildDataSetViewColumnExpression(DataSetViewColumn column)
+        {
+            throw new NotImplementedException("Data sync and tenant set-up");
+        }
+    }
+}

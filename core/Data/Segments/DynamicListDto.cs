@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Peltafen.Compliance.Data.Segments
+{
+    public class DynamicListDto
+    {
+        public List<SegmentDto> Attributes { get; set; }
+    }
+}

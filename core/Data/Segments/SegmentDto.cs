@@ -1,0 +1,9 @@
+namespace Peltafen.Compliance.Data.Segments
+{
+    /// <summary>
+    /// A field a segment of people can be built on.
+    /// </summary>
+    public class SegmentDto
+    {
+    }
+}

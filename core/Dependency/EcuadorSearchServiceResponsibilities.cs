@@ -1,0 +1,9 @@
+using Peltafen.Compliance.Diagnostics;
+
+namespace Peltafen.Compliance.Dependency
+{
+    public class EcuadorSearchServiceResponsibilities
+    {
+        public StopwatchLoggerService StopwatchLoggerService { get; } = new StopwatchLoggerService();
+    }
+}

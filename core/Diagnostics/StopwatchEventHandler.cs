@@ -1,0 +1,4 @@
+namespace Peltafen.Compliance.Diagnostics
+{
+    public delegate void StopwatchEventHandler(object sender, StopwatchEventArgs e);
+}

@@ -1,0 +1,7 @@
+namespace Peltafen.Compliance.EvaluatorInterfaces.Export
+{
+    public interface IFormatExportFactory
+    {
+        IExportEvaluator GetFormatByName(string formatName);
+    }
+}

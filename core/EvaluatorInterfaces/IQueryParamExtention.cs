@@ -1,0 +1,9 @@
+namespace Peltafen.Compliance.EvaluatorInterfaces
+{
+    /// <summary>
+    /// A parameter that narrows the query of an evaluator.
+    /// </summary>
+    public interface IQueryParamExtention
+    {
+    }
+}

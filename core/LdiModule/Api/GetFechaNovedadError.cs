@@ -1,0 +1,7 @@
+namespace Peltafen.Compliance.LdiModule.Api
+{
+    public class GetFechaNovedadError
+    {
+        public string Descripcion { get; set; }
+    }
+}

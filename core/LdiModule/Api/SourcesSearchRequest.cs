@@ -1,0 +1,7 @@
+namespace Peltafen.Compliance.LdiModule.Api
+{
+    public class SourcesSearchRequest
+    {
+        public bool PerformCacheNow { get; set; }
+    }
+}

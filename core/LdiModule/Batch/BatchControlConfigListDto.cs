@@ -1,0 +1,8 @@
+using Abp.Application.Services.Dto;
+
+namespace Peltafen.Compliance.LdiModule.Batch
+{
+    public class BatchControlConfigListDto : EntityDto<long>
+    {
+    }
+}

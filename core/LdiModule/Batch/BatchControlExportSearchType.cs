@@ -1,0 +1,8 @@
+namespace Peltafen.Compliance.LdiModule.Batch
+{
+    public enum BatchControlExportSearchType
+    {
+        ListToSearch,
+        FileToSearch
+    }
+}

@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations.Schema;
+using Abp.Domain.Entities;
+using Abp.Domain.Entities.Auditing;
+using Peltafen.Compliance.ExtensionMethods;
+
+namespace Peltafen.Compliance.LdiModule.Batch
+{
+    /// <summary>
+    /// One run of a batch control, with its audit trail and its exports.
+    /// </summary>
+    public class BatchControlRecord : CreationAuditedEntity<long>, IMustHaveTenant, IAuditLogged
+    {
+        public int TenantId { get; set; }
+        public long ControlConfigId { get; set; }
+        [ForeignKey(nameof(ControlConfigId))]
+        public virtual BatchControlConfig BatchControlConfig { get; set; }
+        /// <summary>
+        /// The configuration this run belongs to, under the name the exporter uses.
+        /// </summary>
+        [NotMapped]
+        public BatchControlConfig Process => BatchControlConfig;
+        public DateTime? Processed { get; set; }
+        public BatchControlType Type { get; set; }
+        public string BatchSearchConfigurationJson { get; set; }
+        public virtual ICollection<BatchControlRecordExport> Exports { get; set; } = new List<BatchControlRecordExport>();
+        public virtual ICollection<BatchControlRecordLog> AuditLogs { get; set; } = new List<BatchControlRecordLog>();
+
+        public BatchControlRecord SetForeignKeys(long controlConfigId, int tenantId, long userId)
+        {
+            ControlConfigId = controlConfigId;
+            TenantId = tenantId;
+            CreatorUserId = userId;
+            return this;
+        }
+
+        public BatchControlRecord SetTenantId(int tenantId)
+        {
+            TenantId = tenantId;
+            return this;
+        }
+
+        public BatchControlRecord SetCreatorUserId(long userId)
+        {
+            CreatorUserId = userId;
+            return this;
+        }
+
+        public void AddAuditEntry(string key, string message)
+        {
+            AuditLogs.Add(new BatchControlRecordLog { Key = key, Message = message, CreationTime = DateTime.Now });
+        }
+    }
+}

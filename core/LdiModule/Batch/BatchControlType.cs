@@ -1,0 +1,7 @@
+namespace Peltafen.Compliance.LdiModule.Batch
+{
+    public enum BatchControlType
+    {
+        PreOnly
+    }
+}

@@ -1,0 +1,15 @@
+namespace Peltafen.Compliance.LdiModule.Batch
+{
+    /// <summary>
+    /// A person row read from the Hespe source during a batch control run.
+    /// </summary>
+    public class HespeData : PersonControlRecord
+    {
+        public long? BatchControlConfigId { get; set; }
+        public bool? RequiresEvaluation { get; set; }
+        public bool? RequiresExport { get; set; }
+        public string FieNo { get; set; }
+        public string FieNit { get; set; }
+        public string Consecutivo { get; set; }
+    }
+}

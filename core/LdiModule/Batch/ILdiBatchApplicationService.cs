@@ -1,0 +1,8 @@
+using Abp.Application.Services;
+
+namespace Peltafen.Compliance.LdiModule.Batch
+{
+    public interface ILdiBatchApplicationService : IApplicationService
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Peltafen.Compliance.LdiModule.Batch.Jobs
+{
+    public enum LdiControlBatchCommand
+    {
+        ByConfigIdWithUpdateFullRecords
+    }
+}

@@ -1,0 +1,9 @@
+namespace Peltafen.Compliance.LdiModule
+{
+    /// <summary>
+    /// Type of a compliance report.
+    /// </summary>
+    public enum ComplianceReportType
+    {
+    }
+}

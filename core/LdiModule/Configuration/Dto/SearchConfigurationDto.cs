@@ -1,0 +1,19 @@
+using Abp.Application.Services.Dto;
+
+namespace Peltafen.Compliance.LdiModule.Configuration.Dto
+{
+    public class SearchConfigurationDto : EntityDto<long>
+    {
+        public string Name { get; set; }
+
+        public bool IsDefault { get; set; }
+
+        public bool Enabled { get; set; }
+
+        public string SourceMapping { get; set; }
+
+        public int? CountryId { get; set; }
+
+        public HostBulletinsCountryDto Country { get; set; }
+    }
+}

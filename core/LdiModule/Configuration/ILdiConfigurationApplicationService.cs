@@ -1,0 +1,8 @@
+using Abp.Application.Services;
+
+namespace Peltafen.Compliance.LdiModule.Configuration
+{
+    public interface ILdiConfigurationApplicationService : IApplicationService
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Peltafen.Compliance.LdiModule.Dashboard
+{
+    public class SituationBySourceKindOutput
+    {
+        public SituationBySourceKindChart Chart { get; set; } = new SituationBySourceKindChart();
+    }
+}

@@ -1,0 +1,11 @@
+using Abp.Application.Services.Dto;
+
+namespace Peltafen.Compliance.LdiModule.Dto
+{
+    public class HostSourceKindEditInput : EntityDto
+    {
+        public string Name { get; set; }
+
+        public int GroupId { get; set; }
+    }
+}

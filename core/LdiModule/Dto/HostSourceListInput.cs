@@ -1,0 +1,8 @@
+using Abp.Application.Services.Dto;
+
+namespace Peltafen.Compliance.LdiModule.Dto
+{
+    public class HostSourceListInput : PagedAndSortedResultRequestDto
+    {
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using iText.Kernel.Events;
+using iText.Kernel.Pdf;
+
+namespace Peltafen.Compliance.LdiModule.Evaluations
+{
+    /// <summary>
+    /// Writes the document information (producer, title) of the exported evaluation documents.
+    /// </summary>
+    public class PdfDocumentInfoGenerator : IEventHandler
+    {
+        private static readonly PdfDocumentInfoGenerator instance = new PdfDocumentInfoGenerator();
+
+        /// <summary>
+        /// The event on which the information is written.
+        /// </summary>
+        public static string Type { get; } = PdfDocumentEvent.START_PAGE;
+
+        public static PdfDocumentInfoGenerator get()
+        {
+            return instance;
+        }
+
+        public WriterProperties getPdfWriterProperties()
+        {
+            throw new NotImplementedException("PDF documents");
+        }
+
+        public void HandleEvent(Event currentEvent)
+        {
+            throw new NotImplementedException("PDF documents");
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Peltafen.Compliance.LdiModule.Interfaces
+{
+    public interface IElasticSearchFactory
+    {
+        T GetLdiService<T>();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Peltafen.Compliance.LdiModule
+{
+    public enum Interventions
+    {
+        Query = 1
+    }
+}

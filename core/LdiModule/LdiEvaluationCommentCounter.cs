@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+using Peltafen.Compliance.EntityFrameworkCore;
+
+namespace Peltafen.Compliance.LdiModule
+{
+    /// <summary>
+    /// Counts the comments (이의 신청) of evaluations.
+    /// </summary>
+    public static class LdiEvaluationCommentCounter
+    {
+        /// <summary>
+        /// Comment count by evaluation id; evaluations without comments have no entry.
+        /// </summary>
+        public static IDictionary<long, int> GetCommentCounter(ComplianceDbContext context, int tenantId, long[] evaluationIds)
+        {
+            throw new NotImplementedException("Online evaluations");
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Peltafen.Compliance.LdiModule
+{
+    /// <summary>
+    /// Area of activity of an evaluated subject.
+    /// </summary>
+    public enum OccupationAreaType
+    {
+    }
+}

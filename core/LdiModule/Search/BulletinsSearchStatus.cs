@@ -1,0 +1,8 @@
+namespace Peltafen.Compliance.LdiModule.Search
+{
+    public enum BulletinsSearchStatus
+    {
+        Found,
+        NotFound
+    }
+}

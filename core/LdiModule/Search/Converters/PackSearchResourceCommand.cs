@@ -1,0 +1,10 @@
+namespace Peltafen.Compliance.LdiModule.Search.Converters
+{
+    /// <summary>
+    /// Command a pack search sends to the gateway.
+    /// </summary>
+    public enum PackSearchResourceCommand
+    {
+        AntecedentesPenalesPack
+    }
+}

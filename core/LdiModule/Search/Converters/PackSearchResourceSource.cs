@@ -1,0 +1,10 @@
+namespace Peltafen.Compliance.LdiModule.Search.Converters
+{
+    /// <summary>
+    /// Country whose sources a pack search asks.
+    /// </summary>
+    public enum PackSearchResourceSource
+    {
+        Ecuador
+    }
+}

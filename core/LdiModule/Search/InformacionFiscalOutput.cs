@@ -1,0 +1,7 @@
+namespace Peltafen.Compliance.LdiModule.Search
+{
+    public class InformacionFiscalOutput
+    {
+        public InformacionFiscalDto Data { get; set; }
+    }
+}

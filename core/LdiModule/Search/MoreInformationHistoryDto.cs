@@ -1,0 +1,9 @@
+namespace Peltafen.Compliance.LdiModule.Search
+{
+    /// <summary>
+    /// One history row of a group of hits.
+    /// </summary>
+    public class MoreInformationHistoryDto
+    {
+    }
+}

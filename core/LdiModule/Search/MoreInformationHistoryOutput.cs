@@ -1,0 +1,7 @@
+namespace Peltafen.Compliance.LdiModule.Search
+{
+    public class MoreInformationHistoryOutput
+    {
+        public MoreInformationHistoryDto[] Data { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Peltafen.Compliance.LdiModule.Search
+{
+    public class PackArgentinaSOOutput
+    {
+        public PackArgentinaSODto[] Data { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Peltafen.Compliance.LdiModule.Search
+{
+    public class SearchBulletinsOutput
+    {
+        public BulletinsSearchStatus Status { get; set; }
+    }
+}

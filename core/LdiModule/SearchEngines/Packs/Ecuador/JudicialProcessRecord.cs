@@ -1,0 +1,9 @@
+using System;
+
+namespace Peltafen.Compliance.LdiModule.SearchEngines.Packs.Ecuador
+{
+    public class JudicialProcessRecord
+    {
+        public DateTime date_added { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Peltafen.Compliance.LdiModule.Usage
+{
+    public enum AbiPortfolioType
+    {
+        All = 0
+    }
+}

@@ -1,0 +1,7 @@
+namespace Peltafen.Compliance.LdiModule.Usage
+{
+    public enum OfacPortfolioType
+    {
+        All = 0
+    }
+}

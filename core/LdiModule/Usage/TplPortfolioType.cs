@@ -1,0 +1,7 @@
+namespace Peltafen.Compliance.LdiModule.Usage
+{
+    public enum TplPortfolioType
+    {
+        All = 0
+    }
+}

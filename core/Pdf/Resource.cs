@@ -1,0 +1,20 @@
+using iText.Kernel.Font;
+
+namespace Peltafen.Compliance.Pdf
+{
+    /// <summary>
+    /// Fonts of the project's PDF documents (Debian's fonts-noto-core).
+    /// </summary>
+    public static class Resource
+    {
+        public const string NotoSansPath = "/usr/share/fonts/truetype/noto/NotoSans-Regular.ttf";
+        public const string NotoSansBoldPath = "/usr/share/fonts/truetype/noto/NotoSans-Bold.ttf";
+
+        /// <summary>
+        /// A new Noto Sans font on every call, as a font belongs to one document.
+        /// </summary>
+        public static PdfFont NotoSans => PdfFontFactory.CreateFont(NotoSansPath);
+
+        public static PdfFont NotoSansBold => PdfFontFactory.CreateFont(NotoSansBoldPath);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Peltafen.Compliance.SettingsModels
+{
+    public class LdiSettingsEditDto
+    {
+        public ElasticSearchSettingsEditDto Elastic { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Peltafen.Compliance.SettingsModels
+{
+    public enum ResultCacheExpirationManagement
+    {
+        Disabled,
+        Enabled
+    }
+}

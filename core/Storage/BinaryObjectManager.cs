@@ -1,0 +1,8 @@
+using Abp.Dependency;
+
+namespace Peltafen.Compliance.Storage
+{
+    public class BinaryObjectManager : IBinaryObjectManager, ITransientDependency
+    {
+    }
+}

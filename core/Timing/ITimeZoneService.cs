@@ -1,0 +1,6 @@
+namespace Peltafen.Compliance.Timing
+{
+    public interface ITimeZoneService
+    {
+    }
+}

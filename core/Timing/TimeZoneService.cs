@@ -1,0 +1,8 @@
+using Abp.Dependency;
+
+namespace Peltafen.Compliance.Timing
+{
+    public class TimeZoneService : ITimeZoneService, ITransientDependency
+    {
+    }
+}

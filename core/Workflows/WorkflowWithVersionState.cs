@@ -1,0 +1,7 @@
+namespace Peltafen.Compliance.Workflows
+{
+    public enum WorkflowWithVersionState
+    {
+        Active
+    }
+}

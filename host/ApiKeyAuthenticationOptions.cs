@@ -1,0 +1,8 @@
+using Microsoft.AspNetCore.Authentication;
+
+namespace Peltafen.Compliance.Web.Host
+{
+    public class ApiKeyAuthenticationOptions : AuthenticationSchemeOptions
+    {
+    }
+}

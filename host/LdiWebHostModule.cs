@@ -1,0 +1,58 @@
+using System.IO;
+using Abp.AspNetCore;
+using Abp.AspNetCore.Configuration;
+using Abp.Configuration.Startup;
+using Abp.Localization.Dictionaries;
+using Abp.Localization.Dictionaries.Xml;
+using Abp.Modules;
+using Abp.Reflection.Extensions;
+using Castle.MicroKernel.Registration;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
+using Peltafen.Compliance.EntityFrameworkCore;
+using Peltafen.Compliance.LdiModule;
+
+namespace Peltafen.Compliance.Web.Host
+{
+    [DependsOn(typeof(LdiApplicationModule), typeof(AbpAspNetCoreModule))]
+    public class LdiWebHostModule : AbpModule
+    {
+        private readonly IConfiguration _configuration;
+
+        public LdiWebHostModule(IConfiguration configuration)
+        {
+            _configuration = configuration;
+        }
+
+        public override void PreInitialize()
+        {
+            Configuration.MultiTenancy.IsEnabled = true;
+            Configuration.DefaultNameOrConnectionString = _configuration.GetConnectionString("Default");
+            Configuration.Modules.AbpAspNetCore()
+                .CreateControllersForAppServices(typeof(LdiApplicationModule).GetAssembly(), "app");
+
+            Configuration.Localization.Sources.Add(new DictionaryBasedLocalizationSource(
+                ComplianceModuleConst.LocalizationSourceName,
+                new XmlEmbeddedFileLocalizationDictionaryProvider(typeof(LdiWebHostModule).GetAssembly(), "Peltafen.Compliance.Web.Host.Localization")));
+
+            var options = new DbContextOptionsBuilder<ComplianceDbContext>()
+                .UseNpgsql(Configuration.DefaultNameOrConnectionString).Options;
+            IocManager.IocContainer.Register(Component.For<DbContextOptions<ComplianceDbContext>>().Instance(options));
+        }
+
+        public override void Initialize()
+        {
+            IocManager.RegisterAssemblyByConvention(typeof(LdiWebHostModule).GetAssembly());
+        }
+
+        public override void PostInitialize()
+        {
+            using (var context = new ComplianceDbContext(IocManager.Resolve<DbContextOptions<ComplianceDbContext>>()))
+            {
+                context.Database.EnsureCreated();
+                context.Database.ExecuteSqlRaw(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Sql", "functions.sql")));
+            }
+            IocManager.Resolve<SeedData>().Create(_configuration.GetSection("Seed"));
+        }
+    }
+}

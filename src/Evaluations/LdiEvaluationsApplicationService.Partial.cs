@@ -1,0 +1,23 @@
+using System;
+using Microsoft.AspNetCore.Hosting;
+
+namespace Peltafen.Compliance.LdiModule.Evaluations
+{
+	public partial class LdiEvaluationsApplicationService
+	{
+		private IWebHostEnvironment WebHostEnv { get; }
+
+		private EvaluationRepository EvaluationRepo { get; }
+
+		private EvaluationMatchRepository EvaluationMatchRepo { get; }
+
+		/// <summary>
+		/// The content of one stored Excel sheet (an evaluation's ExcelData or a KindId 3 bulletin's
+		/// Data), as the detail screen shows it.
+		/// </summary>
+		private static object GetExcelData(string data)
+		{
+			throw new NotImplementedException("Online evaluations");
+		}
+	}
+}

@@ -1,0 +1,31 @@
+// Part of the iText 7 stand-in: maps iText font names to fonts installed here (Helvetica has no font file, so DejaVu Sans).
+using System;
+using System.IO;
+using PdfSharpCore.Drawing;
+using PdfSharpCore.Pdf;
+
+namespace iText.StandIn
+{
+    internal static class FontMap
+    {
+        internal const string Sans = "DejaVu Sans";
+
+        private const string NotoSans = "Noto Sans";
+        private const string NotoSansFile = "/usr/share/fonts/truetype/noto/NotoSans-Regular.ttf";
+
+        /// <summary>
+        /// "Helvetica", "Helvetica-Bold", a family name or a font file name: Noto names give Noto Sans when it is installed
+        /// (fonts-noto-core), everything else DejaVu Sans (fonts-dejavu-core); a name with "Bold" gives the bold face.
+        /// </summary>
+        internal static (string Family, bool Bold) Resolve(string name)
+        {
+            name ??= string.Empty;
+            var bold = name.IndexOf("Bold", StringComparison.OrdinalIgnoreCase) >= 0;
+            var noto = name.IndexOf("Noto", StringComparison.OrdinalIgnoreCase) >= 0 && File.Exists(NotoSansFile);
+            return (noto ? NotoSans : Sans, bold);
+        }
+
+        internal static XFont ToXFont(string family, bool bold, double size) =>
+            new XFont(family, size, bold ? XFontStyle.Bold : XFontStyle.Regular, new XPdfFontOptions(PdfFontEncoding.Unicode));
+    }
+}
