@@ -2,6 +2,7 @@ using Abp.Application.Editions;
 using Abp.Dependency;
 using Abp.Domain.Repositories;
 using Abp.Domain.Uow;
+using Abp.Threading;
 using Microsoft.Extensions.Configuration;
 using Peltafen.Compliance.Authorization.Users;
 using Peltafen.Compliance.LdiModule;
@@ -10,8 +11,8 @@ using Peltafen.Compliance.MultiTenancy;
 namespace Peltafen.Compliance.Web.Host
 {
     /// <summary>
-    /// Seeds the host, a default tenant on an edition, an administrator user for each and their API keys
-    /// (the keys come from the "Seed" section of appsettings.json). Rows that exist are kept.
+    /// Seeds the host, a default tenant on an edition with its feature values, an administrator user for each and
+    /// their API keys (all from the "Seed" section of appsettings.json). Rows that exist are kept.
     /// </summary>
     public class SeedData : ITransientDependency
     {
@@ -20,6 +21,8 @@ namespace Peltafen.Compliance.Web.Host
         private readonly IRepository<Tenant> _tenantRepository;
         private readonly IRepository<User, long> _userRepository;
         private readonly IRepository<ApiKeyUsage, long> _apiKeyUsageRepository;
+
+        public TenantManager TenantManager { get; set; }
 
         public SeedData(IUnitOfWorkManager unitOfWorkManager, IRepository<Edition> editionRepository, IRepository<Tenant> tenantRepository,
             IRepository<User, long> userRepository, IRepository<ApiKeyUsage, long> apiKeyUsageRepository)
@@ -45,6 +48,10 @@ namespace Peltafen.Compliance.Web.Host
                     var tenant = _tenantRepository.FirstOrDefault(t => t.TenancyName == tenancyName)
                         ?? _tenantRepository.Insert(new Tenant { TenancyName = tenancyName, Name = tenancyName, IsActive = true, EditionId = edition.Id });
                     _unitOfWorkManager.Current.SaveChanges();
+
+                    foreach (var feature in seed.GetSection("TenantFeatures").GetChildren())
+                        if (AsyncHelper.RunSync(() => TenantManager.GetFeatureValueOrNullAsync(tenant.Id, feature.Key)) == null)
+                            AsyncHelper.RunSync(() => TenantManager.SetFeatureValueAsync(tenant.Id, feature.Key, feature.Value));
 
                     CreateApiKey(seed["HostApiKey"], CreateAdmin(null));
                     CreateApiKey(seed["TenantApiKey"], CreateAdmin(tenant.Id));

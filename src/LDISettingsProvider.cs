@@ -6,7 +6,7 @@ using Abp.Extensions;
 namespace Peltafen.Compliance.LdiModule
 {
     /// <summary>
-    /// Defines no settings for this module.
+    /// Defines the settings this module reads, with their defaults; the outside endpoints point at this machine.
     /// </summary>
     public class LdiSettingsProvider : SettingProvider
     {
@@ -14,6 +14,39 @@ namespace Peltafen.Compliance.LdiModule
         {
             return new SettingDefinition[]
             {
+                new SettingDefinition(ComplianceSettings.Components.ShowTaxId, "true", scopes: SettingScopes.All),
+                new SettingDefinition(ComplianceSettings.Ldi.CacheExpirationManagement, "false", scopes: SettingScopes.All),
+                new SettingDefinition(ComplianceSettings.Ldi.Execution.SearchTimeout, "30000", scopes: SettingScopes.All),
+                new SettingDefinition(ComplianceSettings.Ldi.Execution.ShowTimeout, "30000", scopes: SettingScopes.All),
+                new SettingDefinition(ComplianceSettings.Ldi.ElasticSearch.HostKey, "127.0.0.1"),
+                new SettingDefinition(ComplianceSettings.Ldi.ElasticSearch.UseSSL, "false"),
+                new SettingDefinition(ComplianceSettings.Ldi.ElasticSearch.PortKey, "9200"),
+                new SettingDefinition(ComplianceSettings.Ldi.ElasticSearch.PathKeySearch, ""),
+                new SettingDefinition(ComplianceSettings.Ldi.ElasticSearch.PathKeyRelatedItems, ""),
+                new SettingDefinition(ComplianceSettings.Ldi.ElasticSearch.ApiKeyName, ""),
+                new SettingDefinition(ComplianceSettings.Ldi.ElasticSearch.ApiKeyValue, ""),
+                new SettingDefinition(ComplianceSettings.Ldi.ElasticSearch.DatabaseKey, "ldi"),
+                new SettingDefinition(ComplianceSettings.Ldi.ElasticSearch.DatabaseKeyIGJ, "igj"),
+                new SettingDefinition(ComplianceSettings.Ldi.Bulletins.HostKey, "127.0.0.1"),
+                new SettingDefinition(ComplianceSettings.Ldi.Bulletins.UseSSL, "false"),
+                new SettingDefinition(ComplianceSettings.Ldi.Bulletins.PortKey, "8090"),
+                new SettingDefinition(ComplianceSettings.Ldi.Bulletins.PathKey, ""),
+                new SettingDefinition(ComplianceSettings.Ldi.Gafi.HostKey, "127.0.0.1:8090"),
+                new SettingDefinition(ComplianceSettings.Ldi.Gafi.PathKey, ""),
+                new SettingDefinition(ComplianceSettings.PackArgentina.HostKey, "127.0.0.1"),
+                new SettingDefinition(ComplianceSettings.PackArgentina.UseSSL, "false"),
+                new SettingDefinition(ComplianceSettings.PackArgentina.PortKey, "8090"),
+                new SettingDefinition(ComplianceSettings.PackArgentina.PathKey, ""),
+                new SettingDefinition(ComplianceSettings.PackArgentinaDC.HostKey, "127.0.0.1"),
+                new SettingDefinition(ComplianceSettings.PackArgentinaDC.PortKey, "8090"),
+                new SettingDefinition(ComplianceSettings.PackArgentinaDC.PathKey, ""),
+                new SettingDefinition(ComplianceSettings.PackArgentinaDC.Username, ""),
+                new SettingDefinition(ComplianceSettings.PackArgentinaDC.Password, ""),
+                new SettingDefinition(ComplianceSettings.PackArgentinaSO.HostKey, "127.0.0.1"),
+                new SettingDefinition(ComplianceSettings.PackArgentinaSO.PortKey, "8090"),
+                new SettingDefinition(ComplianceSettings.PackArgentinaSO.PathKey, ""),
+                new SettingDefinition(ComplianceSettings.PackArgentinaSO.Username, ""),
+                new SettingDefinition(ComplianceSettings.PackArgentinaSO.Password, "")
             };
         }
     }

@@ -13,6 +13,7 @@ namespace Peltafen.Compliance.LdiModule
         {
             Configuration.Authorization.Providers.Add<LdiAuthorizationProvider>();
             Configuration.Features.Providers.Add<LdiFeaturesProvider>();
+            Configuration.Settings.Providers.Add<LdiSettingsProvider>();
         }
 
         public override void Initialize()

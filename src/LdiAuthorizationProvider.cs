@@ -32,6 +32,17 @@ namespace Peltafen.Compliance.LdiModule
             var evaluation_Matches = evaluations.CreateChildPermission(LdiPermissionNames.ComplianceMenu_EvaluationsMenu_Evaluations_Matches, L("Matches"), multiTenancySides: MultiTenancySides.Tenant);
             var evaluation_Edit = evaluations.CreateChildPermission(LdiPermissionNames.ComplianceMenu_EvaluationsMenu_Evaluations_Edit, L("Edit"), multiTenancySides: MultiTenancySides.Tenant);
 
+            var tenantApi = context.CreatePermission("Ldi.Tenant.Api", multiTenancySides: MultiTenancySides.Tenant);
+            tenantApi.CreateChildPermission("Ldi.Tenant.Api.SourcesSearch", multiTenancySides: MultiTenancySides.Tenant);
+            tenantApi.CreateChildPermission("Ldi.Tenant.Api.Evaluate", multiTenancySides: MultiTenancySides.Tenant);
+            var tenantUi = context.CreatePermission("Ldi.Tenant.Ui", multiTenancySides: MultiTenancySides.Tenant);
+            tenantUi.CreateChildPermission("Ldi.Tenant.Ui.Config", multiTenancySides: MultiTenancySides.Tenant);
+            tenantUi.CreateChildPermission("Ldi.Tenant.Ui.Evaluations", multiTenancySides: MultiTenancySides.Tenant);
+            tenantUi.CreateChildPermission("Ldi.Tenant.Ui.Search", multiTenancySides: MultiTenancySides.Tenant);
+            var host = context.CreatePermission("Ldi.Host", multiTenancySides: MultiTenancySides.Host);
+            host.CreateChildPermission("Ldi.Host.Settings", multiTenancySides: MultiTenancySides.Host);
+            host.CreateChildPermission("Ldi.Host.Sources", multiTenancySides: MultiTenancySides.Host);
+
             ILocalizableString L(string name) => new LocalizableString(name, ComplianceModuleConst.LocalizationSourceName);
         }
     }

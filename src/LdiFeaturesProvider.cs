@@ -1,6 +1,7 @@
 using Abp.Application.Features;
 using Abp.Localization;
 using Abp.Zero.Configuration;
+using Peltafen.Compliance.Features;
 using Peltafen.Compliance.LdiModule.Configuration;
 
 namespace Peltafen.Compliance.LdiModule
@@ -27,8 +28,6 @@ namespace Peltafen.Compliance.LdiModule
             // Features para o menu do usuário...
             var featureUserMenu = featureGroup.CreateFeature(LdiFeatures.ComplianceMenu_UserMenu, new LocalizableString("Menu do usuário", ComplianceModuleConst.LocalizationSourceName));
 
-            featureUserMenu.CreateChildFeature(LdiFeatures.ComplianceMenu_StatusBoard, new LocalizableString("Status de coleta", ComplianceModuleConst.LocalizationSourceName));
-
             var searchConfigurationsUserFeature = featureUserMenu.CreateChildFeature(LdiFeatures.ComplianceMenu_SearchConfigurationsMenu, new LocalizableString("Pesquisas de informações", ComplianceModuleConst.LocalizationSourceName));
             searchConfigurationsUserFeature.CreateChildFeature(LdiFeatures.ComplianceMenu_SearchConfigurationsMenu_SearchConfigurations_View, new LocalizableString("Consultar", ComplianceModuleConst.LocalizationSourceName));
             searchConfigurationsUserFeature.CreateChildFeature(LdiFeatures.ComplianceMenu_SearchConfigurationsMenu_SearchConfigurations_Add, new LocalizableString("Registrar", ComplianceModuleConst.LocalizationSourceName));
@@ -42,6 +41,14 @@ namespace Peltafen.Compliance.LdiModule
             var evaluationsUserFeature = featureUserMenu.CreateChildFeature(LdiFeatures.ComplianceMenu_EvaluationsMenu, new LocalizableString("Avaliações", ComplianceModuleConst.LocalizationSourceName));
             evaluationsUserFeature.CreateChildFeature(LdiFeatures.ComplianceMenu_EvaluationsMenu_Evaluations_Search, new LocalizableString("Consultar", ComplianceModuleConst.LocalizationSourceName));
             evaluationsUserFeature.CreateChildFeature(LdiFeatures.ComplianceMenu_EvaluationsMenu_Evaluations_Edit, new LocalizableString("Editar", ComplianceModuleConst.LocalizationSourceName));
+
+            featureGroup.CreateChildFeature("App.Ldi.SearchWithAllFields", "false");
+
+            // Limits of the tenant's edition; a tenant has none until its edition or the host gives them.
+            context.Create(EditionFeatures.DailyEvaluations, "0");
+            context.Create(EditionFeatures.MonhtlyEvaluations, "0");
+            context.Create(AppFeatures.MaxUserCount, "0");
+            context.Create(AppFeatures.MaxPortfolioCount, "0");
         }
     }
 }

@@ -1,3 +1,4 @@
+using Abp.AutoMapper;
 using Abp.EntityFrameworkCore;
 using Abp.Modules;
 using Abp.Reflection.Extensions;
@@ -5,9 +6,15 @@ using Abp.Zero;
 
 namespace Peltafen.Compliance.LdiModule
 {
-    [DependsOn(typeof(AbpZeroCoreModule), typeof(AbpEntityFrameworkCoreModule))]
+    [DependsOn(typeof(AbpZeroCoreModule), typeof(AbpEntityFrameworkCoreModule), typeof(AbpAutoMapperModule))]
     public class LdiCoreModule : AbpModule
     {
+        public override void PreInitialize()
+        {
+            // The services map with the MapTo extension, which needs AutoMapper's static mapper.
+            Configuration.Modules.AbpAutoMapper().UseStaticMapper = true;
+        }
+
         public override void Initialize()
         {
             IocManager.RegisterAssemblyByConvention(typeof(LdiCoreModule).GetAssembly());
