@@ -1,3 +1,4 @@
+using Abp.AutoMapper;
 using Abp.Modules;
 using Abp.Reflection.Extensions;
 using Abp.Zero;
@@ -14,6 +15,7 @@ namespace Peltafen.Compliance.LdiModule
             Configuration.Authorization.Providers.Add<LdiAuthorizationProvider>();
             Configuration.Features.Providers.Add<LdiFeaturesProvider>();
             Configuration.Settings.Providers.Add<LdiSettingsProvider>();
+            Configuration.Modules.AbpAutoMapper().Configurators.Add(cfg => cfg.AddProfile<LdiMapProfile>());
         }
 
         public override void Initialize()

@@ -15,6 +15,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
     {
         public const string HostKey = "ldi-host-key";
         public const string TenantKey = "ldi-tenant-key";
+        private static readonly string Database = Environment.GetEnvironmentVariable("LDI_TEST_DB") ?? "ldi_test";
         private const string Server = "Host=127.0.0.1;Port=5432;Username=ldi;Password=ldi";
 
         public WebApplicationFactory<Program> Factory { get; }
@@ -24,11 +25,11 @@ namespace Peltafen.Compliance.LdiModule.Tests
             using (var connection = new NpgsqlConnection(Server + ";Database=postgres"))
             {
                 connection.Open();
-                new NpgsqlCommand("DROP DATABASE IF EXISTS ldi_test WITH (FORCE)", connection).ExecuteNonQuery();
+                new NpgsqlCommand($"DROP DATABASE IF EXISTS {Database} WITH (FORCE)", connection).ExecuteNonQuery();
             }
 
             Factory = new WebApplicationFactory<Program>().WithWebHostBuilder(b =>
-                b.UseSetting("ConnectionStrings:Default", Server + ";Database=ldi_test"));
+                b.UseSetting("ConnectionStrings:Default", Server + ";Database=" + Database));
         }
 
         public HttpClient Client(string apiKey = null)
