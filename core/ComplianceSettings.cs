@@ -33,6 +33,8 @@ namespace Peltafen.Compliance
                 public const string UseSSL = "App.Ldi.Bulletins.UseSSL";
                 public const string PortKey = "App.Ldi.Bulletins.Port";
                 public const string PathKey = "App.Ldi.Bulletins.Path";
+                public const string Username = "App.Ldi.Bulletins.Username";
+                public const string Password = "App.Ldi.Bulletins.Password";
             }
 
             public static class Execution
@@ -45,6 +47,8 @@ namespace Peltafen.Compliance
             {
                 public const string HostKey = "App.Ldi.Gafi.Host";
                 public const string PathKey = "App.Ldi.Gafi.Path";
+                public const string Username = "App.Ldi.Gafi.Username";
+                public const string Password = "App.Ldi.Gafi.Password";
             }
         }
 
@@ -54,6 +58,8 @@ namespace Peltafen.Compliance
             public const string UseSSL = "App.PackArgentina.UseSSL";
             public const string PortKey = "App.PackArgentina.Port";
             public const string PathKey = "App.PackArgentina.Path";
+            public const string Username = "App.PackArgentina.Username";
+            public const string Password = "App.PackArgentina.Password";
         }
 
         public static class PackArgentinaDC

@@ -2,6 +2,7 @@ using Abp.Configuration;
 using System.Collections.Generic;
 using Abp.Localization;
 using Abp.Extensions;
+using Peltafen.Compliance.LdiModule.SearchEngines;
 
 namespace Peltafen.Compliance.LdiModule
 {
@@ -31,22 +32,34 @@ namespace Peltafen.Compliance.LdiModule
                 new SettingDefinition(ComplianceSettings.Ldi.Bulletins.UseSSL, "false"),
                 new SettingDefinition(ComplianceSettings.Ldi.Bulletins.PortKey, "8090"),
                 new SettingDefinition(ComplianceSettings.Ldi.Bulletins.PathKey, ""),
+                new SettingDefinition(ComplianceSettings.Ldi.Bulletins.Username, "ldi"),
+                new SettingDefinition(ComplianceSettings.Ldi.Bulletins.Password, "ldi"),
                 new SettingDefinition(ComplianceSettings.Ldi.Gafi.HostKey, "127.0.0.1:8090"),
                 new SettingDefinition(ComplianceSettings.Ldi.Gafi.PathKey, ""),
+                new SettingDefinition(ComplianceSettings.Ldi.Gafi.Username, "ldi"),
+                new SettingDefinition(ComplianceSettings.Ldi.Gafi.Password, "ldi"),
                 new SettingDefinition(ComplianceSettings.PackArgentina.HostKey, "127.0.0.1"),
                 new SettingDefinition(ComplianceSettings.PackArgentina.UseSSL, "false"),
                 new SettingDefinition(ComplianceSettings.PackArgentina.PortKey, "8090"),
                 new SettingDefinition(ComplianceSettings.PackArgentina.PathKey, ""),
+                new SettingDefinition(ComplianceSettings.PackArgentina.Username, "ldi"),
+                new SettingDefinition(ComplianceSettings.PackArgentina.Password, "ldi"),
                 new SettingDefinition(ComplianceSettings.PackArgentinaDC.HostKey, "127.0.0.1"),
                 new SettingDefinition(ComplianceSettings.PackArgentinaDC.PortKey, "8090"),
                 new SettingDefinition(ComplianceSettings.PackArgentinaDC.PathKey, ""),
-                new SettingDefinition(ComplianceSettings.PackArgentinaDC.Username, ""),
-                new SettingDefinition(ComplianceSettings.PackArgentinaDC.Password, ""),
+                new SettingDefinition(ComplianceSettings.PackArgentinaDC.Username, "ldi"),
+                new SettingDefinition(ComplianceSettings.PackArgentinaDC.Password, "ldi"),
                 new SettingDefinition(ComplianceSettings.PackArgentinaSO.HostKey, "127.0.0.1"),
                 new SettingDefinition(ComplianceSettings.PackArgentinaSO.PortKey, "8090"),
                 new SettingDefinition(ComplianceSettings.PackArgentinaSO.PathKey, ""),
-                new SettingDefinition(ComplianceSettings.PackArgentinaSO.Username, ""),
-                new SettingDefinition(ComplianceSettings.PackArgentinaSO.Password, "")
+                new SettingDefinition(ComplianceSettings.PackArgentinaSO.Username, "ldi"),
+                new SettingDefinition(ComplianceSettings.PackArgentinaSO.Password, "ldi"),
+                new SettingDefinition(LdiExternalServicesSettingsService.SettingName(LdiServiceNames.EcuadorEndpoint, "Host"), "127.0.0.1"),
+                new SettingDefinition(LdiExternalServicesSettingsService.SettingName(LdiServiceNames.EcuadorEndpoint, "UseSSL"), "false"),
+                new SettingDefinition(LdiExternalServicesSettingsService.SettingName(LdiServiceNames.EcuadorEndpoint, "Port"), "8090"),
+                new SettingDefinition(LdiExternalServicesSettingsService.SettingName(LdiServiceNames.EcuadorEndpoint, "Path"), ""),
+                new SettingDefinition(LdiExternalServicesSettingsService.SettingName(LdiServiceNames.EcuadorEndpoint, "Username"), "ldi"),
+                new SettingDefinition(LdiExternalServicesSettingsService.SettingName(LdiServiceNames.EcuadorEndpoint, "Password"), "ldi")
             };
         }
     }

@@ -1,4 +1,6 @@
-using System;
+using Abp.Dependency;
+using Abp.Domain.Repositories;
+using Abp.Domain.Uow;
 using Peltafen.Compliance.LdiModule;
 using Peltafen.Compliance.LdiModule.SearchEngines.Packs.Ecuador;
 
@@ -11,12 +13,28 @@ namespace Peltafen.Compliance.Dependency
     {
         public HostSourceDto FindSource(EcuadorAntecedentesPenalesPackSearchTerms terms)
         {
-            throw new NotImplementedException("Outside search services");
+            return FindSource("AntecedentesPenalesPack");
         }
 
         public HostSourceDto FindSource(EcuadorProcesosJudicialesPackSearchTerms terms)
         {
-            throw new NotImplementedException("Outside search services");
+            return FindSource("ProcesosJudicialesPack");
+        }
+
+        /// <summary>
+        /// The host source of that name, or null when none is configured.
+        /// </summary>
+        private static HostSourceDto FindSource(string name)
+        {
+            using (var unitOfWorkManager = IocManager.Instance.ResolveAsDisposable<IUnitOfWorkManager>())
+            using (var repository = IocManager.Instance.ResolveAsDisposable<IRepository<HostSource>>())
+            using (var uow = unitOfWorkManager.Object.Begin())
+            {
+                var source = repository.Object.FirstOrDefault(s => s.Name == name);
+                uow.Complete();
+
+                return source == null ? null : new HostSourceDto { Id = source.Id, Name = source.Name, SourceName = source.SourceName, FriendlyName = source.FriendlyName };
+            }
         }
     }
 }

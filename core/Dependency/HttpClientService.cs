@@ -1,5 +1,9 @@
-using System;
+using System.Net.Http;
+using Abp.Dependency;
+using Abp.Threading;
 using Peltafen.Compliance.LdiModule;
+using Peltafen.Compliance.LdiModule.SearchEngines;
+using Peltafen.Compliance.Serializations;
 
 namespace Peltafen.Compliance.Dependency
 {
@@ -8,14 +12,35 @@ namespace Peltafen.Compliance.Dependency
     /// </summary>
     public class HttpClientService
     {
-        public SourceHttpClient CreateForSource(HostSourceDto source, LdiModule.SearchEngines.Packs.Ecuador.Sources.ProcesosPenales.Uri uri)
+        public SourceHttpClient CreateForSource(HostSourceDto source, LdiModule.SearchEngines.Packs.Ecuador.Sources.ProcesosPenales.Uri uri, ExternalServiceEndpoint endpoint = null)
         {
-            throw new NotImplementedException("Outside search services");
+            return Create(endpoint, uri.PathAndQuery);
         }
 
-        public SourceHttpClient CreateForSource(HostSourceDto source, LdiModule.SearchEngines.Packs.Ecuador.Sources.ProcesosJudiciales.Uri uri)
+        public SourceHttpClient CreateForSource(HostSourceDto source, LdiModule.SearchEngines.Packs.Ecuador.Sources.ProcesosJudiciales.Uri uri, ExternalServiceEndpoint endpoint = null)
         {
-            throw new NotImplementedException("Outside search services");
+            return Create(endpoint, uri.PathAndQuery);
+        }
+
+        /// <summary>
+        /// A client for the pack gateway at the endpoint (by default the one of the settings), signed with its
+        /// credentials as the gateway expects them: base64 of {"username","password"}.
+        /// </summary>
+        private static SourceHttpClient Create(ExternalServiceEndpoint endpoint, string pathAndQuery)
+        {
+            if (endpoint == null)
+            {
+                using (var settings = IocManager.Instance.ResolveAsDisposable<LdiExternalServicesSettingsService>())
+                {
+                    endpoint = AsyncHelper.RunSync(() => settings.Object.GetExternalServiceSettings(LdiServiceNames.EcuadorEndpoint));
+                }
+            }
+
+            var client = new HttpClient();
+            client.DefaultRequestHeaders.TryAddWithoutValidation("Authorization",
+                StringUtils.Base64Encode(SerializerUtils.Serialize(new { username = endpoint.Username, password = endpoint.Password })));
+
+            return new SourceHttpClient(client, new System.Uri($"{endpoint.GetUrl()}/{pathAndQuery}"));
         }
     }
 }

@@ -1,5 +1,7 @@
-using System;
 using Abp.Dependency;
+using Abp.Threading;
+using Peltafen.Compliance.LdiModule;
+using Peltafen.Compliance.LdiModule.SearchEngines;
 using Peltafen.Compliance.LdiModule.SearchEngines.SettingsModels;
 
 namespace Peltafen.Compliance.SettingsModels
@@ -10,13 +12,19 @@ namespace Peltafen.Compliance.SettingsModels
     /// </summary>
     public class LdiSettingsRepository : ITransientDependency
     {
-        public LdiSettingsRepository(ExternalServicesSettingsRepository externalServicesSettingsRepository)
+        private readonly LdiExternalServicesSettingsService externalServicesSettingsService;
+
+        public LdiSettingsRepository(ExternalServicesSettingsRepository externalServicesSettingsRepository, LdiExternalServicesSettingsService externalServicesSettingsService)
         {
             ExternalServices_SettingsRepository = externalServicesSettingsRepository;
+            this.externalServicesSettingsService = externalServicesSettingsService;
         }
 
         public ExternalServicesSettingsRepository ExternalServices_SettingsRepository { get; }
 
-        public ConsultationMachineSettings LegalRecordsSettings => throw new NotImplementedException("Outside search services");
+        public ConsultationMachineSettings LegalRecordsSettings => new ConsultationMachineSettings
+        {
+            Endpoint = AsyncHelper.RunSync(() => externalServicesSettingsService.GetExternalServiceSettings(LdiServiceNames.EcuadorEndpoint))
+        };
     }
 }

@@ -1016,7 +1016,9 @@ namespace Peltafen.Compliance.LdiModule.Search
                 Host = host,
                 UseSSL = Boolean.Parse(use_ssl),
                 Port = Int32.Parse(port),
-                Path = path
+                Path = path,
+                Username = await SettingManager.GetSettingValueAsync(ComplianceSettings.PackArgentina.Username),
+                Password = await SettingManager.GetSettingValueAsync(ComplianceSettings.PackArgentina.Password)
             };
 
             return settings;
@@ -1034,7 +1036,9 @@ namespace Peltafen.Compliance.LdiModule.Search
                 Host = host,
                 UseSSL = Boolean.Parse(use_ssl),
                 Port = Int32.Parse(port),
-                Path = path
+                Path = path,
+                Username = await SettingManager.GetSettingValueAsync(ComplianceSettings.Ldi.Bulletins.Username),
+                Password = await SettingManager.GetSettingValueAsync(ComplianceSettings.Ldi.Bulletins.Password)
             };
 
             return settings;
@@ -1051,7 +1055,9 @@ namespace Peltafen.Compliance.LdiModule.Search
             var settings = new ExternalServiceEndpoint
             {
                 Host = host,
-                Path = path
+                Path = path,
+                Username = await SettingManager.GetSettingValueAsync(ComplianceSettings.Ldi.Gafi.Username),
+                Password = await SettingManager.GetSettingValueAsync(ComplianceSettings.Ldi.Gafi.Password)
             };
 
             return settings;

@@ -12,6 +12,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 
         public override SearchBulletinsOutput ReadJson(JsonReader reader, Type objectType, SearchBulletinsOutput? existingValue, bool hasExistingValue, JsonSerializer serializer)
         {
+            var output = new SearchBulletinsOutput();
             var propertyName = string.Empty;
             while (reader.Read())
             {
@@ -20,18 +21,19 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
                 if (reader.TokenType == JsonToken.PropertyName)
                     propertyName = (string)reader.Value;
 
-                if (reader.TokenType != JsonToken.Comment) continue;
+                if (reader.TokenType == JsonToken.PropertyName) continue;
 
                 switch (propertyName)
                 {
                     case "attr_Certificate_URL":
-
+                        output.CertificateUrls.Add(reader.Value.ToString());
                         break;
                 }
             }
 
+            output.Status = output.CertificateUrls.Count > 0 ? BulletinsSearchStatus.Found : BulletinsSearchStatus.NotFound;
 
-            return new SearchBulletinsOutput();
+            return output;
         }
 
         public override void WriteJson(JsonWriter writer, SearchBulletinsOutput? value, JsonSerializer serializer)

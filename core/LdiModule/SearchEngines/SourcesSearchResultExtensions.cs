@@ -1,5 +1,6 @@
-using System;
+using Newtonsoft.Json;
 using Peltafen.Compliance.LdiModule;
+using Peltafen.Compliance.LdiModule.SearchEngines.Packs.Ecuador.Converters;
 
 namespace Peltafen.Compliance.LdiModule.SearchEngines
 {
@@ -11,7 +12,11 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
         public static TResult ParseJsonAsSourcesSearchResult<TResult>(this string json, object terms, HostSourceDto source)
             where TResult : ISourcesSearchResult, new()
         {
-            throw new NotImplementedException("Outside search services");
+            var result = JsonConvert.DeserializeObject<TResult>(json, new SearchAntecedentesPenalesConverter(), new SearchProcesosJudicialesConverter());
+
+            return result is SourcesSearchResult { Found: true }
+                ? result
+                : result.NotFoundSubject(terms, source?.Name).Result<TResult>();
         }
     }
 }

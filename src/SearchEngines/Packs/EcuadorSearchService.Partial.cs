@@ -24,10 +24,24 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines.Packs
         /// </summary>
         public TimeSpan Duration { get; private set; }
 
-        public Task<TResult> SearchAsync<TResult>(object terms, Newtonsoft.Json.JsonConverter<TResult> converter, CancellationToken cancellationToken = default)
+        /// <summary>
+        /// Runs the search the terms are for; the converter reads the answer of that search.
+        /// </summary>
+        public async Task<TResult> SearchAsync<TResult>(object terms, Newtonsoft.Json.JsonConverter<TResult> converter, CancellationToken cancellationToken = default)
             where TResult : ISourcesSearchResult, new()
         {
-            throw new NotImplementedException("Outside search services");
+            var stopwatch = System.Diagnostics.Stopwatch.StartNew();
+
+            ISourcesSearchResult result = terms switch
+            {
+                EcuadorAntecedentesPenalesPackSearchTerms antecedentesPenales => await SearchAntecedentesPenalesAsync(antecedentesPenales, cancellationToken),
+                EcuadorProcesosJudicialesPackSearchTerms procesosJudiciales => await SearchProcesosJudicialesAsync(procesosJudiciales, cancellationToken),
+                _ => throw new ArgumentException($"No Ecuador pack search takes {terms?.GetType().Name}.", nameof(terms))
+            };
+
+            Duration = stopwatch.Elapsed;
+
+            return result.Result<TResult>();
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Peltafen.Compliance.LdiModule.SearchEngines.Packs.Ecuador.Converters
 {
@@ -12,7 +13,12 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines.Packs.Ecuador.Converters
 
         public override EcuadorAntecedentesPenalesPackSearchResult ReadJson(JsonReader reader, Type objectType, EcuadorAntecedentesPenalesPackSearchResult existingValue, bool hasExistingValue, JsonSerializer serializer)
         {
-            throw new NotImplementedException("Outside search services");
+            var message = JToken.Load(reader).SelectToken("Message");
+
+            // An empty Message is the gateway's "nothing found"; an object is the record found.
+            return message is JObject record
+                ? record.ToObject<EcuadorAntecedentesPenalesPackSearchResult>().Success().Result<EcuadorAntecedentesPenalesPackSearchResult>()
+                : new EcuadorAntecedentesPenalesPackSearchResult();
         }
 
         public override void WriteJson(JsonWriter writer, EcuadorAntecedentesPenalesPackSearchResult value, JsonSerializer serializer)

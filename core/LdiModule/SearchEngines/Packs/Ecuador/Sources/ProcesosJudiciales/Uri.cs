@@ -11,5 +11,11 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines.Packs.Ecuador.Sources.Proc
         }
 
         public EcuadorProcesosJudicialesPackSearchTerms Terms { get; }
+
+        /// <summary>
+        /// The lookup's path and query on the pack gateway.
+        /// </summary>
+        public string PathAndQuery => "buscarService/buscar/ProcesosJudicialesPack?identification=" + System.Uri.EscapeDataString(Terms.Identification ?? "")
+            + "&fingerprint=" + System.Uri.EscapeDataString(Terms.Fingerprint ?? "");
     }
 }
