@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Starts the program on 127.0.0.1: PostgreSQL, then the web host (schema and seed are made at its start).
+# Starts the program on 127.0.0.1: PostgreSQL, the search gateway stand-in, then the web host (schema and seed are made at its start).
 set -euo pipefail
 cd "$(dirname "$0")"
 
@@ -7,5 +7,8 @@ pg_ctlcluster 15 main start 2>/dev/null || true
 for i in $(seq 1 30); do pg_isready -h 127.0.0.1 -q && break; sleep 1; done
 su postgres -c "psql -tAc \"select 1 from pg_roles where rolname='ldi'\"" | grep -q 1 \
   || su postgres -c "psql -c \"create role ldi login superuser password 'ldi'\""
+
+# The outside search service's stand-in (stubs/search-gateway), with its sample data; the settings' defaults point at it.
+python3 stubs/search-gateway/search_gateway.py --port "${LDI_GATEWAY_PORT:-8090}" --data stubs/search-gateway/sample-data.json &
 
 exec dotnet run --project host/Peltafen.Compliance.LdiModule.Web.Host.csproj --urls "${LDI_URLS:-http://127.0.0.1:5080}"

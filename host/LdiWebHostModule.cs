@@ -53,6 +53,7 @@ namespace Peltafen.Compliance.Web.Host
                 context.Database.ExecuteSqlRaw(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Sql", "functions.sql")));
             }
             IocManager.Resolve<SeedData>().Create(_configuration.GetSection("Seed"));
+            IocManager.Resolve<ExternalServicesSeedData>().Create(_configuration.GetSection("Seed"));
         }
     }
 }

@@ -38,7 +38,7 @@ namespace Peltafen.Compliance.LdiModule.Api.Packs
         /// (Antecedentes Penales)
         /// </summary>
         [HttpGet("v1/antecedentes-penales")]
-        [UnitOfWork(IsDisabled = true)]
+        [UnitOfWork]
         [AbpAuthorize("Ldi.Tenant.Api")]
         public async Task<ObjectResult> AntecedentesPenalesAsync(string identification)
         {
@@ -258,7 +258,7 @@ namespace Peltafen.Compliance.LdiModule.Api.Packs
         /// (Procesos Judiciales)
         /// </summary>
         [HttpGet("v1/procesos-judiciales")]
-        [UnitOfWork(IsDisabled = true)]
+        [UnitOfWork]
         [AbpAuthorize("Ldi.Tenant.Api")]
         public async Task<ObjectResult> ProcesosJudicialesAsync(string identification)
         {
