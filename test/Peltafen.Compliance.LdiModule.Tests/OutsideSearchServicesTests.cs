@@ -1,0 +1,137 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+using Npgsql;
+using Xunit;
+
+namespace Peltafen.Compliance.LdiModule.Tests
+{
+    [Collection("host")]
+    public class OutsideSearchServicesTests : IClassFixture<SearchGatewayFixture>
+    {
+        private const string App = "/api/services/app/";
+        private readonly HostFixture _host;
+
+        public OutsideSearchServicesTests(HostFixture host, SearchGatewayFixture gateway)
+        {
+            _host = host;
+            gateway.PointHost(host);
+        }
+
+        private async Task<(HttpStatusCode Status, JToken Body)> CallAsync(string path, string body = null)
+        {
+            var client = _host.Client(HostFixture.TenantKey);
+            var response = body == null
+                ? await client.GetAsync(path)
+                : await client.PostAsync(path, new StringContent(body, Encoding.UTF8, "application/json"));
+            return (response.StatusCode, JToken.Parse(await response.Content.ReadAsStringAsync()));
+        }
+
+        private static long Scalar(string sql)
+        {
+            var database = Environment.GetEnvironmentVariable("LDI_TEST_DB") ?? "ldi_test";
+            using var connection = new NpgsqlConnection("Host=127.0.0.1;Port=5432;Username=ldi;Password=ldi;Database=" + database);
+            connection.Open();
+            return Convert.ToInt64(new NpgsqlCommand(sql, connection).ExecuteScalar());
+        }
+
+        [Fact]
+        public async Task O1_gafi_list_comes_from_the_gateway()
+        {
+            var (_, body) = await CallAsync(App + "LdiEvaluation/GetGafiInfo");
+
+            Assert.Equal(new[] { "KP", "MM" }, body["result"].Select(r => (string)r["countryCode"]));
+        }
+
+        [Fact]
+        public async Task O2_bulletins_of_the_term_are_found_and_an_unknown_term_finds_none()
+        {
+            var (_, found) = await CallAsync(App + "LdiEvaluation/SearchBulletins", "{\"searchCriteria\":\"juan perez\"}");
+            var (_, none) = await CallAsync(App + "LdiEvaluation/SearchBulletins", "{\"searchCriteria\":\"nadie\"}");
+
+            Assert.Equal(new[] { "http://b/1.pdf", "http://b/2.pdf" }, found["result"]["certificateUrls"].Select(u => (string)u));
+            Assert.Equal(0, (int)found["result"]["status"]);
+            Assert.Empty(none["result"]["certificateUrls"]);
+            Assert.Equal(1, (int)none["result"]["status"]);
+        }
+
+        [Fact]
+        public async Task O3_O4_tax_data_and_more_information_of_the_terms_sent()
+        {
+            var (_, tax) = await CallAsync(App + "LdiEvaluation/GetInformacionFiscal?idTributaria=1790011674001");
+            var (_, more) = await CallAsync(App + "LdiEvaluation/GetMoreInformation?codigo=OFAC-1&fuente=OFAC");
+
+            Assert.Equal("COMERCIAL ANDINA S.A.", (string)tax["result"]["data"]["razonSocial"]);
+            Assert.Equal("SANCIONES", (string)more["result"]["data"][0]["labels"]);
+        }
+
+        [Fact]
+        public async Task O5_pack_argentina_so_and_dc_through_both_branches()
+        {
+            var (_, so) = await CallAsync(App + "LdiEvaluation/GetPackArgentinaSO?identificacion=20123456");
+            var (_, dni) = await CallAsync(App + "LdiEvaluation/GetPackArgentinaDC?tipo_documento=DNI&identificacion=20123456&sexo=M");
+            var (_, cuit) = await CallAsync(App + "LdiEvaluation/GetPackArgentinaDC?tipo_documento=CUIT&identificacion=30712345678&sexo=");
+
+            Assert.Equal("GOMEZ CARLOS", (string)so["result"]["data"][0]["customer"]);
+            Assert.Equal("GOMEZ CARLOS", (string)dni["result"]["data"][0]["customer"]);
+            Assert.Equal("LOGISTICA SUR SRL", (string)cuit["result"]["data"][0]["customer"]);
+        }
+
+        [Fact]
+        public async Task O6_ecuador_packs_find_the_record_check_the_terms_and_find_nothing_for_others()
+        {
+            var (_, found) = await CallAsync(App + "LdiPackEcuador/SearchAntecedentesPenales", "{\"identification\":\"1712345678\",\"fingerprint\":\"V1\"}");
+            var (_, processes) = await CallAsync(App + "LdiPackEcuador/SearchProcesosJudiciales", "{\"identification\":\"1712345678\",\"fingerprint\":\"V1\"}");
+            var (_, none) = await CallAsync(App + "LdiPackEcuador/SearchAntecedentesPenales", "{\"identification\":\"0000000000\",\"fingerprint\":\"V1\"}");
+            var (_, invalid) = await CallAsync(App + "LdiPackEcuador/SearchProcesosJudiciales", "{\"identification\":\"\",\"fingerprint\":\"\"}");
+
+            Assert.Equal("ROBO", (string)found["result"]["crime"]);
+            Assert.Equal("17230-2021-00123", (string)processes["result"]["judicialProcesses"][0]["process_number"]);
+            Assert.False((bool)none["result"]["found"]);
+            Assert.Equal(2, invalid["result"]["errors"].Count());
+        }
+
+        [Fact]
+        public async Task O7_debits_the_wallet_writes_its_rows_and_answers_403_once_the_credits_are_spent()
+        {
+            const string Slug = "'[api/ldi/packs/ECU/v1/antecedentes-penales] EcuadorAntecedentesPenalesPackSearch'";
+            var statuses = new HttpStatusCode[4];
+            for (var i = 0; i < 4; i++)
+                statuses[i] = (await CallAsync("/api/ldi/packs/ECU/v1/antecedentes-penales?identification=1712345678")).Status;
+            var (status, processes) = await CallAsync("/api/ldi/packs/ECU/v1/procesos-judiciales?identification=1712345678");
+
+            Assert.Equal(new[] { HttpStatusCode.OK, HttpStatusCode.OK, HttpStatusCode.OK, HttpStatusCode.Forbidden }, statuses);
+            Assert.Equal(HttpStatusCode.OK, status);
+            Assert.Equal("17230-2021-00123", (string)processes["judicialProcesses"][0]["process_number"]);
+            Assert.Equal(0, Scalar("select \"NumberOfCredits\" from \"ApiKeyUsageWallets\" w join \"ExternalServices\" s on s.\"Id\" = w.\"ExternalServiceId\" where s.\"Slug\" = 'EcuadorAntecedentesPenalesPackSearch'"));
+            Assert.Equal(3, Scalar($"select count(*) from \"ServiceUsages\" u join \"ExternalServiceTransactions\" t on t.\"Id\" = u.\"ExternalServiceTransactionId\" where u.\"ServiceSlug\" = {Slug}"));
+        }
+
+        [Fact]
+        public async Task A_gateway_refusing_the_credentials_fails_the_call_without_charging()
+        {
+            const string Credits = "select sum(\"NumberOfCredits\") from \"ApiKeyUsageWallets\"";
+            SearchGatewayFixture.ChangeSetting("App.Ldi.Gafi.Password", "wrong");
+            SearchGatewayFixture.ChangeSetting("App.Ldi.EcuadorEndpoint.Password", "wrong");
+            try
+            {
+                var credits = Scalar(Credits);
+                var (_, gafi) = await CallAsync(App + "LdiEvaluation/GetGafiInfo");
+                var ecuador = await _host.Client(HostFixture.TenantKey).GetAsync("/api/ldi/packs/ECU/v1/procesos-judiciales?identification=1712345678");
+
+                Assert.False((bool)gafi["success"]);
+                Assert.Equal(HttpStatusCode.InternalServerError, ecuador.StatusCode);
+                Assert.Equal(credits, Scalar(Credits));
+            }
+            finally
+            {
+                SearchGatewayFixture.ChangeSetting("App.Ldi.Gafi.Password", "ldi");
+                SearchGatewayFixture.ChangeSetting("App.Ldi.EcuadorEndpoint.Password", "ldi");
+            }
+        }
+    }
+}
