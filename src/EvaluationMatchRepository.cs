@@ -17,7 +17,7 @@ namespace Peltafen.Compliance.LdiModule
     {
         public async Task<ChartData[]> GetMatchesBySourceKindChartDataAsync(int tenantId, DateTime f, DateTime t)
         {
-            bool isWaitingOpen = IsDatabaseConnectionOpen(), isWaitingClose = isWaitingOpen;
+            bool isWaitingOpen = !IsDatabaseConnectionOpen(), isWaitingClose = isWaitingOpen;
 
             var chartDataList = new List<ChartData>();
             var allSourceKinds = (await GetDbContextAsync()).SourceKinds.Where(sk => sk.Active == true && sk.TenantId == tenantId).ToList();
@@ -65,7 +65,7 @@ namespace Peltafen.Compliance.LdiModule
 
         public async Task<int[]> GetRegisteredSourceKindsAsync(int tenantId)
         {
-            bool isWaitingOpen = IsDatabaseConnectionOpen(), isWaitingClose = isWaitingOpen;
+            bool isWaitingOpen = !IsDatabaseConnectionOpen(), isWaitingClose = isWaitingOpen;
 
             var ids = new List<int>();
 
@@ -93,7 +93,7 @@ namespace Peltafen.Compliance.LdiModule
 
         public async Task<ChartData[]> GetSituationBySourceKindChartDataAsync(int tenantId, int sourceKindId, DateTime f, DateTime t)
         {
-            bool isWaitingOpen = IsDatabaseConnectionOpen(), isWaitingClose = isWaitingOpen;
+            bool isWaitingOpen = !IsDatabaseConnectionOpen(), isWaitingClose = isWaitingOpen;
 
             var chartDataList = new List<ChartData>();
 

@@ -64,7 +64,7 @@ namespace Peltafen.Compliance.LdiModule
 
         public async Task<long[]> GetCreatorUserIdsAsync(int tenantId)
         {
-            bool isWaitingOpen = IsDatabaseConnectionOpen(), isWaitingClose = isWaitingOpen;
+            bool isWaitingOpen = !IsDatabaseConnectionOpen(), isWaitingClose = isWaitingOpen;
 
             var allIds = new List<long>();
 
@@ -94,7 +94,7 @@ namespace Peltafen.Compliance.LdiModule
 
         public async Task<EvaluationCountByUserOutput[]> GetEvaluationCountByUserAsync(int tenantId, DateTime f, DateTime t)
         {
-            bool isWaitingOpen = IsDatabaseConnectionOpen(), isWaitingClose = isWaitingOpen;
+            bool isWaitingOpen = !IsDatabaseConnectionOpen(), isWaitingClose = isWaitingOpen;
 
             var resultList = new List<EvaluationCountByUserOutput>();
 
@@ -135,7 +135,7 @@ namespace Peltafen.Compliance.LdiModule
 
         public async Task<ChartDataWithSeries[]> GetEvaluationsByEvaluationResultChartDataAsync(int tenantId, int periods = 12)
         {
-            bool isWaitingOpen = IsDatabaseConnectionOpen(), isWaitingClose = isWaitingOpen;
+            bool isWaitingOpen = !IsDatabaseConnectionOpen(), isWaitingClose = isWaitingOpen;
 
             var chartData = new List<ChartDataWithSeries>();
 
@@ -222,7 +222,7 @@ namespace Peltafen.Compliance.LdiModule
 
         public async Task<long[]> GetEvaluatorUserIdsAsync(int tenantId)
         {
-            bool isWaitingOpen = IsDatabaseConnectionOpen(), isWaitingClose = isWaitingOpen;
+            bool isWaitingOpen = !IsDatabaseConnectionOpen(), isWaitingClose = isWaitingOpen;
 
             var allIds = new List<long>();
 

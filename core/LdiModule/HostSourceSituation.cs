@@ -1,9 +1,12 @@
 namespace Peltafen.Compliance.LdiModule
 {
     /// <summary>
-    /// Situation of a match by source kind; the names are the labels of the situation chart.
+    /// Situation of the source of a match (its Enabled flag); the names are the labels of the
+    /// situation chart.
     /// </summary>
     public enum HostSourceSituation
     {
+        Disabled = 0,
+        Enabled = 1
     }
 }

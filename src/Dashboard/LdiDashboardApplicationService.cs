@@ -2,6 +2,7 @@ using Abp.Authorization;
 using Abp.Domain.Repositories;
 using Abp.Domain.Uow;
 using Abp.MultiTenancy;
+using Abp.Runtime.Session;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -41,7 +42,7 @@ namespace Peltafen.Compliance.LdiModule.Dashboard
 		public async Task<EvaluationCountByUserOutput[]> GetEvaluationCountByUser(
 			DateTime from, DateTime to)
 		{
-			return await Task.FromResult(new EvaluationCountByUserOutput[0]);
+			return await _evaluationRepo.GetEvaluationCountByUserAsync(AbpSession.GetTenantId(), from, to);
 		}
 
 		/// <summary>

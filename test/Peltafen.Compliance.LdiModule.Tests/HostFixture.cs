@@ -22,6 +22,8 @@ namespace Peltafen.Compliance.LdiModule.Tests
 
         public HostFixture()
         {
+            // Npgsql reads the switch once, at its first command: before the one below, not at the host's start.
+            AppContext.SetSwitch("Npgsql.EnableStoredProcedureCompatMode", true);
             using (var connection = new NpgsqlConnection(Server + ";Database=postgres"))
             {
                 connection.Open();
