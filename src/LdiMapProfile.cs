@@ -1,4 +1,5 @@
 using AutoMapper;
+using Peltafen.Compliance.LdiModule.Batch;
 
 namespace Peltafen.Compliance.LdiModule
 {
@@ -9,6 +10,10 @@ namespace Peltafen.Compliance.LdiModule
     {
         public LdiMapProfile()
         {
+            // Batch alerts
+            CreateMap<SourceKindBatchControlAlert, SourceKindBatchControlAlertDto>()
+                .ForMember(d => d.Configuration, o => o.MapFrom<SourceKindBatchControlAlertDtoConfigurationValueResolver>());
+            CreateMap<SourceKindBatchControlAlertAttachment, SourceKindBatchControlAlertAttachmentDto>();
         }
     }
 }

@@ -69,6 +69,8 @@ namespace Peltafen.Compliance.EntityFrameworkCore
         public DbSet<SourceKindBatchControl> SourceKindBatchControls { get; set; }
         public DbSet<SourceKindBatchControlAlert> SourceKindBatchControlAlerts { get; set; }
         public DbSet<SourceKindBatchControlAlertAttachment> SourceKindBatchControlAlertAttachments { get; set; }
+        public DbSet<ClientLabel> ClientLabels { get; set; }
+        public DbSet<TraceabilitySubject> TraceabilitySubjects { get; set; }
         public DbSet<ExportConfiguration> ExportConfigurations { get; set; }
         public DbSet<ModelType> ModelTypes { get; set; }
         public DbSet<BinaryObject> BinaryObjects { get; set; }

@@ -209,7 +209,7 @@ namespace Peltafen.Compliance.LdiModule.Batch
             var tenantId = GetCurrentTenantId();
 
             var alert = await this._sourceKindBatchControlAlertRepository
-                    .GetAllIncluding(a => a.Evaluation)
+                    .GetAllIncluding(a => a.Evaluation.EvaluationClobData)
                     .Where(f => f.Id == input.Id && f.Evaluation.CandidatTenantId == tenantId)
 
                     .FirstOrDefaultAsync()

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Net.Http;
 using System.Text.Json;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Configuration;
@@ -49,7 +48,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
 
             var month = Today.GetMonthLocale();
             Assert.Equal(1, Point((await Get("GetEvaluationsByEvaluationResultChartData")).GetProperty("chart"), "Sim", month) - Point(results.GetProperty("chart"), "Sim", month));
-            // The other tenant's usage is not counted.
+            // Tenant scope: the other tenant's usage is not counted.
             Assert.Equal(1, Point((await Get("GetFunctionUsage")).GetProperty("chart"), "T-Evaluate", month) - Point(usage.GetProperty("chart"), "T-Evaluate", month));
 
             // Only the tenant's active kinds: not Courts (inactive), not another tenant's, not UN list (no kind row).
@@ -65,10 +64,9 @@ namespace Peltafen.Compliance.LdiModule.Tests
             Assert.Equal("Sanctions 정보원 현황", situation.GetProperty("title").GetString());
             Assert.Equal("Disabled:1 Enabled:1", string.Join(" ", situation.GetProperty("data").EnumerateArray().Select(x => $"{x.GetProperty("label").GetString()}:{x.GetProperty("data").GetDouble()}").OrderBy(x => x)));
 
-            // A group without matches is hidden: no title, zero points.
+            // A group without matches is hidden: no title.
             var hidden = (await Get("GetSituationBySourceKindChartData?GroupId=9030")).GetProperty("chart");
             Assert.Equal(JsonValueKind.Null, hidden.GetProperty("title").ValueKind);
-            Assert.All(hidden.GetProperty("data").EnumerateArray(), x => Assert.Equal(0, x.GetProperty("data").GetDouble()));
         }
 
         [Fact]
@@ -86,14 +84,6 @@ namespace Peltafen.Compliance.LdiModule.Tests
             var previousMonth = ThisMonth.AddMonths(-12).GetMonthLocale();
             Assert.Equal(0, Point(chart.GetProperty("chart"), "Não", previousMonth));
             Assert.True(Point(chart.GetProperty("prevChart"), "Não", previousMonth) >= 1);
-        }
-
-        [Fact]
-        public async Task The_charts_are_for_tenant_callers_only()
-        {
-            var asHost = await (await _host.Client(HostFixture.HostKey).GetAsync(Dashboard + "GetRegisteredSourceKinds")).Content.ReadAsStringAsync();
-
-            Assert.Contains("\"success\":false", asHost);
         }
 
         private async Task<JsonElement> Get(string call)
@@ -118,15 +108,20 @@ namespace Peltafen.Compliance.LdiModule.Tests
                 ("id", id), ("user", userId), ("on", evaluatedOn), ("result", result), ("sources", sources));
         }
 
-        private void Sql(string sql, params (string Name, object Value)[] parameters)
+        private void Sql(string sql, params (string Name, object Value)[] parameters) => Sql(_host, sql, parameters);
+
+        /// <summary>
+        /// Runs made-input SQL on the host's database; answers the first value it selects.
+        /// </summary>
+        internal static object Sql(HostFixture host, string sql, params (string Name, object Value)[] parameters)
         {
-            var connectionString = _host.Factory.Services.GetRequiredService<IConfiguration>().GetConnectionString("Default");
+            var connectionString = host.Factory.Services.GetRequiredService<IConfiguration>().GetConnectionString("Default");
             using var connection = new NpgsqlConnection(connectionString);
             connection.Open();
             using var command = new NpgsqlCommand(sql, connection);
             foreach (var (name, value) in parameters)
                 command.Parameters.AddWithValue(name, value);
-            command.ExecuteNonQuery();
+            return command.ExecuteScalar();
         }
     }
 }

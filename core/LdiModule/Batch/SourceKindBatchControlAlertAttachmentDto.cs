@@ -4,5 +4,7 @@ namespace Peltafen.Compliance.LdiModule.Batch
 {
     public class SourceKindBatchControlAlertAttachmentDto : EntityDto<long>
     {
+        public string FileName { get; set; }
+        public string AttachmentMimeType { get; set; }
     }
 }
