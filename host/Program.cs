@@ -31,6 +31,12 @@ namespace Peltafen.Compliance.Web.Host
 
             var app = builder.Build();
             app.UseAbp();
+            // Given a verb (HostVerbs.Usage), the host runs it once, without serving.
+            if (args.Length > 0 && !args[0].StartsWith("-"))
+            {
+                Environment.ExitCode = HostVerbs.RunAsync(app.Services.GetRequiredService<IIocResolver>(), args).GetAwaiter().GetResult();
+                return;
+            }
             app.UseRouting();
             app.UseAuthentication();
             app.UseAuthorization();

@@ -19,9 +19,9 @@ namespace Peltafen.Compliance.LdiModule
 
         public async Task SyncronizeHostBulletinsCountriesAcrossDatabasesAsync()
         {
-            using var uow = UnitOfWorkManager.Current.IsDisposed == false ? UnitOfWorkManager.Begin() : null;
+            using var uow = UnitOfWorkManager.Current == null ? UnitOfWorkManager.Begin() : null;
 
-            var hostAllCountries = await HostBulletinsCountryRepository.GetAll().ToListAsync();
+            var hostAllCountries = await HostBulletinsCountryRepository.GetAllIncluding(c => c.RelatedCountryRegion).ToListAsync();
 
             foreach (var tenant in TenantManager.Tenants.ToList())
             {
@@ -39,17 +39,18 @@ namespace Peltafen.Compliance.LdiModule
                             foundCountry = country.CloneAsTenant(tenant.Id);
                             tenantAllCountries.Add(foundCountry);
 
-                            await HostBulletinsCountryRepository.InsertAsync(foundCountry);
+                            await HostBulletinsCountryRepository.InsertAndGetIdAsync(foundCountry);
                             await HostBulletinsCountryRepository.PhicalDeleteAsync(foundCountry, false);
-
-                            continue;
                         }
 
                         var tenantCountryRegion = tenantAllCountryRegions.SingleOrDefault(c => c.CountryId == foundCountry.Id);
 
-                        if (tenantCountryRegion == null)
+                        // The tenant's region copy belongs to the tenant's country copy.
+                        if (tenantCountryRegion == null && country.RelatedCountryRegion != null)
                         {
-                            tenantCountryRegion = foundCountry.RelatedCountryRegion.CloneAsTenant(tenant.Id);
+                            tenantCountryRegion = country.RelatedCountryRegion.CloneAsTenant(tenant.Id);
+                            tenantCountryRegion.CountryId = foundCountry.Id;
+                            foundCountry.RelatedCountryRegion = tenantCountryRegion;
                             tenantAllCountryRegions.Add(tenantCountryRegion);
 
                             await HostBulletinsCountryRepository.UpdateAsync(foundCountry);
@@ -68,7 +69,7 @@ namespace Peltafen.Compliance.LdiModule
 
         public async Task SyncronizeHostBulletinsTermsAcrossDatabasesAsync()
         {
-            using var uow = UnitOfWorkManager.Current.IsDisposed == false ? UnitOfWorkManager.Begin() : null;
+            using var uow = UnitOfWorkManager.Current == null ? UnitOfWorkManager.Begin() : null;
 
             var hostAllTerms = await HostBulletinsTermRepository.GetAll().ToListAsync();
 

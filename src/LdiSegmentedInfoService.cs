@@ -189,6 +189,7 @@ namespace Peltafen.Compliance.LdiModule
             Segment segment = null;
             var setIndex = 0;
             var dataSet = default(DataSet);
+            var segmentCriteria = string.Empty;
 
             foreach (var ps in rule.Predicates)
             {
@@ -277,9 +278,9 @@ namespace Peltafen.Compliance.LdiModule
                         {
                             // HACK
                             if (ssc.Criteria != string.Empty) sscs.Push(SearchCondition.And);
-                            // The join key is the rule id and the owner code joined by an
+                            // The join key is the rule id and the data set code joined by an
                             // underscore, the same form the search in ExecuteRuleAsync uses.
-                            sscs.Push(new SearchCondition(SearchCondition.JoinSegmentByRule, rule.Id + "_" + owner.Code));
+                            sscs.Push(new SearchCondition(SearchCondition.JoinSegmentByRule, rule.Id + "_" + dataSet.Code));
 
                             if (ruleParameter.Source == SegmentSources.Database)
                             {
@@ -322,8 +323,9 @@ namespace Peltafen.Compliance.LdiModule
                                     ConvertValue(dataSetColumn.ColumnType, ruleParameter.Value));
                             }
 
-                            // An empty condition takes off the top stack entry instead of adding
-                            // an AND.
+                            // A comparison is recorded; an empty condition takes off the top stack
+                            // entry instead of adding an AND.
+                            if (ssc.Column != null) sscs.Push(ssc);
                             if (ssc.Criteria != string.Empty) sscs.Push(SearchCondition.And);
                             else if (sscs.Count > 0) sscs.Pop(); // HACK, we have a extra configuration that we should not have
 
@@ -338,7 +340,7 @@ namespace Peltafen.Compliance.LdiModule
                     }
 
                     // Store Rule id to segment
-                    segment.Criteria += ruleGroup.Id + " ";
+                    segmentCriteria += ruleGroup.Id + " ";
                     ssc = new SearchCondition(SearchCondition.RightBracket, true);
                     sscs.Push(ssc);
 
@@ -463,6 +465,8 @@ namespace Peltafen.Compliance.LdiModule
                         segment.Conditions.Push(ssct);
                 }
 
+                segment.Criteria += segmentCriteria;
+                segmentCriteria = string.Empty;
                 parent = default(DatabaseObject);
                 setIndex += 1;
             }

@@ -24,6 +24,15 @@ namespace Peltafen.Compliance.LdiModule
         /// </summary>
         public static IReadOnlyDictionary<int, HostSourceKind> Snapshot => snapshot;
 
+        /// <summary>
+        /// Makes a kind read from the source manifest known to the program.
+        /// </summary>
+        internal static void Register(HostSourceKind kind)
+        {
+            lock (snapshot)
+                snapshot[kind.Id] = kind;
+        }
+
         public string Name { get; set; }
 
         public int GroupId { get; set; }

@@ -13,7 +13,8 @@ namespace Peltafen.Compliance.Data.InfoServices
             where TEntity : class, IEntity<int>, ISoftDelete
         {
             entity.IsDeleted = isDeleted;
-            return repository.UpdateAsync(entity);
+            // An entity not yet saved takes the flag with its insert.
+            return entity.IsTransient() ? Task.CompletedTask : repository.UpdateAsync(entity);
         }
     }
 }

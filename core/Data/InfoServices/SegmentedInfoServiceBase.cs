@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Threading.Tasks;
 using Abp;
 using Abp.Domain.Repositories;
@@ -8,6 +9,7 @@ using Abp.Domain.Services;
 using Abp.Runtime.Session;
 using Peltafen.Compliance.Data.Query;
 using Peltafen.Compliance.Data.Rules;
+using Peltafen.Compliance.LdiModule;
 
 namespace Peltafen.Compliance.Data.InfoServices
 {
@@ -29,18 +31,32 @@ namespace Peltafen.Compliance.Data.InfoServices
 
         public IRepository<DataSource> DataSourceRepository { get; set; }
 
+        public IRepository<HostSource> HostSourceRepository { get; set; }
+
         public abstract string ServiceName { get; }
 
         public abstract Task<DataSet[]> GetDataSetsAsync(int? tenantId);
 
-        public virtual Task<NameValue[]> GetDataSetColumnValueOptions(int? tenantId, string dataSetName, string columnName)
+        /// <summary>
+        /// The distinct values the data set's rows hold in the column.
+        /// </summary>
+        public virtual async Task<NameValue[]> GetDataSetColumnValueOptions(int? tenantId, string dataSetName, string columnName)
         {
-            throw new NotImplementedException("Data sync and tenant set-up");
+            var dataSet = await GetDataSetByName(tenantId, dataSetName);
+            if (dataSet == null)
+                return new NameValue[0];
+            var data = dataSet.Search(tenantId, GetSearchDataControlId(), SearchCriteria.Build());
+            var index = Array.FindIndex(data.Columns, x => string.Equals(x, columnName, StringComparison.OrdinalIgnoreCase));
+            return index < 0 ? new NameValue[0] : data.Rows.Select(x => Convert.ToString(x[index], CultureInfo.InvariantCulture)).Distinct().Select(x => new NameValue(x, x)).ToArray();
         }
 
-        public virtual Task<NameValue[]> GetDataSetColumnBuildStepOptions(int? tenantId, string dataSetName, string dataSetColumnName, int step, string[] selectedValues)
+        /// <summary>
+        /// The column's values that start with the values picked in the earlier steps.
+        /// </summary>
+        public virtual async Task<NameValue[]> GetDataSetColumnBuildStepOptions(int? tenantId, string dataSetName, string dataSetColumnName, int step, string[] selectedValues)
         {
-            throw new NotImplementedException("Data sync and tenant set-up");
+            var prefix = string.Concat(selectedValues ?? new string[0]);
+            return (await GetDataSetColumnValueOptions(tenantId, dataSetName, dataSetColumnName)).Where(x => x.Value.StartsWith(prefix)).ToArray();
         }
 
         public abstract Task<RuleResult> ExecuteRuleAsync(int? tenantId, long personId, Rule rule);
@@ -52,9 +68,10 @@ namespace Peltafen.Compliance.Data.InfoServices
         /// <summary>
         /// The data sources of the given host source kinds.
         /// </summary>
-        protected Task<List<DataSource>> GetLdiHostSourcesAsync(int? tenantId, List<string> kinds)
+        protected async Task<List<DataSource>> GetLdiHostSourcesAsync(int? tenantId, List<string> kinds)
         {
-            throw new NotImplementedException("Data sync and tenant set-up");
+            var sources = (await HostSourceRepository.GetAllListAsync(x => kinds.Contains(x.Kind.Name) && (x.TenantId == null || x.TenantId == tenantId))).Select(x => x.Name).ToList();
+            return await DataSourceRepository.GetAllListAsync(x => sources.Contains(x.Code));
         }
 
         protected async Task<DataSet> GetDataSetByName(int? tenantId, string name)
@@ -68,17 +85,18 @@ namespace Peltafen.Compliance.Data.InfoServices
         /// </summary>
         protected DataSet GetRuleSourceDataSet(Rule rule)
         {
-            throw new NotImplementedException("Data sync and tenant set-up");
+            var definition = DataSetRepository.FirstOrDefault(x => x.Name == rule.Source.Kind);
+            return definition == null ? null : new DataSet(definition);
         }
 
         protected string GetSearchDataControlId()
         {
-            throw new NotImplementedException("Data sync and tenant set-up");
+            return "SearchData";
         }
 
         protected string GetVariableQueryControlId()
         {
-            throw new NotImplementedException("Data sync and tenant set-up");
+            return "VariableQuery";
         }
 
         /// <summary>
@@ -98,11 +116,44 @@ namespace Peltafen.Compliance.Data.InfoServices
         }
 
         /// <summary>
-        /// Creates or updates the data set's view columns named by the conditions.
+        /// Creates or updates the data set's view columns named by the conditions. The first is the key column "Id";
+        /// a column the data set lacks is added to it, typed by the condition's value.
         /// </summary>
-        protected Task<List<DataSetViewColumn>> CreateOrUpdateDataSetViewColumns(Stack<SearchCondition> conditions, int dataSetId)
+        protected async Task<List<DataSetViewColumn>> CreateOrUpdateDataSetViewColumns(Stack<SearchCondition> conditions, int dataSetId)
         {
-            throw new NotImplementedException("Data sync and tenant set-up");
+            var owner = (await DataSetRepository.GetAsync(dataSetId)).Code;
+            var result = new List<DataSetViewColumn> { ViewColumn(owner, "Id", DataSetViewColumnType.Number) };
+            foreach (var condition in conditions.Reverse().Where(x => x.Column != null).GroupBy(x => x.Column).Select(x => x.First()))
+            {
+                var column = await DataSetColumnRepository.FirstOrDefaultAsync(x => x.DataSetId == dataSetId && x.Name == condition.Column)
+                    ?? await DataSetColumnRepository.InsertAsync(new DataSetColumn
+                    {
+                        DataSetId = dataSetId,
+                        Name = condition.Column,
+                        ColumnType = condition.Value is bool ? DataSetViewColumnType.Boolean : DataSetViewColumnType.Number
+                    });
+                result.Add(ViewColumn(owner, column.Name, column.ColumnType));
+            }
+            return result;
+        }
+
+        private static DataSetViewColumn ViewColumn(string owner, string name, DataSetViewColumnType type)
+        {
+            return new DataSetViewColumn
+            {
+                Owner = owner,
+                Name = name,
+                Type = type,
+                PropertyInfoKind = PropertyInfoKind.Value,
+                DatabaseObjectPropertyInfo = new DatabaseObjectPropertyInfo
+                {
+                    Name = name,
+                    Type = type,
+                    PropertyInfoKind = PropertyInfoKind.Value,
+                    DatabaseObjectPropertyValueInfo = new DatabaseObjectPropertyValueInfo { Expression = name }
+                },
+                IsDefault = true
+            };
         }
 
         /// <summary>
@@ -110,7 +161,7 @@ namespace Peltafen.Compliance.Data.InfoServices
         /// </summary>
         protected Task<IEnumerable<IDataModel>> CreateRuleResultData(int? tenantId, RuleResult result)
         {
-            throw new NotImplementedException("Data sync and tenant set-up");
+            return Task.FromResult<IEnumerable<IDataModel>>(new[] { new DataModel(new object[] { result.Rule.Id, result.Passed }, result.Passed) });
         }
     }
 }

@@ -1,5 +1,3 @@
-using System;
-
 namespace Peltafen.Compliance.Data.Query
 {
     public static class QueryGeneratorHelper
@@ -9,7 +7,7 @@ namespace Peltafen.Compliance.Data.Query
         /// </summary>
         public static string BuildDataSetViewColumnExpression(DataSetViewColumn column)
         {
-            throw new NotImplementedException("Data sync and tenant set-up");
+            return $"\"{column.DatabaseObjectPropertyInfo?.Name ?? column.Name}\"";
         }
     }
 }

@@ -5,5 +5,8 @@ namespace Peltafen.Compliance.RiskMatrix.Functions
     /// </summary>
     public class FunctionIgrMapOptionDescriptor
     {
+        public string Name { get; set; }
+
+        public string Value { get; set; }
     }
 }
