@@ -1,4 +1,3 @@
-using System.Linq;
 using Abp.AutoMapper;
 using Abp.Modules;
 using Abp.Reflection.Extensions;
@@ -7,7 +6,6 @@ using Abp.Zero.Configuration;
 using Castle.MicroKernel.Registration;
 using Peltafen.Compliance.Authorization;
 using Peltafen.Compliance.MultiTenancy;
-using Peltafen.Compliance.RiskMatrix;
 
 namespace Peltafen.Compliance.LdiModule
 {
@@ -27,11 +25,10 @@ namespace Peltafen.Compliance.LdiModule
             var thisAssembly = typeof(LdiApplicationModule).GetAssembly();
 
             IocManager.RegisterAssemblyByConvention(thisAssembly);
-            // The rest of the application finds these by their interfaces (sync, tenant set-up, risk matrix).
-            var contracts = new[] { typeof(IHostDataSyncronizationService), typeof(ITenantInitializer), typeof(IRiskMatrixConceptFunction) };
-            IocManager.IocContainer.Register(Classes.FromAssembly(thisAssembly).Where(t => contracts.Any(c => c.IsAssignableFrom(t)))
-                .WithService.Select((t, _) => contracts.Where(c => c.IsAssignableFrom(t)))
-                .Configure(c => c.Named("Contract." + c.Implementation.FullName)).LifestyleTransient());
+            // The host's data sync finds its services by their interface (the convention registers the tenant
+            // initializer and the risk-matrix function by theirs, the names matching).
+            IocManager.IocContainer.Register(Classes.FromAssembly(thisAssembly).BasedOn<IHostDataSyncronizationService>()
+                .WithService.FromInterface().Configure(c => c.Named("HostDataSync." + c.Implementation.FullName)).LifestyleTransient());
         }
 
         public override void PostInitialize()

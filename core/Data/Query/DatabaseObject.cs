@@ -71,7 +71,8 @@ namespace Peltafen.Compliance.Data.Query
         }
 
         /// <summary>
-        /// The SQL condition of the terms, in order; a stray AND/OR/NOT is dropped, an empty bracket reads TRUE.
+        /// The SQL condition of the terms, in order; a stray AND/OR/NOT or bracket is dropped, an unclosed bracket
+        /// closed, and an empty bracket reads TRUE.
         /// </summary>
         private string BuildWhere(IEnumerable<SearchCondition> conditions, List<object> values, bool withSegments)
         {
@@ -90,6 +91,8 @@ namespace Peltafen.Compliance.Data.Query
                     foreach (var segment in segments)
                         Add(sql, "(" + BuildWhere(segment.Conditions.Reverse(), values, false) + ")");
             }
+            while (sql.Count(x => x == SearchCondition.LeftBracket) > sql.Count(x => x == SearchCondition.RightBracket))
+                Add(sql, SearchCondition.RightBracket);
             while (sql.Count > 0 && IsOperator(sql[sql.Count - 1]))
                 sql.RemoveAt(sql.Count - 1);
             return sql.Count == 0 ? "TRUE" : string.Join(" ", sql);
@@ -107,6 +110,8 @@ namespace Peltafen.Compliance.Data.Query
             }
             if (term == SearchCondition.RightBracket)
             {
+                if (sql.Count(x => x == SearchCondition.LeftBracket) <= sql.Count(x => x == SearchCondition.RightBracket))
+                    return;
                 while (sql.Count > 0 && IsOperator(sql[sql.Count - 1]))
                     sql.RemoveAt(sql.Count - 1);
                 if (sql.Count > 0 && sql[sql.Count - 1] == SearchCondition.LeftBracket)
