@@ -3,7 +3,9 @@ using Abp.Modules;
 using Abp.Reflection.Extensions;
 using Abp.Zero;
 using Abp.Zero.Configuration;
+using Castle.MicroKernel.Registration;
 using Peltafen.Compliance.Authorization;
+using Peltafen.Compliance.MultiTenancy;
 
 namespace Peltafen.Compliance.LdiModule
 {
@@ -23,6 +25,10 @@ namespace Peltafen.Compliance.LdiModule
             var thisAssembly = typeof(LdiApplicationModule).GetAssembly();
 
             IocManager.RegisterAssemblyByConvention(thisAssembly);
+            // The host's data sync finds its services by their interface (the convention registers the tenant
+            // initializer and the risk-matrix function by theirs, the names matching).
+            IocManager.IocContainer.Register(Classes.FromAssembly(thisAssembly).BasedOn<IHostDataSyncronizationService>()
+                .WithService.FromInterface().Configure(c => c.Named("HostDataSync." + c.Implementation.FullName)).LifestyleTransient());
         }
 
         public override void PostInitialize()

@@ -85,3 +85,10 @@ RETURNS int LANGUAGE sql AS $$ SELECT sp_EvaluationsCountByEvaluationResult_Batc
 
 CREATE OR REPLACE FUNCTION sp_EvaluationsCountBySystemResultTenant_BatchControl("batchControlId" bigint, "systemResult" int)
 RETURNS int LANGUAGE sql AS $$ SELECT sp_EvaluationsCountBySystemResult_BatchControl("batchControlId", "systemResult") $$;
+-- Data sync and tenant set-up: the LDI data set that segmented info reads (DataSets.Code = the view): one row per
+-- evaluated person ("Id") of a tenant, with the results of the person's latest evaluation.
+CREATE OR REPLACE VIEW ldi_person_evaluations AS
+SELECT DISTINCT ON ("TenantId", "CandidatClientId") "CandidatClientId" AS "Id", "TenantId", "Id" AS "EvaluationId", "EvaluatedOn",
+    "FinalResultId", "SystemResultId", "UserResultId"
+FROM "Evaluations" WHERE NOT "IsDeleted" AND "CandidatClientId" IS NOT NULL
+ORDER BY "TenantId", "CandidatClientId", "EvaluatedOn" DESC, "Id" DESC;
