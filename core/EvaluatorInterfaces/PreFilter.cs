@@ -1,4 +1,5 @@
-using System;
+using System.Collections.Generic;
+using System.Linq;
 using Peltafen.Compliance.LdiModule.Batch;
 
 namespace Peltafen.Compliance.EvaluatorInterfaces
@@ -8,14 +9,32 @@ namespace Peltafen.Compliance.EvaluatorInterfaces
     /// </summary>
     public class PreFilter
     {
+        public PreFilter(IDictionary<string, object> row)
+        {
+            Row = row;
+        }
+
+        /// <summary>
+        /// The row being evaluated: the candidate, then the result of each evaluator in turn.
+        /// </summary>
+        public IDictionary<string, object> Row { get; }
+
+        public SourceType[] Sources { get; private set; } = new SourceType[0];
+
+        public Dictionary<string, string> Parameters { get; private set; } = new Dictionary<string, string>();
+
+        public List<IQueryParamExtention> Extentions { get; private set; } = new List<IQueryParamExtention>();
+
         public PreFilter AddExtentions(SourceType[] sources)
         {
-            throw new NotImplementedException("Batch controls");
+            Sources = Sources.Concat(sources).ToArray();
+            return this;
         }
 
         public PreFilter Append(string key, string value)
         {
-            throw new NotImplementedException("Batch controls");
+            Parameters[key] = value;
+            return this;
         }
 
         /// <summary>
@@ -23,7 +42,17 @@ namespace Peltafen.Compliance.EvaluatorInterfaces
         /// </summary>
         public PreFilter Append(IQueryParamExtention extention)
         {
-            throw new NotImplementedException("Batch controls");
+            if (extention != null)
+                Extentions.Add(extention);
+            return this;
+        }
+
+        /// <summary>
+        /// The same parameters for another row.
+        /// </summary>
+        public PreFilter For(IDictionary<string, object> row)
+        {
+            return new PreFilter(row) { Sources = Sources, Parameters = Parameters, Extentions = Extentions };
         }
     }
 }

@@ -1,5 +1,6 @@
-using System;
 using System.Collections.Generic;
+using System.Linq;
+using Abp.Collections.Extensions;
 using Peltafen.Compliance.EvaluatorInterfaces;
 using Peltafen.Compliance.LdiModule.Batch;
 
@@ -15,7 +16,7 @@ namespace Peltafen.Compliance.ExtensionMethods
         /// </summary>
         public static IEnumerable<PreFilter> ToListItemDictionaryParams(this IEnumerable<IDictionary<string, object>> items)
         {
-            throw new NotImplementedException("Batch controls");
+            return items.Select(item => new PreFilter(item));
         }
 
         /// <summary>
@@ -24,7 +25,22 @@ namespace Peltafen.Compliance.ExtensionMethods
         public static T GetHespeData<T>(this IDictionary<string, object> row, Dictionary<int, string> countryAlpha3)
             where T : PersonControlRecord, new()
         {
-            throw new NotImplementedException("Batch controls");
+            string text(string key) => row.GetOrDefault(key).GetRawString();
+            var record = new T
+            {
+                ControlRecordId = long.Parse(text("RecordId")),
+                EntityId = long.TryParse(text("id"), out var id) ? id : 0,
+                HasAlert = text("HasAlert") == bool.TrueString
+            };
+            if (record is HespeData hespe)
+            {
+                hespe.FieNo = text("fieNo");
+                hespe.FieNit = text("fieNit");
+                hespe.Nombre = text("nombre");
+                hespe.Fuente = text("source");
+                hespe.Pais = int.TryParse(text("paisId"), out var paisId) ? countryAlpha3.GetOrDefault(paisId) : null;
+            }
+            return record;
         }
     }
 }

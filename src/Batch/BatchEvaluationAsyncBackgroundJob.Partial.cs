@@ -1,8 +1,8 @@
-using System;
 using System.Collections.Generic;
 using Peltafen.Compliance.Crypto;
 using Peltafen.Compliance.EvaluatorInterfaces;
 using Peltafen.Compliance.EvaluatorInterfaces.PersonEvaluation;
+using Peltafen.Compliance.Evaluators.PersonEvaluator;
 
 namespace Peltafen.Compliance.LdiModule.Batch
 {
@@ -13,7 +13,7 @@ namespace Peltafen.Compliance.LdiModule.Batch
         /// </summary>
         private IEvaluator GetElasticEvaluator(IEnumerable<HostSource> sources, IEncrypterFactory encrypterFactory, IPersonEvaluatorFactory evaluatorFactory)
         {
-            throw new NotImplementedException("Batch controls");
+            return new ElasticPersonEvaluator(sources);
         }
     }
 }

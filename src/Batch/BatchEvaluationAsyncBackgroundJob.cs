@@ -78,6 +78,7 @@ namespace Peltafen.Compliance.LdiModule.Batch
                         ).FirstOrDefaultAsync())
                         ?? throw new ConfigurationException($"{L("Entity")} {L("Ldi:Settings:BatchControlConfig")} " +
                             $"{L("Ldi:Messages:NotFound", batchControlConfigId)}");
+                    record.Type = (BatchControlType)batchControlConfig.ControlKind;
 
                     #region prelim HR
                     var elasticSearchHrService = GetService<ElasticSeachSettingsService>();
@@ -309,6 +310,7 @@ namespace Peltafen.Compliance.LdiModule.Batch
                                 hespe.Consecutivo = $"{fieNo}_{record.CreationTime:yyyyMMddHHmmss}";
 
                                 await XComplianceDb.Set<PersonControlRecord>().AddAsync(hespe);
+                                count++;
                             }
                             // Results are saved in bulk once per candidate rather than once per
                             // match.
@@ -317,8 +319,13 @@ namespace Peltafen.Compliance.LdiModule.Batch
                     }
 
                     statusText = $"Evaluación completada para {batchControlConfig.Name}";
-                    await record.AddAuditLog(Localizer, "Ldi:Settings:BatchEvaluation:Segment:End", statusText).SaveAsync(XComplianceDb);
                     stopWatchTotalTime.Stop();
+                    record.Processed = DateTime.Now;
+                    record.ExecutionTime = stopWatchTotalTime.Elapsed;
+                    record.StatusResultMessage = statusText;
+                    record.CandidatesCount = total;
+                    record.EvaluatedCount = count;
+                    await record.AddAuditLog(Localizer, "Ldi:Settings:BatchEvaluation:Segment:End", statusText).SaveAsync(XComplianceDb);
                     Logger.Debug(statusText);
                 }, (ex) =>
                 {

@@ -33,7 +33,7 @@ namespace Peltafen.Compliance.LdiModule.Batch
             {
                 $"Start {args.BatchControlRecordId} at {Clock.Now}".LogTrace(Logger);
                 var process = await XComplianceDb.Set<BatchControlRecord>()
-                    .Include(p => p.Exports).ThenInclude(p => p.Export).Where(p => p.Id == args.BatchControlRecordId)
+                    .Include(p => p.Exports).ThenInclude(p => p.Export).Include(p => p.BatchControlConfig).Where(p => p.Id == args.BatchControlRecordId)
                     .FirstOrDefaultAsync() ?? throw new ConfigurationException($"{L("Entity")} {L("Record")} " +
                         $"{L("Ldi:Messages:NotFound", args.BatchControlRecordId)}");
                 // A run record that does not exist stops the export before anything is written.

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Text.RegularExpressions;
 using Abp.Domain.Repositories;
+using Abp.Timing;
 
 namespace Peltafen.Compliance.LdiModule.Batch
 {
@@ -17,6 +18,8 @@ namespace Peltafen.Compliance.LdiModule.Batch
 
         public IRepository<PersonControlRecord, long> personControlRecordRepository { get; set; }
 
+        public IRepository<BatchControlRecordLog, long> batchControlRecordLogRepository { get; set; }
+
         /// <summary>
         /// Whether the configuration has everything a run needs.
         /// </summary>
@@ -30,7 +33,14 @@ namespace Peltafen.Compliance.LdiModule.Batch
         /// </summary>
         private void InsertClientAlertsFile(int tenantId, BatchControlRecord batchControlRecord, string fileName)
         {
-            throw new NotImplementedException("Batch controls");
+            // Kept in the run's audit trail: the export job that writes the file.
+            batchControlRecordLogRepository.Insert(new BatchControlRecordLog
+            {
+                BatchControlRecordId = batchControlRecord.Id,
+                CreationTime = Clock.Now,
+                Key = "Ldi:Settings:Batch:ExportJonJob:Enqueued",
+                Message = $"{tenantId}: {fileName}"
+            });
         }
     }
 }

@@ -372,7 +372,7 @@ namespace Peltafen.Compliance.LdiModule.Batch
                 var taskUid = this.taskStatusService.CreateToken("TB-" + batchControlConfig.Id + "-");
                 // The job always recomputes with full record updates. It runs at low priority so
                 // it does not crowd out interactive work.
-                await backgroundJobManager.EnqueueAsync<OnRunLdiControlBatchJob, OnRunLdiControlBatchJobArgs>(new OnRunLdiControlBatchJobArgs() { Command = LdiControlBatchCommand.ByConfigIdWithUpdateFullRecords, BatchControlId = input.Id, TenantId = tenantId, TaskUid = taskUid }, priority: BackgroundJobPriority.Low);
+                await backgroundJobManager.EnqueueAsync<OnRunLdiControlBatchJob, OnRunLdiControlBatchJobArgs>(new OnRunLdiControlBatchJobArgs() { Command = LdiControlBatchCommand.ByConfigIdWithUpdateFullRecords, BatchControlId = input.Id, TenantId = tenantId, UserId = AbpSession.GetUserId(), TaskUid = taskUid }, priority: BackgroundJobPriority.Low);
             }
             catch (Exception e)
             {

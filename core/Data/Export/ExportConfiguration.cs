@@ -1,5 +1,5 @@
-using System;
 using System.ComponentModel.DataAnnotations.Schema;
+using System.Text.Json;
 using Abp.Domain.Entities;
 using Peltafen.Compliance.Data.Catalogues;
 
@@ -15,11 +15,16 @@ namespace Peltafen.Compliance.Data.Export
         public virtual ModelType ModelType { get; set; }
 
         /// <summary>
+        /// The output configuration as a JSON array, e.g. [{"sheetName":"Run","columns":{"fieNo":"Documento"}}].
+        /// </summary>
+        public string OutputDataConfig { get; set; }
+
+        /// <summary>
         /// The output configuration of the template; its first entry configures the exporter.
         /// </summary>
         public dynamic ToOutputDataConfig()
         {
-            throw new NotImplementedException("Batch controls");
+            return JsonSerializer.Deserialize<object[]>(string.IsNullOrWhiteSpace(OutputDataConfig) ? "[{}]" : OutputDataConfig);
         }
     }
 }

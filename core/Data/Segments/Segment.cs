@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
 using System.ComponentModel.DataAnnotations.Schema;
 using Abp.Domain.Entities;
 using Peltafen.Compliance.Data.Query;
@@ -15,6 +17,12 @@ namespace Peltafen.Compliance.Data.Segments
         /// </summary>
         public string Criteria { get; set; }
 
+        /// <summary>
+        /// The people of the segment, as JSON: each field with the values it may take, e.g.
+        /// {"fieNo":["1001","1002"]}.
+        /// </summary>
+        public string Filter { get; set; }
+
         [NotMapped]
         public DatabaseObject Owner { get; set; }
 
@@ -29,7 +37,10 @@ namespace Peltafen.Compliance.Data.Segments
         /// </summary>
         public SegmentEvaluatorBuilder GetEvaluator()
         {
-            throw new System.NotImplementedException("Batch controls");
+            if (!string.IsNullOrWhiteSpace(Filter))
+                foreach (var field in JsonSerializer.Deserialize<Dictionary<string, string[]>>(Filter))
+                    Conditions.Push(new SearchCondition(field.Key, SearchOperator.In, field.Value));
+            return new SegmentEvaluatorBuilder(Conditions.ToList());
         }
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using Peltafen.Compliance.Data.Query;
 using Peltafen.Compliance.EvaluatorInterfaces;
 
 namespace Peltafen.Compliance.Data.Segments
@@ -5,8 +7,18 @@ namespace Peltafen.Compliance.Data.Segments
     /// <summary>
     /// Builds the evaluator of a segment.
     /// </summary>
-    public abstract class SegmentEvaluatorBuilder
+    public class SegmentEvaluatorBuilder
     {
-        public abstract IEvaluator Build();
+        private readonly List<SearchCondition> conditions;
+
+        public SegmentEvaluatorBuilder(List<SearchCondition> conditions)
+        {
+            this.conditions = conditions;
+        }
+
+        public IEvaluator Build()
+        {
+            return new SegmentEvaluator(conditions);
+        }
     }
 }

@@ -5,8 +5,13 @@ namespace Peltafen.Compliance.Evaluators.PersonEvaluator
     /// <summary>
     /// Evaluates people against a list source reached through a remote service.
     /// </summary>
-    public abstract class List1Evaluator
+    public class List1Evaluator
     {
-        public abstract void BuildService<T>(IRemoteCallService<T> service);
+        public object Service { get; private set; }
+
+        public void BuildService<T>(IRemoteCallService<T> service)
+        {
+            Service = service;
+        }
     }
 }

@@ -1,7 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;
+using System.Linq;
 using System.Threading.Tasks;
+using Abp.Dependency;
+using Abp.Domain.Repositories;
+using Microsoft.EntityFrameworkCore;
+using Peltafen.Compliance.Evaluators.PersonEvaluator;
+using Peltafen.Compliance.Evaluators.PersonEvaluator.Inputs;
 using Abp.Domain.Entities;
 using Abp.Domain.Entities.Auditing;
 using Peltafen.Compliance.Data.Export;
@@ -51,9 +57,38 @@ namespace Peltafen.Compliance.LdiModule.Batch
         /// <summary>
         /// The host sources the control's people are evaluated against, with their evaluators.
         /// </summary>
-        public Task<List<HostSource>> ToHostHespeDatasSources(Func<string, string> localize)
+        public async Task<List<HostSource>> ToHostHespeDatasSources(Func<string, string> localize)
         {
-            throw new NotImplementedException("Batch controls");
+            // The people are read from the source of the control's type; enabled sources are
+            // searched by the evaluator of their type.
+            var sources = new List<HostSource>
+            {
+                new HostSource
+                {
+                    Name = TipoFuente.ToString(),
+                    FriendlyName = localize(TipoFuente.ToString()),
+                    Enabled = true,
+                    Type = TipoFuente,
+                    HostType = TipoFuente.ToString(),
+                    Evaluator = TipoFuente,
+                    StartFrom = FromDate,
+                    QueryExtention = new PartialPersonQueryParamExtention { ReferencedIndex = TipoFuente.ToString() },
+                    List1Evaluator = new List1Evaluator()
+                }
+            };
+            using (var kinds = IocManager.Instance.ResolveAsDisposable<IRepository<SourceKindBatchControl, long>>())
+            using (var hostSources = IocManager.Instance.ResolveAsDisposable<IRepository<HostSource>>())
+            {
+                var kindIds = await kinds.Object.GetAll().Where(k => k.BatchControlConfigId == Id).Select(k => k.KindId).ToListAsync();
+                foreach (var source in await hostSources.Object.GetAll().Where(s => kindIds.Contains(s.KindId) && (s.TenantId == null || s.TenantId == TenantId)).ToListAsync())
+                {
+                    source.Type = SourceType.List1;
+                    source.HostType = source.Name;
+                    source.Evaluator = source.Enabled ? source.Type : null;
+                    sources.Add(source);
+                }
+            }
+            return sources;
         }
     }
 }

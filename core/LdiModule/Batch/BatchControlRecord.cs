@@ -23,6 +23,16 @@ namespace Peltafen.Compliance.LdiModule.Batch
         public BatchControlConfig Process => BatchControlConfig;
         public DateTime? Processed { get; set; }
         public BatchControlType Type { get; set; }
+        public TimeSpan ExecutionTime { get; set; }
+        public string StatusResultMessage { get; set; }
+        /// <summary>
+        /// The people of the segment read from the source.
+        /// </summary>
+        public int CandidatesCount { get; set; }
+        /// <summary>
+        /// The person rows stored by the run: one per person found in a source.
+        /// </summary>
+        public int EvaluatedCount { get; set; }
         public string BatchSearchConfigurationJson { get; set; }
         public virtual ICollection<BatchControlRecordExport> Exports { get; set; } = new List<BatchControlRecordExport>();
         public virtual ICollection<BatchControlRecordLog> AuditLogs { get; set; } = new List<BatchControlRecordLog>();

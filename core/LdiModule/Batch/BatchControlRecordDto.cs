@@ -9,6 +9,9 @@ namespace Peltafen.Compliance.LdiModule.Batch
         public BatchControlType Type { get; set; }
         public string StatusResultMessage { get; set; }
         public TimeSpan ExecutionTime { get; set; }
+        public DateTime? Processed { get; set; }
+        public int CandidatesCount { get; set; }
+        public int EvaluatedCount { get; set; }
         public ICollection<PersonControlRecordDto> PersonsControl { get; set; } = new List<PersonControlRecordDto>();
         public BatchSearchConfiguration BatchSearchConfiguration { get; set; }
     }

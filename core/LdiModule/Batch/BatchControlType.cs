@@ -2,6 +2,7 @@ namespace Peltafen.Compliance.LdiModule.Batch
 {
     public enum BatchControlType
     {
-        PreOnly
+        PreOnly,
+        Full
     }
 }

@@ -11,5 +11,14 @@ namespace Peltafen.Compliance.LdiModule.Batch
         public string FieNo { get; set; }
         public string FieNit { get; set; }
         public string Consecutivo { get; set; }
+        public string Nombre { get; set; }
+        /// <summary>
+        /// The Alpha3 code of the person's country.
+        /// </summary>
+        public string Pais { get; set; }
+        /// <summary>
+        /// The source the person was found in.
+        /// </summary>
+        public string Fuente { get; set; }
     }
 }
