@@ -2,6 +2,8 @@ using System.IO;
 using Abp.AspNetCore;
 using Abp.AspNetCore.Configuration;
 using Abp.Configuration.Startup;
+using Abp.Hangfire;
+using Abp.Hangfire.Configuration;
 using Abp.Localization.Dictionaries;
 using Abp.Localization.Dictionaries.Xml;
 using Abp.Modules;
@@ -14,7 +16,7 @@ using Peltafen.Compliance.LdiModule;
 
 namespace Peltafen.Compliance.Web.Host
 {
-    [DependsOn(typeof(LdiApplicationModule), typeof(AbpAspNetCoreModule))]
+    [DependsOn(typeof(LdiApplicationModule), typeof(AbpAspNetCoreModule), typeof(AbpHangfireAspNetCoreModule))]
     public class LdiWebHostModule : AbpModule
     {
         private readonly IConfiguration _configuration;
@@ -27,6 +29,7 @@ namespace Peltafen.Compliance.Web.Host
         public override void PreInitialize()
         {
             Configuration.MultiTenancy.IsEnabled = true;
+            Configuration.BackgroundJobs.UseHangfire();
             Configuration.DefaultNameOrConnectionString = _configuration.GetConnectionString("Default");
             Configuration.Modules.AbpAspNetCore()
                 .CreateControllersForAppServices(typeof(LdiApplicationModule).GetAssembly(), "app");

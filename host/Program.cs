@@ -4,8 +4,11 @@ using Abp.AspNetCore.Dependency;
 using Abp.Castle.Logging.Log4Net;
 using Abp.Dependency;
 using Castle.Facilities.Logging;
+using Hangfire;
+using Hangfire.PostgreSql;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Peltafen.Compliance.Web.Host
@@ -25,6 +28,10 @@ namespace Peltafen.Compliance.Web.Host
             builder.Services.AddAuthentication(ApiKeyAuthenticationHandler.SchemeName)
                 .AddScheme<ApiKeyAuthenticationOptions, ApiKeyAuthenticationHandler>(ApiKeyAuthenticationHandler.SchemeName, null);
             builder.Services.AddAuthorization(o => o.FallbackPolicy = new AuthorizationPolicyBuilder().RequireAuthenticatedUser().Build());
+            // Hangfire keeps its jobs in the program's database and runs them in the program; ABP's
+            // IBackgroundJobManager enqueues through it (Configuration.BackgroundJobs.UseHangfire).
+            builder.Services.AddHangfire(c => c.UsePostgreSqlStorage(o => o.UseNpgsqlConnection(builder.Configuration.GetConnectionString("Default"))));
+            builder.Services.AddHangfireServer();
             builder.Services.AddAbpWithoutCreatingServiceProvider<LdiWebHostModule>(options =>
                 options.IocManager.IocContainer.AddFacility<LoggingFacility>(f =>
                     f.UseAbpLog4Net().WithConfig(System.IO.Path.Combine(AppContext.BaseDirectory, "log4net.config"))));
