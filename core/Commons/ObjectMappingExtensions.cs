@@ -34,7 +34,7 @@ namespace Peltafen.Compliance.Commons
         /// </summary>
         public static T GetAsDefinition<T>(this SearchConfiguration searchConfiguration)
         {
-            throw new System.NotImplementedException("Batch controls");
+            return searchConfiguration is T definition ? definition : IocManager.Instance.Resolve<IObjectMapper>().Map<T>(searchConfiguration);
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Abp.Domain.Entities;
 using Abp.Domain.Repositories;
+using Abp.EntityFrameworkCore.Repositories;
 using Microsoft.EntityFrameworkCore;
 using Peltafen.Compliance.Data.Segments;
 
@@ -16,12 +17,19 @@ namespace Peltafen.Compliance.Commons
     public static class RepositoryLoadExtensions
     {
         /// <summary>
-        /// The entity with the id; a new, not yet stored entity when there is none.
+        /// The entity with the id; a new entity, stored at once, when there is none, so that the
+        /// caller's update finds it.
         /// </summary>
         public static async Task<TEntity> LoadAsGetOrCreateAsync<TEntity, TKey>(this IRepository<TEntity, TKey> repository, TKey id)
             where TEntity : class, IEntity<TKey>, new()
         {
-            return await repository.FirstOrDefaultAsync(id) ?? new TEntity();
+            var entity = await repository.FirstOrDefaultAsync(id);
+            if (entity == null)
+            {
+                entity = new TEntity();
+                await repository.InsertAndGetIdAsync(entity);
+            }
+            return entity;
         }
 
         /// <summary>
@@ -54,9 +62,12 @@ namespace Peltafen.Compliance.Commons
         /// <summary>
         /// The segment fields the companies offer for people of the given entity type.
         /// </summary>
-        public static Task<IEnumerable<SegmentDto>> LoadSegments(this IRepository<Empresa> repository, Type entityType)
+        public static async Task<IEnumerable<SegmentDto>> LoadSegments(this IRepository<Empresa> repository, Type entityType)
         {
-            throw new NotImplementedException("Batch controls");
+            // The segments are kept for one entity type, the people; they are read through the
+            // DbContext of the companies' repository.
+            return await repository.GetDbContext().Set<Segment>().AsNoTracking()
+                .Select(s => new SegmentDto { Id = s.Id, Criteria = s.Criteria }).ToListAsync();
         }
 
         private static Expression<Func<TEntity, bool>> IdEquals<TEntity, TKey>(TKey id)

@@ -116,6 +116,11 @@ namespace Peltafen.Compliance.EntityFrameworkCore
                 b.OwnsMany(x => x.records);
                 b.OwnsMany(x => x.sessions);
             });
+
+            // Batch controls: a configuration comes with its source kinds (its maps read them, an
+            // update replaces them), a run's person with the result given to it.
+            modelBuilder.Entity<BatchControlConfig>().Navigation(x => x.SourceKindAlerts).AutoInclude();
+            modelBuilder.Entity<PersonControlRecord>().Navigation(x => x.EvaluationResult).AutoInclude();
         }
     }
 }

@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Abp.AutoMapper;
 using Peltafen.Compliance.Data.Segments;
 
 namespace Peltafen.Compliance.LdiModule.Batch
 {
     /// <summary>
-    /// Data for the configuration and last-run summary PDF; the counts are computed elsewhere.
+    /// Data for the configuration and last-run summary PDF; the counts are taken from the run's people.
     /// </summary>
     internal class BatchReportModel
     {
@@ -23,7 +26,25 @@ namespace Peltafen.Compliance.LdiModule.Batch
         // The run report file: its name template and the values that fill it.
         public BatchReportModel(BatchControlConfig config, BatchControlRecord record, IEnumerable<SegmentDto> fields)
         {
-            throw new NotImplementedException("Batch controls");
+            Control = config.MapTo<BatchControlConfigDto>();
+            LastExecution = record.MapTo<BatchControlRecordDto>();
+            SegmentDisplayName = fields.FirstOrDefault(f => f.Id == config.SegmentId)?.Criteria;
+            var people = record.PersonsControl;
+            EvaluatedPositives = people.Count(p => p.EvaluationResult?.ApprovalResult is EvaluationResultType.Match or EvaluationResultType.Yes);
+            EvaluatedNegatives = people.Count(p => p.EvaluationResult?.ApprovalResult is EvaluationResultType.NoMatch or EvaluationResultType.No);
+            NotEvaluated = people.Count(p => p.HasAlert && p.EvaluationResultId == null);
+            Posibles = people.Count(p => p.HasAlert);
+            PositivesSystemResult = people.Count(p => p.EvaluationResult?.SystemResult == MatchResult.Matched);
+
+            FileName = "CONFIG_ZZZZZ_yyyyMMdd.pdf";
+            Start = record.CreationTime;
+            SemesterNumber = Start.Month <= 6 ? 1 : 2;
+            StartAsText = Start.ToString("MMMM", CultureInfo.GetCultureInfo("es"));
+            Name = config.Name;
+            Customer = config.TenantId.ToString();
+            FileId = record.Id.ToString().PadLeft(5, '0');
+            ExportFormat = "pdf";
+            MimeType = "application/pdf";
         }
 
         public string FileName { get; set; }

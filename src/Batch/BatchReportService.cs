@@ -96,7 +96,7 @@ namespace Peltafen.Compliance.LdiModule.Batch
                 attachKeyValue(key, value, table: generalExeucionTable);
             }
             attachKeyValueFunc(new PdfString("ID Ejecución"), model.LastExecution.Id);
-            attachKeyValueFunc(new PdfString("Fecha de ejecución"), model.LastExecution.Id);
+            attachKeyValueFunc(new PdfString("Fecha de ejecución"), $"{model.LastExecution.Processed:yyyy-MM-dd HH:mm}");
             attachKeyValueFunc(new PdfString("Tipo"), localizer.Localize($"Ldi:BatchControlType:{model.LastExecution.Type}"));
             attachKeyValueFunc(new PdfString("Estado cierre"), localizer.Localize($"Ldi:Batch:Result:{model.LastExecution.StatusResultMessage}"));
             // Format "#,##" prints an empty string for zero.
@@ -146,7 +146,7 @@ namespace Peltafen.Compliance.LdiModule.Batch
                 var canvas = new PdfCanvas(page.GetLastContentStream(), page.GetResources(), page.GetDocument());
                 var pageSize = page.GetPageSize();
                 canvas.Rectangle(pageSize.GetX() + 6, pageSize.GetY() + 7, pageSize.GetWidth() + 6, 43).SetLineWidth(2).SetLineCapStyle(PdfCanvasConstants.LineCapStyle.ROUND).SetStrokeColor(new DeviceRgb(114, 255, 78)).Stroke();
-                canvas.Rectangle(pageSize.GetX() + 9, pageSize.GetY() + 10, pageSize.GetWidth() + 0, 37).SetColor(new DeviceRgb(114, 255, 78), false).Fill();
+                canvas.Rectangle(pageSize.GetX() + 9, pageSize.GetY() + 10, pageSize.GetWidth() + 0, 37).SetColor(new DeviceRgb(114, 255, 78), true).Fill();
                 var canvasLayout = new Canvas(canvas, new Rectangle(pageSize.GetX() + 9, pageSize.GetY() + 12, pageSize.GetWidth(), 35));
                 canvasLayout.Add(blockDiv);
                 canvasLayout.Close();

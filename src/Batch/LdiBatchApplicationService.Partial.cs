@@ -3,6 +3,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using Abp.Domain.Repositories;
 using Abp.Timing;
+using Hangfire;
 
 namespace Peltafen.Compliance.LdiModule.Batch
 {
@@ -25,7 +26,23 @@ namespace Peltafen.Compliance.LdiModule.Batch
         /// </summary>
         private bool IsBatchControlConfigComplete(BatchControlConfigEditInput input)
         {
-            throw new NotImplementedException("Batch controls");
+            // A run needs a name, the segment whose people it evaluates and a window it is valid in.
+            return !string.IsNullOrWhiteSpace(input.Name) && input.SegmentId > 0
+                && (input.AvailableUntil == null || input.AvailableUntil >= input.AvailableFrom);
+        }
+
+        /// <summary>
+        /// Registers the recurring run of the configuration with the cron of its schedule, or
+        /// removes it when the schedule has no cron.
+        /// </summary>
+        private static void ScheduleRecurringJob(int tenantId, long userId, long batchControlConfigId, string cron)
+        {
+            var recurringJobId = $"Ldi-BatchControl-{batchControlConfigId}";
+            if (string.IsNullOrWhiteSpace(cron))
+                RecurringJob.RemoveIfExists(recurringJobId);
+            else
+                RecurringJob.AddOrUpdate<BatchEvaluationJobLauncher>(recurringJobId,
+                    launcher => launcher.LaunchBatchControlProcessIfNotRunning(tenantId, userId, batchControlConfigId), cron);
         }
 
         /// <summary>

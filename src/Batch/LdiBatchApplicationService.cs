@@ -278,7 +278,7 @@ namespace Peltafen.Compliance.LdiModule.Batch
         public async Task<FileDto> GetBatchControlReport(long controlId, long batchControlRecordId)
         {
             var controlConfig = await batchControlConfigRepository.LoadAsReadOnly(controlId);
-            var batchControlRecord = await batchControlRecordRepository.LoadAsReadOnly(batchControlRecordId);
+            var batchControlRecord = await batchControlRecordRepository.LoadAsReadOnly(batchControlRecordId, r => r.PersonsControl);
             var fields = await empresaRepository.LoadSegments(typeof(LdiModule.Person));
             var model = new BatchReportModel(controlConfig, batchControlRecord, fields);
             // Template tokens are replaced in a fixed order. MONTH goes first so the later MM pass
@@ -411,7 +411,10 @@ namespace Peltafen.Compliance.LdiModule.Batch
         [HttpPost]
         public async Task RecoverBatchControlConfig(EntityDto input)
         {
-            var getEntity = await batchControlConfigRepository.LoadAsReadOnly(input.Id);
+            // The row to recover is soft-deleted: the soft-delete filter is lifted to read it.
+            BatchControlConfig getEntity;
+            using (CurrentUnitOfWork.DisableFilter(AbpDataFilters.SoftDelete))
+                getEntity = await batchControlConfigRepository.LoadAsReadOnly(input.Id);
             using (var _ = CurrentUnitOfWork.SetTenantId(null))
             {
                 // This reverses the soft delete by clearing the flag on the same row.
@@ -437,6 +440,7 @@ namespace Peltafen.Compliance.LdiModule.Batch
                 entity.BatchControlSchedule = input.MapTo<BatchControlConfigSchedule>();
                 await batchControlConfigRepository.UpdateAsync(entity);
             }
+            ScheduleRecurringJob(tenantId, userId, config.Id, input.Cron);
         }
     }
 }

@@ -10,6 +10,8 @@ namespace Peltafen.Compliance.Data.Export
     /// </summary>
     public class ExportConfiguration : Entity<long>
     {
+        public string Name { get; set; }
+
         public int? ModelTypeId { get; set; }
         [ForeignKey(nameof(ModelTypeId))]
         public virtual ModelType ModelType { get; set; }

@@ -5,5 +5,8 @@ namespace Peltafen.Compliance.Data.Export
     /// </summary>
     public class ExportConfigurationEditDto
     {
+        public string Name { get; set; }
+        public int? ModelTypeId { get; set; }
+        public string OutputDataConfig { get; set; }
     }
 }

@@ -5,5 +5,7 @@ namespace Peltafen.Compliance.Data.Segments
     /// </summary>
     public class SegmentDto
     {
+        public long Id { get; set; }
+        public string Criteria { get; set; }
     }
 }

@@ -51,7 +51,7 @@ namespace Peltafen.Compliance.LdiModule.Batch
         /// </summary>
         public IEnumerable<SegmentDto> GetControlFieldSet()
         {
-            throw new NotImplementedException("Batch controls");
+            return new[] { new SegmentDto { Id = SegmentId } };
         }
 
         /// <summary>

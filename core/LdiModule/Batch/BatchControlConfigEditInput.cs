@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Peltafen.Compliance.LdiModule.Alerts;
 
@@ -11,6 +12,18 @@ namespace Peltafen.Compliance.LdiModule.Batch
         /// </summary>
         public long ConfigId { get; set; }
         public string Name { get; set; }
+        public string Description { get; set; }
+        public bool IsEnabled { get; set; }
+        public int ControlKind { get; set; }
+        public DateTime AvailableFrom { get; set; }
+        public DateTime? AvailableUntil { get; set; }
+        public SourceType TipoFuente { get; set; }
+        public TipoProcesoBatch TipoProcesoBatch { get; set; }
+        public DateTime? FromDate { get; set; }
+        public string Statement { get; set; }
+        public long SegmentId { get; set; }
+        public int ListaIntegridad { get; set; }
+        public bool ActiveOnly { get; set; }
         public List<BatchControlSourceInput> Sources { get; set; } = new List<BatchControlSourceInput>();
         public bool IsConfigurationComplete { get; set; }
         public SourceKindAlertConfig SourceKindAlertConfiguration { get; set; }

@@ -8,5 +8,9 @@ namespace Peltafen.Compliance.LdiModule.Batch
     [Owned]
     public class BatchControlConfigSchedule
     {
+        /// <summary>
+        /// The cron expression of the runs; none when the control is not scheduled.
+        /// </summary>
+        public string Cron { get; set; }
     }
 }

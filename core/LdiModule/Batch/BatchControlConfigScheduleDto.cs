@@ -2,5 +2,6 @@ namespace Peltafen.Compliance.LdiModule.Batch
 {
     public class BatchControlConfigScheduleDto
     {
+        public string Cron { get; set; }
     }
 }

@@ -7,5 +7,6 @@ namespace Peltafen.Compliance.LdiModule.Batch
     /// </summary>
     public class BatchControlConfigScheduleInput : EntityDto<long>
     {
+        public string Cron { get; set; }
     }
 }

@@ -35,6 +35,8 @@ namespace Peltafen.Compliance.LdiModule.Batch
         public int EvaluatedCount { get; set; }
         public string BatchSearchConfigurationJson { get; set; }
         public virtual ICollection<BatchControlRecordExport> Exports { get; set; } = new List<BatchControlRecordExport>();
+        public virtual ICollection<PersonControlRecord> PersonsControl { get; set; } = new List<PersonControlRecord>();
+
         public virtual ICollection<BatchControlRecordLog> AuditLogs { get; set; } = new List<BatchControlRecordLog>();
 
         public BatchControlRecord SetForeignKeys(long controlConfigId, int tenantId, long userId)

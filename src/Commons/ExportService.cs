@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using Peltafen.Compliance.LdiModule.Batch;
 
@@ -11,7 +10,12 @@ namespace Peltafen.Compliance.Commons
     {
         public void Export(LdiReportDataContext context, Stream stream, int options, int codePage, string encodingName)
         {
-            throw new NotImplementedException("Batch controls");
+            // A batch run's report is its PDF; the code page and encoding are those of text exports.
+            if (context.Model is BatchReportModel model && model.WithReport)
+            {
+                var content = new BatchReportService().BuildBatchControlReport(model);
+                stream.Write(content, 0, content.Length);
+            }
         }
     }
 }
