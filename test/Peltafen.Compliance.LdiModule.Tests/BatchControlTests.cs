@@ -1,0 +1,140 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Http.Json;
+using System.Text.Json;
+using System.Threading.Tasks;
+using Hangfire;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using Peltafen.Compliance.EntityFrameworkCore;
+using Peltafen.Compliance.LdiModule.Batch;
+using Xunit;
+
+namespace Peltafen.Compliance.LdiModule.Tests
+{
+    [Collection("host")]
+    public class BatchControlTests
+    {
+        private const string Api = "/api/services/app/LdiBatch/";
+        private readonly HostFixture _host;
+        private readonly HttpClient _client;
+
+        public BatchControlTests(HostFixture host)
+        {
+            _host = host;
+            _client = host.Client(HostFixture.TenantKey);
+        }
+
+        private async Task<JsonElement> Call(string method, object body = null)
+        {
+            var response = body == null ? await _client.GetAsync(Api + method) : await _client.PostAsJsonAsync(Api + method, body);
+            var json = JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement;
+            Assert.True(json.GetProperty("success").GetBoolean(), json.ToString());
+            return json.GetProperty("result");
+        }
+
+        private async Task<long> CreateConfig(string name, long segmentId, DateTime? availableUntil = null)
+        {
+            int kindId;
+            using (var db = Db())
+            {
+                db.Database.ExecuteSqlRaw("insert into \"HostSourceKinds\"(\"Name\",\"GroupId\") select 'Sanciones', 0 where not exists (select 1 from \"HostSourceKinds\")");
+                kindId = await db.Set<HostSourceKind>().IgnoreQueryFilters().Select(k => k.Id).FirstAsync();
+            }
+            var config = await Call("CreateOrUpdateBatchControlConfig", new
+            {
+                configId = 0, name, segmentId, statement = "onlySegments:" + segmentId, availableFrom = new DateTime(2026, 1, 1), availableUntil,
+                sources = new[] { new { hostSourceKindID = kindId } }
+            });
+            return config.GetProperty("id").GetInt64();
+        }
+
+        private ComplianceDbContext Db() =>
+            new ComplianceDbContext(_host.Factory.Services.GetRequiredService<DbContextOptions<ComplianceDbContext>>());
+
+        [Fact]
+        public async Task A_configuration_is_created_updated_listed_and_recovered_after_delete()
+        {
+            var id = await CreateConfig("B1 control", 4);
+            await Call("CreateOrUpdateBatchControlConfig", new { configId = id, name = "B1 control renamed", segmentId = 4, sources = Array.Empty<object>() });
+            await Call("DeleteBatchControlConfig", new { id });
+            await Call("RecoverBatchControlConfig", new { id });
+
+            var details = await Call($"GetBatchControlConfigForDetails?Id={id}");
+            var list = await Call("GetBatchControlConfigForUIList", new { filter = "B1 control", sorting = "Name", maxResultCount = 10 });
+            Assert.Equal("B1 control renamed", details.GetProperty("config").GetProperty("name").GetString());
+            Assert.True(details.GetProperty("config").GetProperty("isConfigurationComplete").GetBoolean());
+            Assert.Equal(1, list.GetProperty("totalCount").GetInt32());
+            using var db2 = Db();
+            Assert.Equal(0, await db2.Set<SourceKindBatchControl>().IgnoreQueryFilters().CountAsync(k => k.BatchControlConfigId == id));
+        }
+
+        [Fact]
+        public async Task A_configuration_without_segment_or_with_its_window_reversed_is_incomplete()
+        {
+            var noSegment = await CreateConfig("B1 no segment", 0);
+            var reversed = await CreateConfig("B1 reversed", 4, new DateTime(2025, 1, 1));
+
+            foreach (var id in new[] { noSegment, reversed })
+                Assert.False((await Call($"GetBatchControlConfigForEdit?Id={id}")).GetProperty("config").GetProperty("isConfigurationComplete").GetBoolean());
+        }
+
+        [Fact]
+        public async Task Scheduling_registers_the_recurring_job_and_clearing_removes_it()
+        {
+            var id = await CreateConfig("B2 control", 4);
+            var jobId = $"Ldi-BatchControl-{id}";
+
+            await Call("ScheduleBatchControlProcess", new { id, cron = "0 6 * * *" });
+            var registered = JobStorage.Current.GetConnection().GetAllEntriesFromHash($"recurring-job:{jobId}");
+            var rejected = await _client.PostAsJsonAsync(Api + "ScheduleBatchControlProcess", new { id, cron = "not a cron" });
+            var kept = await Call($"GetBatchControlConfigForSchedule?Id={id}");
+            await Call("ScheduleBatchControlProcess", new { id, cron = (string)null });
+
+            Assert.Equal("0 6 * * *", registered["Cron"]);
+            Assert.False(rejected.IsSuccessStatusCode);
+            Assert.Equal("0 6 * * *", kept.GetProperty("cron").GetString());
+            Assert.Null(JobStorage.Current.GetConnection().GetAllEntriesFromHash($"recurring-job:{jobId}"));
+        }
+
+        private async Task<(long ConfigId, long RecordId)> MakeRun(string name)
+        {
+            var configId = await CreateConfig(name, 4);
+            using var db = Db();
+            var record = new BatchControlRecord { TenantId = 1, ControlConfigId = configId, CreationTime = DateTime.Now, Processed = DateTime.Now };
+            record.PersonsControl.Add(new PersonControlRecord { EntityId = 1001, HasAlert = true, EvaluationResult = new PersonEvaluationResult { ApprovalResult = EvaluationResultType.Match } });
+            record.PersonsControl.Add(new PersonControlRecord { EntityId = 1002, HasAlert = true });
+            record.PersonsControl.Add(new PersonControlRecord { EntityId = 1003 });
+            db.Add(record);
+            await db.SaveChangesAsync();
+            return (configId, record.Id);
+        }
+
+        [Fact]
+        public async Task Run_records_and_the_people_of_a_run_are_listed()
+        {
+            var (configId, recordId) = await MakeRun("B4 control");
+
+            var records = await Call("GetBatchControlRecordsForUIList", new { controlId = configId, maxResultCount = 10 });
+            var alertsUnanswered = await Call("GetPeopleEvaluatedByControlForUIList", new { controlRecordId = recordId, evalResult = 6, sorting = "EntityId", maxResultCount = 10 });
+
+            Assert.Equal(recordId, records.GetProperty("items")[0].GetProperty("id").GetInt64());
+            Assert.Equal(1, alertsUnanswered.GetProperty("totalCount").GetInt32());
+            Assert.Equal(1002, alertsUnanswered.GetProperty("items")[0].GetProperty("entityId").GetInt64());
+        }
+
+        [Fact]
+        public async Task The_report_of_a_run_is_a_pdf_downloaded_by_its_token()
+        {
+            var (configId, recordId) = await MakeRun("B5 control");
+
+            var file = await Call($"GetBatchControlReport?controlId={configId}&batchControlRecordId={recordId}");
+            var download = await _client.GetAsync($"/File/DownloadTempFile?fileToken={file.GetProperty("fileToken").GetString()}&fileType=application/pdf");
+            var content = await download.Content.ReadAsByteArrayAsync();
+
+            Assert.StartsWith($"B5 control_{recordId:00000}_", file.GetProperty("fileName").GetString());
+            Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(content, 0, 4));
+        }
+    }
+}
