@@ -23,8 +23,20 @@ namespace Peltafen.Compliance.LdiModule.Batch
         public BatchControlConfig Process => BatchControlConfig;
         public DateTime? Processed { get; set; }
         public BatchControlType Type { get; set; }
+        public TimeSpan ExecutionTime { get; set; }
+        public string StatusResultMessage { get; set; }
+        /// <summary>
+        /// The people of the segment read from the source.
+        /// </summary>
+        public int CandidatesCount { get; set; }
+        /// <summary>
+        /// The person rows stored by the run: one per person found in a source.
+        /// </summary>
+        public int EvaluatedCount { get; set; }
         public string BatchSearchConfigurationJson { get; set; }
         public virtual ICollection<BatchControlRecordExport> Exports { get; set; } = new List<BatchControlRecordExport>();
+        public virtual ICollection<PersonControlRecord> PersonsControl { get; set; } = new List<PersonControlRecord>();
+
         public virtual ICollection<BatchControlRecordLog> AuditLogs { get; set; } = new List<BatchControlRecordLog>();
 
         public BatchControlRecord SetForeignKeys(long controlConfigId, int tenantId, long userId)
