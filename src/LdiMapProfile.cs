@@ -1,4 +1,7 @@
 using AutoMapper;
+using Peltafen.Compliance.LdiModule.Dto;
+using Peltafen.Compliance.MultiTenancy;
+using Peltafen.Compliance.MultiTenancy.Dto;
 
 namespace Peltafen.Compliance.LdiModule
 {
@@ -9,6 +12,12 @@ namespace Peltafen.Compliance.LdiModule
     {
         public LdiMapProfile()
         {
+            // Host administration: host sources, source kinds, tenants with last usage.
+            CreateMap<HostSourceEditInput, HostSource>();
+            CreateMap<HostSource, HostSourceEditInput>();
+            CreateMap<HostSource, HostSourceListOutput>();
+            CreateMap<HostSourceKindEditInput, HostSourceKind>();
+            CreateMap<Tenant, TenantWithLastUsageDto>();
         }
     }
 }

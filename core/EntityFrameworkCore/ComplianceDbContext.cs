@@ -52,6 +52,7 @@ namespace Peltafen.Compliance.EntityFrameworkCore
         public DbSet<SourceKind> SourceKinds { get; set; }
         public DbSet<ServiceUsage> ServiceUsages { get; set; }
         public DbSet<ServiceUsageParameter> ServiceUsageParameters { get; set; }
+        public DbSet<Peltafen.Compliance.LdiModule.Usage.SearchPortfolio> SearchPortfolios { get; set; }
         public DbSet<ExternalService> ExternalServices { get; set; }
         public DbSet<ExternalServiceEndpoint> ExternalServiceEndpoints { get; set; }
         public DbSet<ExternalServiceTransaction> ExternalServiceTransactions { get; set; }
@@ -94,7 +95,7 @@ namespace Peltafen.Compliance.EntityFrameworkCore
             {
                 b.OwnsOne(x => x.Auth);
                 b.OwnsOne(x => x.Download);
-                b.HasMany(x => x.Children).WithOne().HasForeignKey(x => x.ParentId);
+                b.HasMany(x => x.Children).WithOne().HasForeignKey(x => x.ParentId).OnDelete(DeleteBehavior.SetNull);
                 b.HasOne(x => x.Kind).WithMany(x => x.HostSources).HasForeignKey(x => x.KindId);
             });
             modelBuilder.Entity<HostBulletinsCountry>().HasOne(x => x.RelatedCountryRegion).WithMany().HasForeignKey(x => x.RelatedCountryRegionId);

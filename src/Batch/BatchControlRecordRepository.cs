@@ -1,9 +1,13 @@
 using System;
 using System.Data.Common;
+using System.Linq;
+using System.Linq.Dynamic.Core;
 using System.Threading.Tasks;
 using Abp.Application.Services.Dto;
+using Microsoft.EntityFrameworkCore;
 using Peltafen.Compliance.EntityFrameworkCore;
 using Peltafen.Compliance.EntityFrameworkCore.Repositories;
+using Peltafen.Compliance.LdiModule.Search.Converters;
 using Peltafen.Compliance.LdiModule.Usage;
 
 namespace Peltafen.Compliance.LdiModule.Batch
@@ -83,18 +87,67 @@ FOR JSON AUTO;";
         /// <summary>
         /// Portfolio batch usage per tenant within [from, to), filtered and paged.
         /// </summary>
-        public Task<PagedResultDto<LdiPortfolioBatchControlUsage>> GetPagedPortfolioBatchControlUsageAndCount(DateTime from, DateTime to, int? tenantId,
+        public async Task<PagedResultDto<LdiPortfolioBatchControlUsage>> GetPagedPortfolioBatchControlUsageAndCount(DateTime from, DateTime to, int? tenantId,
             OfacPortfolioType? ofac, AbiPortfolioType? abi, TplPortfolioType? tpl, string filter, string sort, int skipCount, int maxResultCount)
         {
-            throw new NotImplementedException("Host administration");
+            var context = await GetDbContextAsync();
+            var portfolios = context.SearchPortfolios.Where(s => (tenantId == null || s.TenantId == tenantId) && s.CreationTime >= from && s.CreationTime < to);
+            if (ofac.HasValue && ofac != OfacPortfolioType.All)
+                portfolios = portfolios.Where(s => s.OfacDownload == ofac);
+            if (abi.HasValue && abi != AbiPortfolioType.All)
+                portfolios = portfolios.Where(s => s.Abi == abi);
+            if (tpl.HasValue && tpl != TplPortfolioType.All)
+                portfolios = portfolios.Where(s => s.Tpl == tpl);
+            if (filter != null)
+                portfolios = portfolios.Where(s => context.Tenants.Any(t => t.Id == s.TenantId && (t.TenancyName.Contains(filter) || t.Name.Contains(filter))));
+
+            // The same sums as the T-SQL above, one row per tenant.
+            var query = portfolios.GroupBy(s => s.TenantId).Select(g => new LdiPortfolioBatchControlUsage
+            {
+                TenantId = g.Key,
+                NewSearchPortfoliosCount = g.Sum(s => s.BatchType == 2 ? s.ClientsCount : 0),
+                UpdatePortfoliosCount = g.Sum(s => s.BatchType == 3 ? s.ClientsCount : 0),
+                UpdateWithResultsPortfoliosCount = g.Sum(s => s.BatchType == 4 ? s.ClientsCount : 0),
+                ClientListPortfoliosCount = g.Sum(s => s.BatchType == 5 ? s.ClientsCount : 0),
+                GeneratedPublicListPortfoliosCount = g.Sum(s => s.BatchType == 6 ? s.ClientsCount : 0),
+                DailyReportPortfoliosCount = g.Sum(s => s.BatchType == 7 ? s.ClientsCount : 0),
+                ReportGenerationPortfolios = g.Sum(s => s.BatchType == 8 ? s.ClientsCount : 0),
+                NewSearchPortfoliosTransactionsCount = g.Sum(s => s.BatchType == 2 ? s.ClientsCount * s.BulletinsCount : 0),
+                UpdatePortfoliosTransactionsCount = g.Sum(s => s.BatchType == 3 ? s.ClientsCount * s.BulletinsCount : 0),
+                UpdateWithResultsPortfoliosTransactionsCount = g.Sum(s => s.BatchType == 4 ? s.ClientsCount * s.BulletinsCount : 0),
+                ClientListPortfoliosTransactionsCount = g.Sum(s => s.BatchType == 5 ? s.ClientsCount * s.BulletinsCount : 0),
+                GeneratedPublicListPortfoliosTransactionsCount = g.Sum(s => s.BatchType == 6 ? s.ClientsCount * s.BulletinsCount : 0),
+                RestrictionPortfoliosTransactionsCount = g.Sum(s => s.BatchType == 4 ? s.RestrictedClientsCount * s.BulletinsCount : 0),
+                SanctionPortfoliosTransactionsCount = g.Sum(s => s.BatchType == 4 ? s.SanctionedClientsCount * s.BulletinsCount : 0),
+                PoliticallyExposedPortfoliosTransactionsCount = g.Sum(s => s.BatchType == 4 ? s.PepClientsCount * s.BulletinsCount : 0),
+                NewSearchPortfoliosClientsCount = g.Sum(s => s.BatchType == 2 ? s.ClientsCount : 0),
+                UpdatePortfoliosClientsCount = g.Sum(s => s.BatchType == 3 ? s.ClientsCount : 0),
+                UpdateWithResultsPortfoliosClientsCount = g.Sum(s => s.BatchType == 4 ? s.ClientsCount : 0),
+                ClientListPortfoliosClientsCount = g.Sum(s => s.BatchType == 5 ? s.ClientsCount : 0),
+                GeneratedPublicListPortfoliosClientsCount = g.Sum(s => s.BatchType == 6 ? s.ClientsCount : 0),
+                RestrictionPortfoliosClientsCount = g.Sum(s => s.BatchType == 4 ? s.RestrictedClientsCount : 0),
+                SanctionPortfoliosClientsCount = g.Sum(s => s.BatchType == 4 ? s.SanctionedClientsCount : 0),
+                PoliticallyExposedPortfoliosClientsCount = g.Sum(s => s.BatchType == 4 ? s.PepClientsCount : 0)
+            });
+
+            var count = await query.CountAsync();
+            var items = await query.OrderBy(string.IsNullOrWhiteSpace(sort) ? "TenantId" : sort).Skip(skipCount).Take(maxResultCount).ToListAsync();
+            return new PagedResultDto<LdiPortfolioBatchControlUsage>(count, items);
         }
 
         /// <summary>
         /// Query and service-error counts within [from, to); a null tenant id covers every tenant.
         /// </summary>
-        public Task<LdiServiceUsageSummary> GetServiceUsage(DateTime from, DateTime to, int? tenantId)
+        public async Task<LdiServiceUsageSummary> GetServiceUsage(DateTime from, DateTime to, int? tenantId)
         {
-            throw new NotImplementedException("Host administration");
+            var usages = GetAll().Where(u => (tenantId == null || u.TenantId == tenantId) && u.CreationTime >= from && u.CreationTime < to);
+
+            // A tracked service call that did not end as available is a service error.
+            return new LdiServiceUsageSummary
+            {
+                QueryCounts = await usages.CountAsync(),
+                ServiceErrors = await usages.CountAsync(u => u.IsSuccessSearch && u.Availability != Resources.Successful)
+            };
         }
     }
 }
