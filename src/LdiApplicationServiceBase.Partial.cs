@@ -188,6 +188,8 @@ namespace Peltafen.Compliance.LdiModule
 
         public IRepository<BulletinApiSource> BulletinApiSourceRepo { get; set; }
 
+        public IRepository<HostBulletinsCountry> HostBulletinsCountryRepo { get; set; }
+
         public TenantManager TenantManager { get; set; }
 
         /// <summary>
@@ -219,9 +221,10 @@ namespace Peltafen.Compliance.LdiModule
         /// <summary>
         /// Completes the preset with the data shown beside it.
         /// </summary>
-        protected Task FillComplementaryDataAsync(SearchConfigurationDto configuration)
+        protected async Task FillComplementaryDataAsync(SearchConfigurationDto configuration)
         {
-            throw new NotImplementedException("Tenant configuration");
+            if (configuration.CountryId.HasValue)
+                configuration.Country = ObjectMapper.Map<HostBulletinsCountryDto>(await HostBulletinsCountryRepo.FirstOrDefaultAsync(configuration.CountryId.Value));
         }
     }
 }

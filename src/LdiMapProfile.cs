@@ -1,4 +1,5 @@
 using AutoMapper;
+using Peltafen.Compliance.LdiModule.Configuration.Dto;
 using Peltafen.Compliance.LdiModule.Dto;
 using Peltafen.Compliance.MultiTenancy;
 using Peltafen.Compliance.MultiTenancy.Dto;
@@ -18,6 +19,14 @@ namespace Peltafen.Compliance.LdiModule
             CreateMap<HostSource, HostSourceListOutput>();
             CreateMap<HostSourceKindEditInput, HostSourceKind>();
             CreateMap<Tenant, TenantWithLastUsageDto>();
+
+            // Tenant configuration: search configurations and their countries.
+            CreateMap<SearchConfiguration, SearchConfigurationDto>();
+            CreateMap<SearchConfiguration, SearchConfigurationEditInput>();
+            CreateMap<SearchConfiguration, SearchConfigurationOption>()
+                .ForMember(d => d.Value, o => o.MapFrom(s => s.Id))
+                .ForMember(d => d.IsEnabled, o => o.MapFrom(s => s.Enabled));
+            CreateMap<HostBulletinsCountry, HostBulletinsCountryDto>();
         }
     }
 }

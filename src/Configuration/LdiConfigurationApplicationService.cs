@@ -49,7 +49,7 @@ namespace Peltafen.Compliance.LdiModule.Configuration
         {
             var tenantId = AbpSession.GetTenantId();
             var entity = await HostSourceRepo.FirstOrDefaultAsync(o => o.TenantId == tenantId && o.Kind == HostSourceKind.Client);
-            entity ??= await HostSourceRepo.InsertAsync(new HostSource { TenantId = tenantId, Kind = HostSourceKind.Client });
+            entity ??= await HostSourceRepo.InsertAsync(new HostSource { TenantId = tenantId, KindId = HostSourceKind.Client.Id });
 
             entity.SetupAuth(input.Auth);
             entity.SetupDownload(input.Download);
@@ -75,7 +75,7 @@ namespace Peltafen.Compliance.LdiModule.Configuration
         {
             var entity = await GetHostSourceByIdAsync(input.Id);
             // Only client sources may be deleted here; other kinds of host source are rejected.
-            if (entity.Kind != HostSourceKind.Client)
+            if (entity.KindId != HostSourceKind.Client.Id)
                 throw new UserFriendlyException(L(L.Confirm.NotAllowed));
             // Dependent bulletin and API source rows are removed first, so no rows are left
             // pointing at the deleted host source.
@@ -112,11 +112,15 @@ namespace Peltafen.Compliance.LdiModule.Configuration
             var query = from hs in HostSourceRepo.GetAll()
                         where hs.TenantId == tenantId && hs.Kind == HostSourceKind.Client
                         join bs in BulletinsSourceRepo.GetAll() on hs.Id equals bs.HostSourceId
-                        group new { hs, bs } by hs into g
-                        select new ClientSourceListOutput(g.Key.Id,
-                                                          g.Key,
-                                                          g.Count(o => o.bs.HostKind == HostKind.LDI),
-                                                          g.Count(o => o.bs.HostKind == HostKind.LBL));
+                        group bs by new { hs.Id, hs.Name, hs.Enabled } into g
+                        select new ClientSourceListOutput
+                        {
+                            Id = g.Key.Id,
+                            Name = g.Key.Name,
+                            IsEnabled = g.Key.Enabled,
+                            LdiCount = g.Count(o => o.HostKind == HostKind.LDI),
+                            LblCount = g.Count(o => o.HostKind == HostKind.LBL)
+                        };
             // The count is taken over the grouped query before paging, so it is the total number
             // of sources rather than the page size.
             var totalCount = await query.CountAsync();
@@ -188,6 +192,9 @@ namespace Peltafen.Compliance.LdiModule.Configuration
         {
             long id = input.Id;
             var entity = await _searchConfigurationRepo.GetAsync(id);
+            // The tenant keeps one default: the previous one is cleared.
+            foreach (var previous in await _searchConfigurationRepo.GetAllListAsync(o => o.TenantId == entity.TenantId && o.IsDefault && o.Id != id))
+                previous.IsDefault = false;
             // No explicit save; the change is persisted when the unit of work completes.
             entity.SetAsDefault();
         }

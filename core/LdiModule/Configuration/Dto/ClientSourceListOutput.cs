@@ -5,19 +5,6 @@ namespace Peltafen.Compliance.LdiModule.Configuration.Dto
     /// </summary>
     public class ClientSourceListOutput
     {
-        public ClientSourceListOutput()
-        {
-        }
-
-        public ClientSourceListOutput(int id, HostSource source, int ldiCount, int lblCount)
-        {
-            Id = id;
-            Name = source.Name;
-            IsEnabled = source.Enabled;
-            LdiCount = ldiCount;
-            LblCount = lblCount;
-        }
-
         public int Id { get; set; }
 
         public string Name { get; set; }
