@@ -4,6 +4,10 @@ using System.Linq;
 using Peltafen.Compliance.Data.Export;
 using Peltafen.Compliance.LdiModule.Batch;
 using Peltafen.Compliance.Workflows;
+using Peltafen.Compliance.LdiModule.Configuration.Dto;
+using Peltafen.Compliance.LdiModule.Dto;
+using Peltafen.Compliance.MultiTenancy;
+using Peltafen.Compliance.MultiTenancy.Dto;
 
 namespace Peltafen.Compliance.LdiModule
 {
@@ -43,6 +47,20 @@ namespace Peltafen.Compliance.LdiModule
                 .ForMember(d => d.ExportConfigurationId, o => o.MapFrom(s => s.Id))
                 .ForMember(d => d.ExportConfiguration, o => o.MapFrom(s => s));
             CreateMap<WorkflowDefinition, WorkflowDefinitionDto>();
+            // Host administration: host sources, source kinds, tenants with last usage.
+            CreateMap<HostSourceEditInput, HostSource>();
+            CreateMap<HostSource, HostSourceEditInput>();
+            CreateMap<HostSource, HostSourceListOutput>();
+            CreateMap<HostSourceKindEditInput, HostSourceKind>();
+            CreateMap<Tenant, TenantWithLastUsageDto>();
+
+            // Tenant configuration: search configurations and their countries.
+            CreateMap<SearchConfiguration, SearchConfigurationDto>();
+            CreateMap<SearchConfiguration, SearchConfigurationEditInput>();
+            CreateMap<SearchConfiguration, SearchConfigurationOption>()
+                .ForMember(d => d.Value, o => o.MapFrom(s => s.Id))
+                .ForMember(d => d.IsEnabled, o => o.MapFrom(s => s.Enabled));
+            CreateMap<HostBulletinsCountry, HostBulletinsCountryDto>();
         }
     }
 }

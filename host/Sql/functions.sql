@@ -92,3 +92,6 @@ SELECT DISTINCT ON ("TenantId", "CandidatClientId") "CandidatClientId" AS "Id", 
     "FinalResultId", "SystemResultId", "UserResultId"
 FROM "Evaluations" WHERE NOT "IsDeleted" AND "CandidatClientId" IS NOT NULL
 ORDER BY "TenantId", "CandidatClientId", "EvaluatedOn" DESC, "Id" DESC;
+-- Tenant configuration: the kind of the tenants' client sources, which the code names by id (HostSourceKind.Client).
+INSERT INTO "HostSourceKinds" ("Id", "Name", "GroupId") VALUES (1, 'Client', 0) ON CONFLICT DO NOTHING;
+SELECT setval(pg_get_serial_sequence('"HostSourceKinds"', 'Id'), (SELECT max("Id") FROM "HostSourceKinds"));
