@@ -18,9 +18,10 @@ namespace Peltafen.Compliance.Web.Host
             AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
             AppContext.SetSwitch("Npgsql.EnableStoredProcedureCompatMode", true);
 
-            var builder = WebApplication.CreateBuilder(args);
+            var builder = WebApplication.CreateBuilder(new WebApplicationOptions { Args = args, WebRootPath = System.IO.Path.Combine(AppContext.BaseDirectory, "wwwroot") });
             builder.Host.UseCastleWindsor(IocManager.Instance.IocContainer);
             builder.Services.AddControllers();
+            builder.Services.Configure<Microsoft.AspNetCore.Mvc.JsonOptions>(o => o.JsonSerializerOptions.Converters.Add(new Peltafen.Compliance.Serializations.JTokenJsonConverterFactory()));
             builder.Services.AddHttpContextAccessor();
             builder.Services.AddAuthentication(ApiKeyAuthenticationHandler.SchemeName)
                 .AddScheme<ApiKeyAuthenticationOptions, ApiKeyAuthenticationHandler>(ApiKeyAuthenticationHandler.SchemeName, null);

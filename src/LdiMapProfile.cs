@@ -1,4 +1,5 @@
 using AutoMapper;
+using Peltafen.Compliance.LdiModule.Evaluations;
 
 namespace Peltafen.Compliance.LdiModule
 {
@@ -9,6 +10,10 @@ namespace Peltafen.Compliance.LdiModule
     {
         public LdiMapProfile()
         {
+            // Online evaluations: the matches of the detail screens, with the hit and labels they carry.
+            CreateMap<EvaluationMatch, EvaluationMatchDto>()
+                .ForMember(d => d.Hit, o => o.MapFrom<EvaluationMatchHitValueResolver>())
+                .ForMember(d => d.Labels, o => o.MapFrom<EvaluationMatchLabelsValueResolver>());
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Peltafen.Compliance.LdiModule
         {
             var labels = new List<string>();
 
-            var list = source.TermTexts.Split('\n').Select(s => s.Trim()).Where(s => !string.IsNullOrEmpty(s)).ToList();
+            var list = (source.TermTexts ?? string.Empty).Split('\n').Select(s => s.Trim()).Where(s => !string.IsNullOrEmpty(s)).ToList();
 
             foreach (var item in list)
             {

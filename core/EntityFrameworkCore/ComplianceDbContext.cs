@@ -48,6 +48,7 @@ namespace Peltafen.Compliance.EntityFrameworkCore
         public DbSet<EvaluationMatch> EvaluationMatches { get; set; }
         public DbSet<EvaluationBulletin> EvaluationBulletins { get; set; }
         public DbSet<EvaluationClobData> EvaluationClobData { get; set; }
+        public DbSet<EvaluationComment> EvaluationComments { get; set; }
         public DbSet<LdiServiceKind> LdiServiceKinds { get; set; }
         public DbSet<SourceKind> SourceKinds { get; set; }
         public DbSet<ServiceUsage> ServiceUsages { get; set; }

@@ -1,5 +1,5 @@
-using System;
 using System.Collections.Generic;
+using System.Linq;
 using Peltafen.Compliance.EntityFrameworkCore;
 
 namespace Peltafen.Compliance.LdiModule
@@ -14,7 +14,11 @@ namespace Peltafen.Compliance.LdiModule
         /// </summary>
         public static IDictionary<long, int> GetCommentCounter(ComplianceDbContext context, int tenantId, long[] evaluationIds)
         {
-            throw new NotImplementedException("Online evaluations");
+            return context.EvaluationComments
+                .Where(x => x.TenantId == tenantId && evaluationIds.Contains(x.EvaluationId))
+                .GroupBy(x => x.EvaluationId)
+                .Select(g => new { g.Key, Count = g.Count() })
+                .ToDictionary(x => x.Key, x => x.Count);
         }
     }
 }

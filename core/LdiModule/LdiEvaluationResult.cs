@@ -1,15 +1,13 @@
-using System;
-
 namespace Peltafen.Compliance.LdiModule
 {
     public static class LdiEvaluationResult
     {
         /// <summary>
-        /// The result of an evaluation.
+        /// The result of an evaluation: its final result (FinalResultId); Undefined for none.
         /// </summary>
         public static EvaluationResultType GetEvaluationResult(Evaluation evaluation)
         {
-            throw new NotImplementedException("Online evaluations");
+            return evaluation.FinalResultId.HasValue ? (EvaluationResultType)evaluation.FinalResultId.Value : EvaluationResultType.Undefined;
         }
     }
 }

@@ -1,5 +1,6 @@
-using System;
+using Abp.Dependency;
 using Abp.Domain.Entities;
+using Abp.Domain.Repositories;
 
 namespace Peltafen.Compliance.LdiModule
 {
@@ -11,11 +12,16 @@ namespace Peltafen.Compliance.LdiModule
         public string Name { get; set; }
 
         /// <summary>
-        /// The service kind of an evaluation, derived from the evaluation itself; never null.
+        /// The service kind of an evaluation, the row of its ServiceKindId, else derived from the evaluation
+        /// itself (its id as the name); never null.
         /// </summary>
         public static LdiServiceKind GetByEvaluationServiceId(Evaluation evaluation)
         {
-            throw new NotImplementedException("Online evaluations");
+            using (var repository = IocManager.Instance.ResolveAsDisposable<IRepository<LdiServiceKind>>())
+            {
+                return repository.Object.FirstOrDefault(x => x.Id == evaluation.ServiceKindId)
+                    ?? new LdiServiceKind { Id = evaluation.ServiceKindId ?? 0, Name = evaluation.ServiceKindId?.ToString() ?? string.Empty };
+            }
         }
     }
 }

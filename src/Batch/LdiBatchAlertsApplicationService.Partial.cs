@@ -1,4 +1,4 @@
-using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using Peltafen.Compliance.LdiModule.Evaluations;
 
@@ -16,9 +16,11 @@ namespace Peltafen.Compliance.LdiModule.Batch
         /// <summary>
         /// The matches of the evaluation, as the detail screen shows them.
         /// </summary>
-        private Task<EvaluationDetailsMatches> GetEvaluationMatchesInternal(Evaluation evaluation)
+        private async Task<EvaluationDetailsMatches> GetEvaluationMatchesInternal(Evaluation evaluation)
         {
-            throw new NotImplementedException("Batch alerts");
+            var matches = await _evaluationMatchRepository.GetAllListAsync(x => x.EvaluationId == evaluation.Id);
+
+            return new EvaluationDetailsMatches { Matches = ObjectMapper.Map<List<EvaluationMatchDto>>(matches) };
         }
     }
 }

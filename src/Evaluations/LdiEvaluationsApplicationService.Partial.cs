@@ -1,5 +1,5 @@
-using System;
 using Microsoft.AspNetCore.Hosting;
+using Newtonsoft.Json;
 
 namespace Peltafen.Compliance.LdiModule.Evaluations
 {
@@ -13,11 +13,11 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 
 		/// <summary>
 		/// The content of one stored Excel sheet (an evaluation's ExcelData or a KindId 3 bulletin's
-		/// Data), as the detail screen shows it.
+		/// Data), as the detail screen shows it: the stored JSON, parsed.
 		/// </summary>
 		private static object GetExcelData(string data)
 		{
-			throw new NotImplementedException("Online evaluations");
+			return JsonConvert.DeserializeObject(data);
 		}
 	}
 }

@@ -96,7 +96,7 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 		{
 			var tenantId = AbpSession.GetTenantId();
 			var cntx = await GetDbContextAsync();
-			var eval = await this.GetEvaluationAsync(cntx, id);
+			var eval = await this.GetEvaluationAsync(cntx, id, true);
 			var data = await EvaluationRepo.GetClobAsync(eval.Id);
 
 			var r = new EvaluationDetailsBulletins();
@@ -159,7 +159,7 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 		public async Task<EvaluationDetailsMatches> EvaluationDetailsMarches(long id)
 		{
 			var cntx = await GetDbContextAsync();
-			var eval = await this.GetEvaluationAsync(cntx, id);
+			var eval = await this.GetEvaluationAsync(cntx, id, true);
 
 			var r = new EvaluationDetailsMatches();
 			r.Matches = await this.EvaluationMatchRepo.GetListAsync(cntx, evalId: eval.Id);
@@ -178,7 +178,7 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 		{
 			var cntx = await GetDbContextAsync();
 			var tenantId = AbpSession.GetTenantId();
-			var eval = await this.GetEvaluationAsync(cntx, id);
+			var eval = await this.GetEvaluationAsync(cntx, id, true);
 
 			// When no service kind row exists, the name is derived from the evaluation itself.
 			var serviceKindResult = await cntx.LdiServiceKinds.FirstOrDefaultAsync(x => x.Id == eval.ServiceKindId);
@@ -265,6 +265,8 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 			r.TotalCount = await q.CountAsync();
 
 			q = q.OrderByDescending(x => x.EvaluatedOn);
+			// The source filter below runs over every row that matches, not only the page.
+			var all = q;
 
 			List<Evaluation> list;
 			// A SkipCount or MaxResultCount of zero or less turns that part of paging off;
@@ -276,6 +278,40 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 
 			list = await q.ToListAsync();
 			r.Items = list;
+
+			// The source filter applies to two or more ids or to a single positive id; a lone 0
+			// means no source filter.
+			if (input.SourceKindIds?.Length > 0 && (input.SourceKindIds.Length > 1 || input.SourceKindIds[0] > 0))
+			{
+				var systemResult = LdiMatchResult.GetMatchResultById(input.SystemResultId);
+
+				var includeSourceKindIdsList = new List<Peltafen.Compliance.LdiModule.Evaluation>();
+				var evalResult = EvaluationResultType.NoMatch;
+
+				// 정보 원천 필터링을 위한 평가 결과 청취
+				foreach (var eval in await all.ToListAsync())
+				{
+					var sknis = eval.MaterialKindNames ?? new string[0];
+					var matched = input.SourceKindIds.Where(x => sknis.Contains(x.ToString())).Count();
+
+					evalResult = LdiEvaluationResult.GetEvaluationResult(eval);
+
+					// Matched keeps rows whose three material kind names all match and whose
+					// evaluation result is Match; None keeps rows with no matching source. Any
+					// other system result keeps nothing.
+					if ((systemResult == MatchResult.Matched && matched == sknis.Length && sknis.Length == 3 && evalResult == EvaluationResultType.Match)
+						|| (systemResult == MatchResult.None && matched == 0))
+					{
+						includeSourceKindIdsList.Add(eval);
+					}
+				}
+
+				// 필터 이후의 결과 숫자 갱신
+				r.TotalCount = includeSourceKindIdsList.Count;
+
+				// 필터링 실행: the page of the filtered rows.
+				r.Items = includeSourceKindIdsList.Skip(Math.Max(input.SkipCount, 0)).Take(input.MaxResultCount > 0 ? input.MaxResultCount : int.MaxValue).ToList();
+			}
 
 			// 서비스 형태 식별자를 외부에서 입력해주었다면,
 			// 식별된 이름은 항상 같으므로 DB 다시 액세스하지 않는다.
@@ -300,40 +336,6 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 					serviceKindResult = LdiServiceKind.GetByEvaluationServiceId(x);
 					x.ServiceKind = serviceKindResult.Name;
 				}
-			}
-
-			// The source filter applies to two or more ids or to a single positive id; a lone 0
-			// means no source filter.
-			if (input.SourceKindIds?.Length > 0 && (input.SourceKindIds.Length > 1 || input.SourceKindIds[0] > 0))
-			{
-				var systemResult = LdiMatchResult.GetMatchResultById(input.SystemResultId);
-
-				var includeSourceKindIdsList = new List<Peltafen.Compliance.LdiModule.Evaluation>();
-				var evalResult = EvaluationResultType.NoMatch;
-
-				// 정보 원천 필터링을 위한 평가 결과 청취
-				foreach (var eval in await q.ToListAsync())
-				{
-					var sknis = eval.MaterialKindNames;
-					var matched = input.SourceKindIds.Where(x => sknis.Contains(x.ToString())).Count();
-
-					evalResult = LdiEvaluationResult.GetEvaluationResult(eval);
-
-					// Matched keeps rows whose three material kind names all match and whose
-					// evaluation result is Match; None keeps rows with no matching source. Any
-					// other system result keeps nothing.
-					if ((systemResult == MatchResult.Matched && matched == sknis.Length && sknis.Length == 3 && evalResult == EvaluationResultType.Match)
-						|| (systemResult == MatchResult.None && matched == 0))
-					{
-						includeSourceKindIdsList.Add(eval);
-					}
-				}
-
-				// 필터링 실행
-				r.Items = includeSourceKindIdsList;
-
-				// 필터 이후의 결과 숫자 갱신
-				r.TotalCount = r.Items.Count;
 			}
 
 			var items = r.Items;
@@ -383,12 +385,15 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 				q = q.Where(x => x.EvaluatedOn >= input.EvaluateFrom);
 			if (input.EvaluateTo.HasValue)
 				q = q.Where(x => x.EvaluatedOn < input.EvaluateTo);
+			if (input.ServiceKindId.HasValue)
+				q = q.Where(x => x.ServiceKindId == input.ServiceKindId);
 			if (input.Ids?.Length > 0)
 				q = q.Where(x => input.Ids.Contains(x.Id));
 
 			r.TotalCount = await q.CountAsync();
 
 			q = q.OrderByDescending(x => x.EvaluatedOn);
+			var all = q;
 
 			List<Evaluation> list;
 			if (input.SkipCount > 0)
@@ -398,6 +403,48 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 
 			list = await q.ToListAsync();
 			r.Items = list;
+
+			// evals is sized to the page and filled up to gaIndex. Only the first gaIndex slots
+			// are passed on, so without a source filter none are.
+			var evals = new Peltafen.Compliance.LdiModule.Evaluation[r.Items.Count];
+			var gaIndex = 0;
+
+			if (input.SourceKindIds?.Length > 0 && (input.SourceKindIds.Length > 1 || input.SourceKindIds[0] > 0))
+			{
+				var systemResult = LdiMatchResult.GetMatchResultById(input.SystemResultId);
+				var includeSourceKindIdsList = new List<Peltafen.Compliance.LdiModule.Evaluation>();
+
+				// 정보 원천 필터링을 위한 평가 결과 청취
+				foreach (var eval in await all.ToListAsync())
+				{
+					var sknis = eval.MaterialKindNames ?? new string[0];
+					var matched = input.SourceKindIds.Where(x => sknis.Contains(x.ToString())).Count();
+
+					var evalResult = EvaluationResultType.NoMatch;
+
+					// Evaluations that match at least one requested source kind, or none for the None
+					// result, reach the result check.
+					if (matched > 0 || systemResult == MatchResult.None)
+					{
+						evalResult = LdiEvaluationResult.GetEvaluationResult(eval);
+
+						if ((systemResult == MatchResult.Matched && matched == sknis.Length && sknis.Length == 3 && evalResult == EvaluationResultType.Match)
+							|| (systemResult == MatchResult.None && matched == 0))
+						{
+							includeSourceKindIdsList.Add(eval);
+							if (gaIndex < evals.Length)
+								evals[gaIndex++] = eval;
+						}
+					}
+				}
+
+				// 필터 이후의 결과 숫자 갱신
+				r.TotalCount = includeSourceKindIdsList.Count;
+
+				// 필터링 실행: the page of the filtered rows.
+				r.Items = includeSourceKindIdsList.Skip(Math.Max(input.SkipCount, 0)).Take(input.MaxResultCount > 0 ? input.MaxResultCount : int.MaxValue).ToList();
+			}
+
 			r.Items.ForEach(x =>
 			{
 				// Personal identifiers are masked in this source-kind listing regardless of the
@@ -429,47 +476,6 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 				}
 			}
 
-
-			// evals is sized to the page and filled up to gaIndex. Only the first gaIndex slots
-			// are passed on, so without a source filter none are.
-			var evals = new Peltafen.Compliance.LdiModule.Evaluation[r.Items.Count];
-			var gaIndex = 0;
-
-			if (input.SourceKindIds?.Length > 0 && (input.SourceKindIds.Length > 1 || input.SourceKindIds[0] > 0))
-			{
-				var systemResult = LdiMatchResult.GetMatchResultById(input.SystemResultId);
-				var includeSourceKindIdsList = new List<Peltafen.Compliance.LdiModule.Evaluation>();
-
-				// 정보 원천 필터링을 위한 평가 결과 청취
-				foreach (var eval in await q.ToListAsync())
-				{
-					var sknis = eval.MaterialKindNames;
-					var matched = input.SourceKindIds.Where(x => sknis.Contains(x.ToString())).Count();
-
-					var evalResult = EvaluationResultType.NoMatch;
-
-					// Only evaluations that match at least one requested source kind reach the
-					// result check.
-					if (matched > 0)
-					{
-						evalResult = LdiEvaluationResult.GetEvaluationResult(eval);
-
-						if ((systemResult == MatchResult.Matched && matched == sknis.Length && sknis.Length == 3 && evalResult == EvaluationResultType.Match)
-							|| (systemResult == MatchResult.None && matched == 0))
-						{
-							includeSourceKindIdsList.Add(eval);
-							if (gaIndex < evals.Length)
-								evals[gaIndex++] = eval;
-						}
-					}
-				}
-
-				// 필터링 실행
-				r.Items = includeSourceKindIdsList;
-
-				// 필터 이후의 결과 숫자 갱신
-				r.TotalCount = r.Items.Count;
-			}
 
 			r.SourceList = await LdiEvaluationMatchResult.GetSourcesBySourceKindAsync(cntx, tenantId, evals, gaIndex);
 

@@ -247,6 +247,7 @@ namespace Peltafen.Compliance.LdiModule.Search
                 RequesterAddress = input.IpAddress,
                 DurationInMilliseconds = input.DurationInMilliseconds,
                 CreationTime = now,
+                EvaluatedOn = now,
                 SearchCriteria = input.SearchCriteria,
                 ExactMatching = input.ExactMatching,
                 LabelNames = input.LabelNames,
@@ -266,7 +267,8 @@ namespace Peltafen.Compliance.LdiModule.Search
                 // graph serialize without error and can be restored as the same objects.
                 var jsonOptions = new JsonSerializerOptions
                 {
-                    ReferenceHandler = ReferenceHandler.Preserve
+                    ReferenceHandler = ReferenceHandler.Preserve,
+                    Converters = { new Peltafen.Compliance.Serializations.JTokenJsonConverterFactory() }
                 };
 
                 // The stored JSON shares its primary key with the evaluation, giving a one-to-one
@@ -287,6 +289,7 @@ namespace Peltafen.Compliance.LdiModule.Search
                 await evaluationMatchRepo.InsertAsync(new EvaluationMatch
                 {
                     EvaluationId = evaluation.Id,
+                    Entry = Newtonsoft.Json.JsonConvert.SerializeObject(m.Hit),
                     Address = m.Address,
                     BirthDate = m.BirthDate,
                     BirthPlace = m.BirthPlace,
@@ -335,6 +338,8 @@ namespace Peltafen.Compliance.LdiModule.Search
             // Bulletins are optional. A null list stores none.
             if (input.AllBulletins != null)
             {
+                var evaluationBulletins = new List<EvaluationBulletin>();
+
                 foreach (var bulletin in input.AllBulletins)
                 {
                     var evaluationBulletin = ObjectMapper.Map<EvaluationBulletin>(bulletin);
@@ -342,10 +347,12 @@ namespace Peltafen.Compliance.LdiModule.Search
                     evaluationBulletin.EvaluationId = evaluation.Id;
                     evaluationBulletin.TenantId = tenantId;
 
-                    // These inserts, and the JSON row above, are written when the unit of work
-                    // completes, not by the earlier save.
-                    evaluationBulletinRepo.Insert(evaluationBulletin);
+                    evaluationBulletins.Add(evaluationBulletinRepo.Insert(evaluationBulletin));
                 }
+
+                // Saved here so the evaluation can list its bulletins' ids (the detail screen reads them).
+                await CurrentUnitOfWork.SaveChangesAsync();
+                evaluation.BulletinIds = evaluationBulletins.Select(x => x.Id).ToArray();
             }
 
             // The caller gets back its own input with the new id, not the stored entity.
@@ -492,6 +499,7 @@ namespace Peltafen.Compliance.LdiModule.Search
                 var match = await evaluationMatchRepo.InsertAsync(new EvaluationMatch
                 {
                     EvaluationId = evaluation.Id,
+                    Entry = Newtonsoft.Json.JsonConvert.SerializeObject(m.Hit),
                     Address = m.Address,
                     BirthDate = m.BirthDate,
                     BirthPlace = m.BirthPlace,
