@@ -1,5 +1,7 @@
 using System;
 using iText.Kernel.Colors;
+using iText.Kernel.Events;
+using iText.Kernel.Pdf.Canvas;
 using iText.Layout;
 using iText.Layout.Element;
 using iText.Layout.Properties;
@@ -38,7 +40,27 @@ namespace Peltafen.Compliance.Pdf
         /// </summary>
         public static void SetCounterX(this Document document, Func<int, int> number)
         {
-            throw new NotImplementedException("PDF documents");
+            document.GetPdfDocument().AddEventHandler(PdfDocumentEvent.END_PAGE, new PageCounter(number));
+        }
+
+        private class PageCounter : IEventHandler
+        {
+            private readonly Func<int, int> number;
+
+            public PageCounter(Func<int, int> number)
+            {
+                this.number = number;
+            }
+
+            public void HandleEvent(Event currentEvent)
+            {
+                var ev = (PdfDocumentEvent)currentEvent;
+                var page = ev.GetPage();
+                var text = number(ev.GetDocument().GetPageNumber(page) - 1).ToString();
+                var font = Resource.NotoSans;
+                new PdfCanvas(page).BeginText().SetFontAndSize(font, 9)
+                    .MoveText((page.GetPageSize().GetWidth() - font.GetWidth(text, 9)) / 2, 20).ShowText(text).EndText();
+            }
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.IO;
+using Abp.Dependency;
 using Abp.Runtime.Caching;
 using Microsoft.AspNetCore.Mvc;
 using Peltafen.Compliance.Commons;
@@ -10,7 +11,7 @@ namespace Peltafen.Compliance.Web.Host.Controllers
     /// Hands out a prepared file by its token: from the temp file cache, else from the download folder.
     /// </summary>
     [Route("File")]
-    public class FileController : ControllerBase
+    public class FileController : ControllerBase, ITransientDependency
     {
         private readonly ICacheManager _cacheManager;
 

@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Hosting;
 using Newtonsoft.Json;
+using Peltafen.Compliance.Storage;
 
 namespace Peltafen.Compliance.LdiModule.Evaluations
 {
@@ -10,6 +11,8 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 		private EvaluationRepository EvaluationRepo { get; }
 
 		private EvaluationMatchRepository EvaluationMatchRepo { get; }
+
+		private ITempFileCacheManager TempFileCacheManager { get; }
 
 		/// <summary>
 		/// The content of one stored Excel sheet (an evaluation's ExcelData or a KindId 3 bulletin's

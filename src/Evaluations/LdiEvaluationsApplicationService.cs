@@ -52,6 +52,7 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 			WebHostEnv = hostingEnvironment;
 			EvaluationRepo = evaluationRepo;
 			EvaluationMatchRepo = evaluationMatchRepo;
+			TempFileCacheManager = tempFileChangeManager;
 		}
 
 		/// <summary>
@@ -525,9 +526,10 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 				path = Path.ChangeExtension(path, null);
 
 			var destPdfPath = Path.Combine(path, filename);
-			// The PDF is built under wwwroot\temp relative to the working directory, then copied
-			// into the report folder.
-			var temp = System.IO.Path.Combine(System.Environment.CurrentDirectory, @"wwwroot\temp\" + filename);
+			// The PDF is built under the web root's temp folder, then copied into the report folder.
+			var temp = System.IO.Path.Combine(WebHostEnv.WebRootPath, @"temp/" + filename);
+			Directory.CreateDirectory(path);
+			Directory.CreateDirectory(Path.GetDirectoryName(temp));
 
 			string jsonData = input.ClobData;
 
@@ -589,6 +591,7 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 
 			// 파일 복사: TEMP => LDI report directory.
 			System.IO.File.Copy(temp, destPdfPath);
+			TempFileCacheManager.SetFile(fileDto.FileToken, System.IO.File.ReadAllBytes(destPdfPath));
 
 			return Task.FromResult(fileDto);
 
@@ -631,7 +634,7 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 							.ToListAsync();
 
 			string[] fileNames = evals.Select(x => x.PdfFileId).ToArray();
-			var mergedFilePath = Path.Combine(@"wwwroot\temp\", "사정내역.pdf");
+			var mergedFilePath = Path.Combine(WebHostEnv.WebRootPath + @"/temp/", "사정내역.pdf");
 
 			// At least one selected evaluation is needed to build the merged file.
 			if (fileNames.Length <= 0)
@@ -648,7 +651,7 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 					if (Path.HasExtension(file) == false)
 						file += ".pdf";
 
-					var path = Path.Combine(@"wwwroot\evaluation\LDI-사정결과", file);
+					var path = Path.Combine(WebHostEnv.WebRootPath + @"/evaluation/LDI-사정결과", file);
 					// Source files that do not exist on disk are skipped, so the merged PDF can
 					// have fewer parts than the selected evaluations.
 					if (System.IO.File.Exists(path) == true)
@@ -658,6 +661,8 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 					}
 				}
 			}
+
+			TempFileCacheManager.SetFile(r.FileToken, System.IO.File.ReadAllBytes(mergedFilePath));
 
 			return r;
 		}

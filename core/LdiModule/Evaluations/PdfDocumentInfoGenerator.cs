@@ -1,11 +1,10 @@
-using System;
 using iText.Kernel.Events;
 using iText.Kernel.Pdf;
 
 namespace Peltafen.Compliance.LdiModule.Evaluations
 {
     /// <summary>
-    /// Writes the document information (producer, title) of the exported evaluation documents.
+    /// Writes the document information (the producer) of the exported evaluation documents.
     /// </summary>
     public class PdfDocumentInfoGenerator : IEventHandler
     {
@@ -21,14 +20,19 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
             return instance;
         }
 
+        /// <summary>
+        /// The module's name, written as the producer of its documents.
+        /// </summary>
+        public string Producer { get; } = typeof(PdfDocumentInfoGenerator).Assembly.GetName().Name;
+
         public WriterProperties getPdfWriterProperties()
         {
-            throw new NotImplementedException("PDF documents");
+            return new WriterProperties().SetFullCompressionMode(true);
         }
 
         public void HandleEvent(Event currentEvent)
         {
-            throw new NotImplementedException("PDF documents");
+            ((PdfDocumentEvent)currentEvent).GetDocument().GetDocumentInfo().SetProducer(Producer);
         }
     }
 }

@@ -1,4 +1,4 @@
-using System;
+using iText.Layout.Borders;
 using iText.Layout.Element;
 
 namespace Peltafen.Compliance.LdiModule.PdfSettings
@@ -10,7 +10,7 @@ namespace Peltafen.Compliance.LdiModule.PdfSettings
         /// </summary>
         public static Cell Set(this Cell cell, TextRenderInfo info)
         {
-            throw new NotImplementedException("PDF documents");
+            return cell.SetBorder(new DashedBorder(0.5f));
         }
     }
 }

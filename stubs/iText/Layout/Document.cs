@@ -40,6 +40,8 @@ namespace iText.Layout
             pdfDoc.BeforeClose = LayOut;
         }
 
+        public PdfDocument GetPdfDocument() => pdfDocument;
+
         public Document Add(IBlockElement element) => AddElement(element);
 
         public Document Add(Image image) => AddElement(image);

@@ -173,6 +173,7 @@ namespace iText.StandIn
         {
             var run = paragraph.AddFormattedText();
             style.ApplyTo(run.Font);
+            run.Font.Name = FontMap.For(run.Font.Name, content);
             var lines = (content ?? string.Empty).Replace("\r\n", "\n").Replace('\r', '\n').Split('\n');
             for (var i = 0; i < lines.Length; i++)
             {
@@ -302,6 +303,8 @@ namespace iText.StandIn
             borders.Visible = true;
             borders.Width = M.Unit.FromPoint(border.Width);
             borders.Color = M.Colors.Black;
+            if (border is DashedBorder)
+                borders.Style = M.BorderStyle.DashSmallGap;
         }
 
         private static HorizontalAlignment? ToHorizontal(TextAlignment? alignment) => alignment switch

@@ -19,9 +19,9 @@ namespace iText.Kernel.Font
         public float GetWidth(string text, float fontSize)
         {
             var measure = XGraphics.CreateMeasureContext(new XSize(1000, 1000), XGraphicsUnit.Point, XPageDirection.Downwards);
-            return (float)measure.MeasureString(text ?? string.Empty, ToXFont(fontSize)).Width;
+            return (float)measure.MeasureString(text ?? string.Empty, ToXFont(fontSize, text)).Width;
         }
 
-        internal XFont ToXFont(double size) => FontMap.ToXFont(Family, Bold, size);
+        internal XFont ToXFont(double size, string text = null) => FontMap.ToXFont(FontMap.For(Family, text), Bold, size);
     }
 }

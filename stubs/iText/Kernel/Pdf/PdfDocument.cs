@@ -50,6 +50,8 @@ namespace iText.Kernel.Pdf
             return page;
         }
 
+        public PdfDocumentInfo GetDocumentInfo() => new PdfDocumentInfo(Document.Info);
+
         public int GetNumberOfPages() => pages.Count;
 
         public int GetPageNumber(PdfPage page) => pages.IndexOf(page) + 1;
