@@ -8,6 +8,7 @@ using Peltafen.Compliance.LdiModule.Configuration.Dto;
 using Peltafen.Compliance.LdiModule.Dto;
 using Peltafen.Compliance.MultiTenancy;
 using Peltafen.Compliance.MultiTenancy.Dto;
+using Peltafen.Compliance.LdiModule.Evaluations;
 
 namespace Peltafen.Compliance.LdiModule
 {
@@ -61,6 +62,10 @@ namespace Peltafen.Compliance.LdiModule
                 .ForMember(d => d.Value, o => o.MapFrom(s => s.Id))
                 .ForMember(d => d.IsEnabled, o => o.MapFrom(s => s.Enabled));
             CreateMap<HostBulletinsCountry, HostBulletinsCountryDto>();
+            // Online evaluations: the matches of the detail screens, with the hit and labels they carry.
+            CreateMap<EvaluationMatch, EvaluationMatchDto>()
+                .ForMember(d => d.Hit, o => o.MapFrom<EvaluationMatchHitValueResolver>())
+                .ForMember(d => d.Labels, o => o.MapFrom<EvaluationMatchLabelsValueResolver>());
         }
     }
 }

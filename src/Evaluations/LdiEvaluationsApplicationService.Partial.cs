@@ -1,5 +1,6 @@
-using System;
 using Microsoft.AspNetCore.Hosting;
+using Newtonsoft.Json;
+using Peltafen.Compliance.Storage;
 
 namespace Peltafen.Compliance.LdiModule.Evaluations
 {
@@ -11,13 +12,15 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 
 		private EvaluationMatchRepository EvaluationMatchRepo { get; }
 
+		private ITempFileCacheManager TempFileCacheManager { get; }
+
 		/// <summary>
 		/// The content of one stored Excel sheet (an evaluation's ExcelData or a KindId 3 bulletin's
-		/// Data), as the detail screen shows it.
+		/// Data), as the detail screen shows it: the stored JSON, parsed.
 		/// </summary>
 		private static object GetExcelData(string data)
 		{
-			throw new NotImplementedException("Online evaluations");
+			return JsonConvert.DeserializeObject(data);
 		}
 	}
 }
