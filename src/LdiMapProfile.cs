@@ -1,5 +1,4 @@
 using AutoMapper;
-using Peltafen.Compliance.LdiModule.Batch;
 using System.Linq;
 using Peltafen.Compliance.Data.Export;
 using Peltafen.Compliance.LdiModule.Batch;
