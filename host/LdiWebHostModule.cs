@@ -28,6 +28,8 @@ namespace Peltafen.Compliance.Web.Host
         {
             Configuration.MultiTenancy.IsEnabled = true;
             Configuration.DefaultNameOrConnectionString = _configuration.GetConnectionString("Default");
+            Configurations.AppSettings.AutoridadesIgjIndex = _configuration["AppSettings:AutoridadesIgjIndex"];
+            Configurations.AppSettings.SociedadesIgjIndex = _configuration["AppSettings:SociedadesIgjIndex"];
             Configuration.Modules.AbpAspNetCore()
                 .CreateControllersForAppServices(typeof(LdiApplicationModule).GetAssembly(), "app");
 
