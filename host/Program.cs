@@ -1,6 +1,7 @@
 using System;
 using Abp.AspNetCore;
 using Abp.AspNetCore.Dependency;
+using Abp.AspNetCore.Uow;
 using Abp.Castle.Logging.Log4Net;
 using Abp.Dependency;
 using Castle.Facilities.Logging;
@@ -20,7 +21,7 @@ namespace Peltafen.Compliance.Web.Host
 
             var builder = WebApplication.CreateBuilder(args);
             builder.Host.UseCastleWindsor(IocManager.Instance.IocContainer);
-            builder.Services.AddControllers();
+            builder.Services.AddControllers().AddJsonOptions(o => o.JsonSerializerOptions.Converters.Add(new JObjectJsonConverter()));
             builder.Services.AddHttpContextAccessor();
             builder.Services.AddAuthentication(ApiKeyAuthenticationHandler.SchemeName)
                 .AddScheme<ApiKeyAuthenticationOptions, ApiKeyAuthenticationHandler>(ApiKeyAuthenticationHandler.SchemeName, null);
@@ -34,6 +35,8 @@ namespace Peltafen.Compliance.Web.Host
             app.UseRouting();
             app.UseAuthentication();
             app.UseAuthorization();
+            // The public API (api/ldi) runs each request in a unit of work, which its actions scope to the tenant.
+            app.UseUnitOfWork(o => o.Filter = context => context.Request.Path.StartsWithSegments("/api/ldi"));
             app.MapControllers();
             app.Run();
         }

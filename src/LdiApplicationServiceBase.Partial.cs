@@ -7,6 +7,8 @@ using Abp.Configuration;
 using Abp.EntityFrameworkCore;
 using Abp.Domain.Repositories;
 using Abp.MultiTenancy;
+using Abp.Timing;
+using Newtonsoft.Json;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
@@ -16,6 +18,8 @@ using Peltafen.Compliance.Diagnostics;
 using Peltafen.Compliance.EntityFrameworkCore;
 using Peltafen.Compliance.LdiModule.Api;
 using Peltafen.Compliance.LdiModule.Configuration.Dto;
+using Peltafen.Compliance.LdiModule.SearchEngines;
+using Peltafen.Compliance.LdiModule.Settings;
 using Peltafen.Compliance.LdiModule.SearchEngines.Packs.Ecuador;
 using Peltafen.Compliance.MultiTenancy;
 using Peltafen.Compliance.SettingsModels;
@@ -153,18 +157,116 @@ namespace Peltafen.Compliance.LdiModule
         /// <summary>
         /// Searches the sources; the result's value is a SourcesSearchResponse.
         /// </summary>
-        protected Task<ObjectResult> SearchAsync(SourcesSearchRequest request, int apiVersion, List<HostSource> sources)
+        protected async Task<ObjectResult> SearchAsync(SourcesSearchRequest request, int apiVersion, List<HostSource> sources)
         {
-            throw new NotImplementedException("Elasticsearch searches");
+            if (string.IsNullOrWhiteSpace(request.Name))
+            {
+                return BadRequest(nameof(request.Name), "NameIsRequired");
+            }
+
+            var hits = await SearchEnabledSourcesAsync(request.Name, request.DocumentNumber, apiVersion, sources);
+
+            return new ObjectResult(new SourcesSearchResponse { Results = hits });
+        }
+
+        /// <summary>
+        /// The first hit of each enabled source; v1 hits carry no source, v2 logs the timings of each search.
+        /// </summary>
+        private async Task<List<Hit>> SearchEnabledSourcesAsync(string name, string documentNumber, int apiVersion, List<HostSource> sources)
+        {
+            var tenantId = GetCurrentTenantIdOrCrash();
+            var searchService = new ElasticSearchService(await ElasticSearchSettings.CreateAsync(tenantId), tenantId);
+
+            if (apiVersion > 1)
+            {
+                searchService.PreparationDuration += OnStopwatchEvent;
+                searchService.GatewayDuration += OnStopwatchEvent;
+                searchService.ProcessDuration += OnStopwatchEvent;
+            }
+
+            var hits = new List<Hit>();
+
+            foreach (var source in sources.Where(s => s.Enabled))
+            {
+                var terms = new SourcesSearchTerms { Name = name, DocumentNumber = documentNumber, SourceIds = new[] { source.Id.ToString() } };
+                var converter = new SourcesSearchResultConverter<SourcesSearchHitResult> { Source = GetHostSource(source.Id.ToString(), sources), Subject = terms };
+
+                if (searchService.Search<SourcesSearchHitResult, SourcesSearchResultConverter<SourcesSearchHitResult>>(terms, converter).Found)
+                {
+                    converter.Hit.SourceId = source.Id.ToString();
+                    converter.Hit.Source = apiVersion == 1 ? null : converter.Source;
+                    hits.Add(converter.Hit);
+                }
+            }
+
+            return hits;
         }
 
         /// <summary>
         /// Evaluates the subject against the sources and compares with its previous evaluation;
         /// the result's value is an EvaluationResponse.
         /// </summary>
-        protected Task<ObjectResult> EvaluateAsync(EvaluationRequest request, int apiVersion, Evaluation previousEvaluation, List<HostSource> sources)
+        protected async Task<ObjectResult> EvaluateAsync(EvaluationRequest request, int apiVersion, Evaluation previousEvaluation, List<HostSource> sources)
         {
-            throw new NotImplementedException("Elasticsearch searches");
+            if (string.IsNullOrWhiteSpace(request.IdToCheck))
+            {
+                return BadRequest(nameof(request.IdToCheck), "IdToCheckIsRequired");
+            }
+
+            var tenantId = GetCurrentTenantIdOrCrash();
+            var hits = await SearchEnabledSourcesAsync(request.Name, request.IdToCheck, apiVersion, sources);
+            var response = new EvaluationResponse { PreviousEvaluationId = previousEvaluation?.Id, Matches = hits };
+
+            using (var unitOfWork = UnitOfWorkManager.Begin())
+            using (UnitOfWorkManager.Current.SetTenantId(tenantId))
+            {
+                // The previous matches as stored, dates kept as written, to compare hit by hit.
+                var previousHits = previousEvaluation == null
+                    ? new List<Hit>()
+                    : (await evaluationMatchRepo.GetAllListAsync(m => m.EvaluationId == previousEvaluation.Id))
+                        .Select(m => JsonConvert.DeserializeObject<Hit>(m.Entry, new JsonSerializerSettings { DateParseHandling = DateParseHandling.None }))
+                        .ToList();
+
+                string Key(Hit hit) => hit.SourceId + JsonConvert.SerializeObject(hit.Doc);
+
+                response.NewMatches = hits.Where(h => !previousHits.Any(p => Key(p) == Key(h))).ToList();
+                response.RemovedMatches = previousHits.Where(p => !hits.Any(h => Key(h) == Key(p))).ToList();
+                response.RemovedMatches.ForEach(h => h.Source = apiVersion == 1 ? null : h.Source);
+
+                var evaluation = new Evaluation
+                {
+                    TenantId = tenantId,
+                    UserId = AbpSession.UserId ?? 0,
+                    EvaluatedOn = Clock.Now,
+                    Name = request.Name,
+                    DocumentNumber = request.IdToCheck,
+                    MatchesCount = hits.Count,
+                    PreviousEvaluationId = previousEvaluation?.Id
+                };
+                response.EvaluationId = await evaluationRepo.InsertAndGetIdAsync(evaluation);
+
+                // The request, stored under the evaluation's own key, as the report reads it.
+                hostDbContextProvider.GetDbContext().Set<EvaluationClobData>()
+                    .Add(new EvaluationClobData { Id = evaluation.Id, TenantId = tenantId, Data = JsonConvert.SerializeObject(request) });
+                evaluation.EvaluationClobDataId = evaluation.Id;
+
+                foreach (var hit in hits)
+                {
+                    await evaluationMatchRepo.InsertAsync(new EvaluationMatch
+                    {
+                        EvaluationId = evaluation.Id,
+                        TenantId = tenantId,
+                        Entry = hit.AsRaw(),
+                        SourceId = hit.SourceId,
+                        Source = hit.Source,
+                        Name = hit.Doc?.Value<string>("name")
+                    });
+                }
+
+                await unitOfWork.CompleteAsync();
+            }
+
+            return new ObjectResult(response);
         }
 
         /// <summary>

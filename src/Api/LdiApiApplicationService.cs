@@ -435,7 +435,7 @@ namespace Peltafen.Compliance.LdiModule.Api
 
                         // A new service instance is created per call; nothing is shared between
                         // requests here.
-                        var searchService = new ElasticSearchService();
+                        var searchService = new ElasticSearchService(_IfConfigurationExists, tenantId);
                         var response = await searchService.GetFechaNovedadAsync();
 
                         return new ObjectResult(response);

@@ -38,9 +38,25 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 
         #region --- Fecha de novedad ---
 
+        /// <summary>
+        /// The date of the latest change (field fechaNovedad) of the documents of the index, by
+        /// default the main one of the settings.
+        /// </summary>
         public Task<GetFechaNovedadResponse> GetFechaNovedadAsync(string indexName = "")
         {
-            return Task.FromResult<GetFechaNovedadResponse>(default);
+            var results = Checked(mainClient.Search<Dictionary<string, object>>(s => s
+                .Index(string.IsNullOrEmpty(indexName) ? settings.Main.Index : indexName)
+                .Query(q => q.Exists(e => e.Field("fechaNovedad")))
+                .Sort(ssd => ssd.Descending("fechaNovedad"))
+                .Size(1)));
+
+            var fechaNovedad = results.Hits.Select(h => h.Source["fechaNovedad"]).FirstOrDefault();
+
+            var json = fechaNovedad == null
+                ? JsonConvert.SerializeObject(new { estado = 404, error = new { descripcion = "No se encontraron datos de FECHA NOVEDAD" } })
+                : JsonConvert.SerializeObject(new { estado = 200, resultado = new { fechaEvaluada = fechaNovedad } });
+
+            return Task.FromResult(JsonConverter.ToObject<GetFechaNovedadResponse>(new FechaNovedadResultConverter(), json));
         }
         #endregion
 
@@ -55,6 +71,13 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 
             var stopwatchGateway = Stopwatch.StartNew();
 
+            // The history of a group: the documents of the main index that carry its grupoId.
+            var results = Checked(mainClient.Search<Dictionary<string, object>>(s => s
+                .Index(settings.Main.Index)
+                .Query(q => q.Term(t => t.Field("grupoId").Value(groupId)))
+                .Sort(ssd => ssd.Descending("fechaNovedad"))
+                .Size(ElasticSearchPagination.MAX_PAGE_SIZE)));
+
             if (errors.Any())
                 throw new ValidationErrorException(errors);
 
@@ -64,7 +87,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 
             var moreInformationHistory = JsonConverter.ToObject<List<MoreInformationHistoryDto>>(
                 converter: new MoreInformationHistoryListConverter(),
-                json: ""
+                json: JsonConvert.SerializeObject(results.Hits.Select(h => h.Source))
             );
 
             OnProcessDuration(stopwatchProcess);
@@ -173,7 +196,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
         {
             var errors = new ErrorCollection();
 
-            var result = new TResult();
+            TResult result;
 
             var preparationDuration = Stopwatch.StartNew();
 
@@ -194,12 +217,21 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 
             var stopwatchGateway = Stopwatch.StartNew();
 
+            var hits = SearchHits(mainClient, settings.Main.Index, terms, 1, out var total);
+
             if (errors.Any())
                 throw new ValidationErrorException(errors);
 
             OnGatewayDuration(stopwatchGateway);
 
             var stopwatchProcess = Stopwatch.StartNew();
+
+            // The reply in the shape the converters read: the first hit (or "") and the count.
+            result = JsonConverter.ToObject<TResult>(converter, JsonConvert.SerializeObject(new
+            {
+                Message = hits.Count == 0 ? (object)"" : hits[0],
+                RecordCount = new[] { new { RecordCount = total } }
+            }));
 
             OnProcessDuration(stopwatchProcess);
 

@@ -12,26 +12,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 
         public override GetFechaNovedadResponse ReadJson(JsonReader reader, Type objectType, GetFechaNovedadResponse? existingValue, bool hasExistingValue, JsonSerializer serializer)
         {
-            var propertyName = string.Empty;
-            while (reader.Read())
-            {
-                if (reader.Value is null) continue;
-
-                if (reader.TokenType == JsonToken.PropertyName)
-                    propertyName = (string)reader.Value;
-
-                if (reader.TokenType != JsonToken.Comment) continue;
-
-                switch (propertyName)
-                {
-                    default:
-
-                        break;
-                }
-            }
-
-
-            return new GetFechaNovedadResponse();
+            return Newtonsoft.Json.Linq.JToken.Load(reader).ToObject<GetFechaNovedadResponse>();
         }
 
         public override void WriteJson(JsonWriter writer, GetFechaNovedadResponse value, JsonSerializer serializer)

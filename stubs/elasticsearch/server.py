@@ -3,7 +3,7 @@
 
 Keeps in memory the documents indexed into it (index and bulk APIs) and answers _search and
 _count over them: bool (filter/must/should/must_not), match, match_phrase, multi_match, term,
-terms, ids, range, match_all; sort, from/size, _source includes/excludes, terms aggregations.
+terms, ids, range, exists, match_all; sort, from/size, _source includes/excludes, terms aggregations.
 Usage: python3 server.py [port]   (port from the argument, else $ES_PORT, else 9200)
 """
 import json
@@ -104,6 +104,8 @@ def score(query, doc_id, doc):
         return total + sum(should) or 1.0
     if kind == "ids":
         return 1.0 if doc_id in body.get("values", []) else None
+    if kind == "exists":
+        return 1.0 if values(doc, body["field"]) else None
     if kind == "multi_match":
         s = max([match_text(doc, f.split("^")[0], body) for f in body.get("fields", ["*"])] or [0.0])
         return s or None

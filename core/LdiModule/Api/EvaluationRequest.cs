@@ -7,6 +7,8 @@ namespace Peltafen.Compliance.LdiModule.Api
         /// </summary>
         public string IdToCheck { get; set; }
 
+        public string Name { get; set; }
+
         public bool PerformCacheNow { get; set; }
     }
 }

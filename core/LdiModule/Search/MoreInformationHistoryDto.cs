@@ -1,3 +1,5 @@
+using System;
+
 namespace Peltafen.Compliance.LdiModule.Search
 {
     /// <summary>
@@ -5,5 +7,14 @@ namespace Peltafen.Compliance.LdiModule.Search
     /// </summary>
     public class MoreInformationHistoryDto
     {
+        public string GrupoId { get; set; }
+
+        public string SourceId { get; set; }
+
+        public string Name { get; set; }
+
+        public string DocumentNumber { get; set; }
+
+        public DateTime? FechaNovedad { get; set; }
     }
 }

@@ -46,7 +46,17 @@ namespace Peltafen.Compliance.LdiModule.Settings
         /// </summary>
         public object GetError()
         {
-            throw new System.NotImplementedException("Elasticsearch searches");
+            foreach (var (name, endpoint) in new[] { (nameof(Main), Main), (nameof(Corporate), Corporate) })
+            {
+                if (string.IsNullOrWhiteSpace(endpoint?.Host) || string.IsNullOrWhiteSpace(endpoint.Index))
+                {
+                    var message = $"The search settings are incomplete: the {name} endpoint needs a host and an index.";
+
+                    return new { error = new { Message = message, Details = message, Target = "ElasticSearch" } };
+                }
+            }
+
+            return null;
         }
     }
 }
