@@ -179,7 +179,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 
             var body = new SearchDescriptor<IgjSociedad>()
                 .Index(autoridadesIndex ?? "")
-                .Query(filterQuery => filterQuery.Bool(boolQuery => boolQuery.Filter(filterContainers)))
+                .Query(filterQuery => filterQuery.Bool(boolQuery => boolQuery.Should(filterContainers.ToArray())))
                 .Sort(ssd => ssd.Descending(d => d.Id))
                 .From(0)
                 .Size(10);
