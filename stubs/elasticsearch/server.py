@@ -215,7 +215,8 @@ class Handler(BaseHTTPRequestHandler):
         self.send_header("X-elastic-product", "Elasticsearch")
         self.send_header("Content-Length", str(len(data)))
         self.end_headers()
-        self.wfile.write(data)
+        if self.command != "HEAD":
+            self.wfile.write(data)
 
     def body(self):
         if self.headers.get("Transfer-Encoding", "").lower() == "chunked":
