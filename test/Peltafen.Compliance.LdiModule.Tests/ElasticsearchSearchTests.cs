@@ -32,9 +32,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
             }
         }
 
-        /// <summary>
-        /// An enabled and a disabled source (made input); their ids.
-        /// </summary>
+        // An enabled and a disabled source (made input); their ids.
         private static (string Enabled, string Disabled) Sources()
         {
             var kind = Sql("insert into \"HostSourceKinds\"(\"Name\",\"GroupId\") values ('Listas',1) returning \"Id\"");
@@ -94,7 +92,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
             Assert.Equal((long)first.Body["evaluationId"], (long)second.Body["previousEvaluationId"]);
             Assert.Equal("ministra", (string)second.Body["newMatches"].AsArray().Single()["doc"]["cargo"]);
             Assert.Equal("juez", (string)second.Body["removedMatches"].AsArray().Single()["doc"]["cargo"]);
-            Assert.Equal(2L, (long)Sql($"select count(*) from \"EvaluationMatches\" m join \"Evaluations\" e on e.\"Id\" = m.\"EvaluationId\" where e.\"DocumentNumber\" = '{document}'"));
+            Assert.Equal(2L, (long)Sql($"select count(*) from \"EvaluationMatches\" where \"EvaluationId\" in ({first.Body["evaluationId"]}, {second.Body["evaluationId"]})"));
             Assert.Contains("ministra", (string)report.Body["jsonEvaluation"]);
             Assert.Null(plain.Body["jsonEvaluation"]);
             Assert.Equal("ministra", (string)plain.Body["evaluationMatches"][0]["doc"]["cargo"]);
@@ -119,9 +117,11 @@ namespace Peltafen.Compliance.LdiModule.Tests
         public async Task Igj_lookups_find_the_authority_the_persons_of_a_company_and_all_companies_of_a_person()
         {
             string person = Unique(), partner = Unique(), first = Unique(), second = Unique();
-            await _host.IndexAsync("igj-autoridades", person + "1", new { id = person + "1", identificacion = person, tipoIdentificacion = "1", numeroCorrelativo = first });
-            await _host.IndexAsync("igj-autoridades", person + "2", new { id = person + "2", identificacion = person, tipoIdentificacion = "1", numeroCorrelativo = second });
-            await _host.IndexAsync("igj-autoridades", partner, new { id = partner, identificacion = partner, tipoIdentificacion = "1", numeroCorrelativo = first });
+            Task Autoridad(string id, string document, string company) =>
+                _host.IndexAsync("igj-autoridades", id, new { id, identificacion = document, tipoIdentificacion = "1", numeroCorrelativo = company });
+            await Autoridad(person + "1", person, first);
+            await Autoridad(person + "2", person, second);
+            await Autoridad(partner, partner, first);
             await _host.IndexAsync("igj-sociedades", first, new { id = first, numeroCorrelativo = first });
             await _host.IndexAsync("igj-sociedades", second, new { id = second, numeroCorrelativo = second });
 
@@ -130,8 +130,8 @@ namespace Peltafen.Compliance.LdiModule.Tests
             var sociedades = await Get($"{Ui}GetCorporateMeshSociedades?numeroDocumento={person}&tipoDocumento=1");
 
             Assert.Equal(first, (string)autoridad["numeroCorrelativo"]);
-            Assert.Equal(new[] { person, partner }.OrderBy(x => x), personas.AsArray().Select(p => (string)p["identificacion"]).OrderBy(x => x));
-            Assert.Equal(new[] { first, second }.OrderBy(x => x), sociedades.AsArray().Select(s => (string)s["numeroCorrelativo"]).OrderBy(x => x));
+            Assert.Equal(new[] { person, partner }.Order(), personas.AsArray().Select(p => (string)p["identificacion"]).Order());
+            Assert.Equal(new[] { first, second }.Order(), sociedades.AsArray().Select(s => (string)s["numeroCorrelativo"]).Order());
         }
 
         [Fact]
