@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Starts the program on 127.0.0.1: PostgreSQL, the search gateway stand-in, then the web host (schema and seed are made at its start).
+# Starts the program on 127.0.0.1: PostgreSQL, the Elasticsearch and search gateway stand-ins, then the web host (schema and seed are made at its start).
 set -euo pipefail
 cd "$(dirname "$0")"
 
@@ -10,5 +10,8 @@ su postgres -c "psql -tAc \"select 1 from pg_roles where rolname='ldi'\"" | grep
 
 # The outside search service's stand-in (stubs/search-gateway), with its sample data; the settings' defaults point at it.
 python3 stubs/search-gateway/search_gateway.py --port "${LDI_GATEWAY_PORT:-8090}" --data stubs/search-gateway/sample-data.json &
+# The Elasticsearch stand-in (stubs/elasticsearch) on $LDI_ES_PORT (9200 by default, the port the settings name).
+python3 stubs/elasticsearch/server.py "${LDI_ES_PORT:-9200}" &
+trap 'kill $(jobs -p) 2>/dev/null' EXIT
 
-exec dotnet run --project host/Peltafen.Compliance.LdiModule.Web.Host.csproj --urls "${LDI_URLS:-http://127.0.0.1:5080}"
+dotnet run --project host/Peltafen.Compliance.LdiModule.Web.Host.csproj --urls "${LDI_URLS:-http://127.0.0.1:5080}"

@@ -31,6 +31,8 @@ namespace Peltafen.Compliance.Web.Host
             Configuration.MultiTenancy.IsEnabled = true;
             Configuration.BackgroundJobs.UseHangfire();
             Configuration.DefaultNameOrConnectionString = _configuration.GetConnectionString("Default");
+            Configurations.AppSettings.AutoridadesIgjIndex = _configuration["AppSettings:AutoridadesIgjIndex"];
+            Configurations.AppSettings.SociedadesIgjIndex = _configuration["AppSettings:SociedadesIgjIndex"];
             Configuration.Modules.AbpAspNetCore()
                 .CreateControllersForAppServices(typeof(LdiApplicationModule).GetAssembly(), "app");
 

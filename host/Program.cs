@@ -1,6 +1,7 @@
 using System;
 using Abp.AspNetCore;
 using Abp.AspNetCore.Dependency;
+using Abp.AspNetCore.Uow;
 using Abp.Castle.Logging.Log4Net;
 using Abp.Dependency;
 using Castle.Facilities.Logging;
@@ -48,6 +49,8 @@ namespace Peltafen.Compliance.Web.Host
             app.UseRouting();
             app.UseAuthentication();
             app.UseAuthorization();
+            // The public API (api/ldi) runs each request in a unit of work, which its actions scope to the tenant.
+            app.UseUnitOfWork(o => o.Filter = context => context.Request.Path.StartsWithSegments("/api/ldi"));
             app.MapControllers();
             app.Run();
         }
