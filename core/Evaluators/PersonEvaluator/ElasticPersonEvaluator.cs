@@ -17,7 +17,8 @@ namespace Peltafen.Compliance.Evaluators.PersonEvaluator
 {
     /// <summary>
     /// Reads the candidate people from the person source of a batch control and searches each one,
-    /// by document number, in the list sources; every hit is a result row.
+    /// by document number (fieNo), among the documents of the list sources (sourceId, documentNumber);
+    /// every hit is a result row.
     /// </summary>
     public class ElasticPersonEvaluator : IEvaluator
     {
@@ -57,7 +58,9 @@ namespace Peltafen.Compliance.Evaluators.PersonEvaluator
             {
                 var endpoint = settings[source.HostType].Main;
                 var response = await GetClient(endpoint).SearchAsync<Dictionary<string, object>>(s => s.Index(endpoint.Index).Size(PageSize)
-                    .Query(q => q.Bool(b => b.Filter(f => f.Match(m => m.Field("fieNo").Query(documentNumber))))));
+                    .Query(q => q.Bool(b => b.Filter(
+                        f => f.Match(m => m.Field("sourceId").Query(source.Id.ToString())),
+                        f => f.Match(m => m.Field("documentNumber").Query(documentNumber))))));
                 if (!response.IsValid)
                     throw new StatusCodeException(System.Net.HttpStatusCode.BadGateway, response.DebugInformation);
                 foreach (var hit in response.Hits)
