@@ -1,0 +1,127 @@
+using System;
+using System.Linq;
+using System.IO;
+using System.Net.Http;
+using System.Net.Http.Json;
+using System.Text.Json;
+using System.Threading.Tasks;
+using ClosedXML.Excel;
+using Microsoft.Extensions.DependencyInjection;
+using Npgsql;
+using Peltafen.Compliance.LdiModule.Batch;
+using Xunit;
+
+namespace Peltafen.Compliance.LdiModule.Tests
+{
+    [Collection("host")]
+    public class BatchRunTests
+    {
+        private const string Api = "/api/services/app/LdiBatch/";
+        private readonly HostFixture _host;
+        private readonly HttpClient _client;
+
+        public BatchRunTests(HostFixture host)
+        {
+            _host = host;
+            _client = host.Client(HostFixture.TenantKey);
+        }
+
+        [Fact]
+        public async Task A_run_keeps_the_segments_people_found_in_a_source_and_its_export_lists_them()
+        {
+            var configId = await MakeConfigurationAsync("Run and export");
+            await PostAsync("CreateOrUpdateBatchControlExportConfiguration", new
+            {
+                controlId = configId,
+                name = "Run and export",
+                exportConfiguration = new { name = "People", modelTypeId = 1, outputDataConfig = "[{\"sheetName\":\"Run\",\"columns\":{\"fieNo\":\"Documento\",\"fuente\":\"Fuente\"}}]" }
+            });
+
+            await PostAsync("LaunchBatchControlProcess", new { id = configId });
+            var record = await WaitForRunsAsync(configId, 1);
+            Assert.Equal(3, record.GetProperty("candidatesCount").GetInt32());
+            Assert.Equal(2, record.GetProperty("evaluatedCount").GetInt32());
+            var recordId = record.GetProperty("id").GetInt64();
+            var people = await PostAsync("GetPeopleEvaluatedByControlForUIList", new { controlRecordId = recordId, sorting = "EntityId", maxResultCount = 10 });
+            // Person 1004 is in the source too, but not in the segment.
+            Assert.Equal(new long[] { 1, 3 }, people.GetProperty("items").EnumerateArray().Select(p => p.GetProperty("entityId").GetInt64()).ToArray());
+            Assert.Equal(2, (long)await ScalarAsync($"select count(*) from \"SourceKindBatchControlAlerts\" a join \"SourceKindBatchControls\" k on k.\"Id\" = a.\"SourceKindBatchControlId\" where k.\"BatchControlConfigId\" = {configId}"));
+
+            await PostAsync("LaunchBatchExportProcess", new { id = recordId, controlId = configId });
+            byte[] bytes = null;
+            for (var i = 0; i < 120 && bytes == null; i++, await Task.Delay(1000))
+                bytes = await ScalarAsync($"select b.\"Bytes\" from \"BinaryObjects\" b join \"BatchControlRecordExports\" e on e.\"BinaryObjectId\" = b.\"Id\" where e.\"BatchControlRecordId\" = {recordId}") as byte[];
+            Assert.NotNull(bytes);
+            using var workbook = new XLWorkbook(new MemoryStream(bytes));
+            var rows = workbook.Worksheet("Run").RowsUsed().Select(r => r.Cell(1).GetString() + "/" + r.Cell(2).GetString()).ToArray();
+            Assert.Equal(new[] { "Documento/Fuente", "1001/BR-LIST", "1003/BR-LIST" }, rows);
+        }
+
+        [Fact]
+        public async Task A_configuration_is_not_launched_again_while_its_run_is_waiting()
+        {
+            var configId = await MakeConfigurationAsync("One at a time");
+            var launcher = _host.Factory.Services.GetRequiredService<BatchEvaluationJobLauncher>();
+
+            launcher.LaunchBatchControlProcessIfNotRunning(1, 2, configId);
+            launcher.LaunchBatchControlProcessIfNotRunning(1, 2, configId);
+
+            await WaitForRunsAsync(configId, 1);
+            await Task.Delay(10000);
+            Assert.Equal(1, (long)await ScalarAsync($"select count(*) from \"BatchControlRecords\" where \"ControlConfigId\" = {configId}"));
+        }
+
+        /// <summary>
+        /// A configuration over a segment of people 1001-1003, read from the person source
+        /// (Hespe2) and searched in the list source BR-LIST, where 1001, 1003 and 1004 are.
+        /// </summary>
+        private async Task<long> MakeConfigurationAsync(string name)
+        {
+            var port = new Uri(_host.ElasticUrl).Port;
+            await ScalarAsync($@"insert into ""HostSourceKinds"" (""Id"",""Name"",""GroupId"") values (910,'Batch lists',0) on conflict do nothing;
+                insert into ""HostSources"" (""Id"",""Name"",""Order"",""Enabled"",""KindId"") values (910,'BR-LIST',1,true,910) on conflict do nothing;
+                delete from ""ExternalServiceEndpoints"" where ""Slug"" in ('Hespe2','BR-LIST');
+                insert into ""ExternalServiceEndpoints"" (""Slug"",""Host"",""UseSSL"",""Port"",""Index"") values ('Hespe2','127.0.0.1',false,{port},'br-people'),('BR-LIST','127.0.0.1',false,{port},'br-lists');
+                insert into ""Segments"" (""Id"",""Filter"") values (910,'{{""fieNo"":[""1001"",""1002"",""1003""]}}') on conflict do nothing;
+                insert into ""ModelTypes"" (""Id"",""Value"") values (1,'HespeData') on conflict do nothing;");
+            for (var id = 1; id <= 4; id++)
+                await _host.IndexAsync("br-people", $"{id}", new { fieNo = $"100{id}", nombre = $"Person {id}" });
+            foreach (var id in new[] { 1, 3, 4 })
+                await _host.IndexAsync("br-lists", $"l{id}", new { sourceId = "910", name = $"Person {id}", documentNumber = $"100{id}" });
+
+            var config = await PostAsync("CreateOrUpdateBatchControlConfig", new
+            {
+                name, isEnabled = true, controlKind = 1, availableFrom = DateTime.Today, tipoFuente = SourceType.Hespe2, segmentId = 910,
+                sources = new[] { new { hostSourceKindID = 910 } }
+            });
+            return config.GetProperty("id").GetInt64();
+        }
+
+        private async Task<JsonElement> WaitForRunsAsync(long configId, int count)
+        {
+            for (var i = 0; i < 120; i++, await Task.Delay(1000))
+            {
+                var records = await PostAsync("GetBatchControlRecordsForUIList", new { controlId = configId, maxResultCount = 10 });
+                if (records.GetProperty("totalCount").GetInt32() >= count)
+                    return records.GetProperty("items")[0];
+            }
+            throw new TimeoutException($"No run of configuration {configId}.");
+        }
+
+        private async Task<JsonElement> PostAsync(string method, object body)
+        {
+            var response = await _client.PostAsJsonAsync(Api + method, body);
+            var text = await response.Content.ReadAsStringAsync();
+            Assert.True(response.IsSuccessStatusCode, text);
+            return JsonDocument.Parse(text).RootElement.GetProperty("result");
+        }
+
+        private static async Task<object> ScalarAsync(string sql)
+        {
+            var database = Environment.GetEnvironmentVariable("LDI_TEST_DB") ?? "ldi_test";
+            await using var connection = new NpgsqlConnection($"Host=127.0.0.1;Port=5432;Username=ldi;Password=ldi;Database={database}");
+            await connection.OpenAsync();
+            return await new NpgsqlCommand(sql, connection).ExecuteScalarAsync();
+        }
+    }
+}
