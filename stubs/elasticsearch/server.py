@@ -240,6 +240,9 @@ class Handler(BaseHTTPRequestHandler):
                 return self.answer(200, {"name": "stand-in", "cluster_name": "ldi-stand-in",
                                          "version": {"number": "7.17.0", "build_flavor": "default"},
                                          "tagline": "You Know, for Search"})
+            if parts[-1] == "_refresh":
+                # Documents are searchable as soon as they are stored: a refresh has nothing to do.
+                return self.answer(200, {"_shards": {"total": 1, "successful": 1, "failed": 0}})
             if parts[-1] == "_bulk":
                 return self.answer(200, self.bulk(parts[0] if len(parts) > 1 else None, text))
             if parts[-1] in ("_search", "_count"):
