@@ -46,6 +46,10 @@ namespace Peltafen.Compliance.LdiModule.Tests
             // Person 1004 is in the source too, but not in the segment.
             Assert.Equal(new long[] { 1, 3 }, people.GetProperty("items").EnumerateArray().Select(p => p.GetProperty("entityId").GetInt64()).ToArray());
             Assert.Equal(2, (long)await ScalarAsync($"select count(*) from \"SourceKindBatchControlAlerts\" a join \"SourceKindBatchControls\" k on k.\"Id\" = a.\"SourceKindBatchControlId\" where k.\"BatchControlConfigId\" = {configId}"));
+            // An alert the run wrote can be treated: its evaluation names the client.
+            var alertId = await ScalarAsync($"select a.\"Id\" from \"SourceKindBatchControlAlerts\" a join \"SourceKindBatchControls\" k on k.\"Id\" = a.\"SourceKindBatchControlId\" where k.\"BatchControlConfigId\" = {configId} limit 1");
+            var treated = await _client.PostAsJsonAsync("/api/services/app/LdiBatchAlerts/RegisterAlertTreatment", new { id = alertId, labels = new[] { "PEP" }, matches = new object[0] });
+            Assert.True(treated.IsSuccessStatusCode, await treated.Content.ReadAsStringAsync());
 
             await PostAsync("LaunchBatchExportProcess", new { id = recordId, controlId = configId });
             byte[] bytes = null;
@@ -55,6 +59,17 @@ namespace Peltafen.Compliance.LdiModule.Tests
             using var workbook = new XLWorkbook(new MemoryStream(bytes));
             var rows = workbook.Worksheet("Run").RowsUsed().Select(r => r.Cell(1).GetString() + "/" + r.Cell(2).GetString()).ToArray();
             Assert.Equal(new[] { "Documento/Fuente", "1001/BR-LIST", "1003/BR-LIST" }, rows);
+        }
+
+        [Fact]
+        public async Task A_run_of_an_HR_source_refreshes_its_index_and_reads_its_people_there()
+        {
+            var configId = await MakeConfigurationAsync("HR source", SourceType.Snava12);
+
+            await PostAsync("LaunchBatchControlProcess", new { id = configId });
+            var record = await WaitForRunsAsync(configId, 1);
+            Assert.Equal(2, record.GetProperty("evaluatedCount").GetInt32());
+            Assert.Equal(1L, await ScalarAsync($"select count(*) from \"BatchControlRecordLogs\" where \"BatchControlRecordId\" = {record.GetProperty("id")} and \"Key\" = 'Ldi:Settings:BatchEvaluation:Hr:End'"));
         }
 
         [Fact]
@@ -73,15 +88,16 @@ namespace Peltafen.Compliance.LdiModule.Tests
 
         /// <summary>
         /// A configuration over a segment of people 1001-1003, read from the person source
-        /// (Hespe2) and searched in the list source BR-LIST, where 1001, 1003 and 1004 are.
+        /// (Hespe2, or the HR source Snava12 on the same index) and searched in the list source
+        /// BR-LIST, where 1001, 1003 and 1004 are.
         /// </summary>
-        private async Task<long> MakeConfigurationAsync(string name)
+        private async Task<long> MakeConfigurationAsync(string name, SourceType source = SourceType.Hespe2)
         {
             var port = new Uri(_host.ElasticUrl).Port;
             await ScalarAsync($@"insert into ""HostSourceKinds"" (""Id"",""Name"",""GroupId"") values (910,'Batch lists',0) on conflict do nothing;
                 insert into ""HostSources"" (""Id"",""Name"",""Order"",""Enabled"",""KindId"") values (910,'BR-LIST',1,true,910) on conflict do nothing;
-                delete from ""ExternalServiceEndpoints"" where ""Slug"" in ('Hespe2','BR-LIST');
-                insert into ""ExternalServiceEndpoints"" (""Slug"",""Host"",""UseSSL"",""Port"",""Index"") values ('Hespe2','127.0.0.1',false,{port},'br-people'),('BR-LIST','127.0.0.1',false,{port},'br-lists');
+                delete from ""ExternalServiceEndpoints"" where ""Slug"" in ('Hespe2','Snava12','BR-LIST');
+                insert into ""ExternalServiceEndpoints"" (""Slug"",""Host"",""UseSSL"",""Port"",""Index"") values ('Hespe2','127.0.0.1',false,{port},'br-people'),('Snava12','127.0.0.1',false,{port},'br-people'),('BR-LIST','127.0.0.1',false,{port},'br-lists');
                 insert into ""Segments"" (""Id"",""Filter"") values (910,'{{""fieNo"":[""1001"",""1002"",""1003""]}}') on conflict do nothing;
                 insert into ""ModelTypes"" (""Id"",""Value"") values (1,'HespeData') on conflict do nothing;");
             for (var id = 1; id <= 4; id++)
@@ -91,7 +107,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
 
             var config = await PostAsync("CreateOrUpdateBatchControlConfig", new
             {
-                name, isEnabled = true, controlKind = 1, availableFrom = DateTime.Today, tipoFuente = SourceType.Hespe2, segmentId = 910,
+                name, isEnabled = true, controlKind = 1, availableFrom = DateTime.Today, tipoFuente = source, segmentId = 910,
                 sources = new[] { new { hostSourceKindID = 910 } }
             });
             return config.GetProperty("id").GetInt64();

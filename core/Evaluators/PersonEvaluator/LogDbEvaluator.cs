@@ -56,6 +56,7 @@ namespace Peltafen.Compliance.Evaluators.PersonEvaluator
                 {
                     TenantId = config.TenantId,
                     CandidatTenantId = config.TenantId,
+                    CandidatClientId = long.TryParse(row.GetOrDefault("id").GetRawString(), out var clientId) ? clientId : null,
                     UserId = config.CreatorUserId ?? 0,
                     EvaluatedOn = Clock.Now,
                     Name = row.GetOrDefault("nombre").GetRawString(),
@@ -64,6 +65,10 @@ namespace Peltafen.Compliance.Evaluators.PersonEvaluator
                     MatchesCount = 1
                 };
                 await db.AddAsync(evaluation);
+                // The person's name is kept in the evaluation's data row, under the evaluation's
+                // own id, where the treatment of the alert reads the client's name.
+                await db.SaveChangesAsync();
+                evaluation.EvaluationClobData = new EvaluationClobData { Id = evaluation.Id, TenantId = config.TenantId, CandidatClientName = evaluation.Name };
                 // The alert settings of the control for the kind are copied onto the alert.
                 var kindControl = await db.Set<SourceKindBatchControl>()
                     .FirstOrDefaultAsync(k => k.BatchControlConfigId == configId && k.KindId == kindId);

@@ -59,8 +59,9 @@ namespace Peltafen.Compliance.LdiModule.Batch
         /// </summary>
         public async Task<List<HostSource>> ToHostHespeDatasSources(Func<string, string> localize)
         {
-            // The people are read from the source of the control's type; enabled sources are
-            // searched by the evaluator of their type.
+            // The people are read from the source of the control's type, a person data (Hespe2)
+            // source whose settings the job loads by that type; enabled sources are searched by
+            // the evaluator of their type.
             var sources = new List<HostSource>
             {
                 new HostSource
@@ -68,7 +69,7 @@ namespace Peltafen.Compliance.LdiModule.Batch
                     Name = TipoFuente.ToString(),
                     FriendlyName = localize(TipoFuente.ToString()),
                     Enabled = true,
-                    Type = TipoFuente,
+                    Type = SourceType.Hespe2,
                     HostType = TipoFuente.ToString(),
                     Evaluator = TipoFuente,
                     StartFrom = FromDate,
