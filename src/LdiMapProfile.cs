@@ -8,6 +8,7 @@ using Peltafen.Compliance.LdiModule.Dto;
 using Peltafen.Compliance.MultiTenancy;
 using Peltafen.Compliance.MultiTenancy.Dto;
 using Peltafen.Compliance.LdiModule.Evaluations;
+using Peltafen.Compliance.LdiModule.Search;
 
 namespace Peltafen.Compliance.LdiModule
 {
@@ -65,6 +66,11 @@ namespace Peltafen.Compliance.LdiModule
             CreateMap<EvaluationMatch, EvaluationMatchDto>()
                 .ForMember(d => d.Hit, o => o.MapFrom<EvaluationMatchHitValueResolver>())
                 .ForMember(d => d.Labels, o => o.MapFrom<EvaluationMatchLabelsValueResolver>());
+            CreateMap<EvaluationMatch, OnLineEvaluationInputMatch>()
+                .ForMember(d => d.Hit, o => o.MapFrom<OnLineEvaluationInputMatchHitValueResolver>())
+                .ForMember(d => d.LabelNames, o => o.MapFrom<OnLineEvaluationInputMatchLabelsValueResolver>());
+            CreateMap<EvaluationBulletin, EvaluationBulletinDto>()
+                .ForMember(d => d.Labels, o => o.MapFrom<EvaluationBulletinLabelsValueResolver>());
         }
     }
 }
