@@ -22,8 +22,7 @@ namespace Peltafen.Compliance.EvaluatorInterfaces.PersonEvaluation
         /// </summary>
         public IEvaluatorQuery BuildQuery(IEnumerable<IQueryParamExtention> extentions)
         {
-            var list = extentions.Where(e => e != null).ToList();
-            return evaluators.Select(e => e.BuildQuery(list)).OfType<EvaluatorQuery>().Aggregate((a, b) => a.And(b));
+            return evaluators.Select(e => e.BuildQuery(extentions)).OfType<EvaluatorQuery>().Aggregate((a, b) => a.And(b));
         }
 
         /// <summary>

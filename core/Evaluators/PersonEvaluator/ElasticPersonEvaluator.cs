@@ -39,11 +39,8 @@ namespace Peltafen.Compliance.Evaluators.PersonEvaluator
         /// </summary>
         public IEvaluatorQuery BuildQuery(IEnumerable<IQueryParamExtention> extentions)
         {
-            var people = extentions.OfType<PartialPersonQueryParamExtention>().FirstOrDefault();
-            if (people == null)
-                return null;
-            var source = sources.FirstOrDefault(s => s.HostType == people.ReferencedIndex)
-                ?? throw new ConfigurationException($"Person source \"{people.ReferencedIndex}\" is not active.");
+            var people = extentions.OfType<PartialPersonQueryParamExtention>().First();
+            var source = sources.First(s => s.HostType == people.ReferencedIndex);
             var activeOnly = extentions.OfType<ActivePersonParamExtention>().Any(e => e.IsActive);
             return new EvaluatorQuery(() => ReadPeopleAsync(source.GetSetting(), activeOnly));
         }

@@ -26,8 +26,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
         {
             foreach (var source in sources)
             {
-                var endpoint = (await settingsService.GetSettingHrAsync(source))?.Main
-                    ?? throw new ConfigurationException($"Configuración de fuente \"{source}\" no existe.");
+                var endpoint = (await settingsService.GetSettingHrAsync(source)).Main;
                 var client = new ElasticClient(new ConnectionSettings(new SingleNodeConnectionPool(new Uri(endpoint.GetUrl() + "/"))));
                 var response = await client.Indices.RefreshAsync(endpoint.Index);
                 if (!response.IsValid)
