@@ -1,7 +1,4 @@
 using System;
-using System.Net.Http;
-using System.Net.Http.Json;
-using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
@@ -20,7 +17,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
         public BatchAlertTests(HostFixture host)
         {
             _host = host;
-            DashboardChartTests.Sql(host, @"
+            host.Sql(@"
                 INSERT INTO ""EvaluationClobData"" (""Id"",""TenantId"",""CandidatClientName"") VALUES (@e,1,'ACME'),(@e+1,2,'Other');
                 INSERT INTO ""Evaluations"" (""Id"",""TenantId"",""UserId"",""EvaluatedOn"",""IsDeleted"",""MatchesCount"",""MinimumRate"",""DurationInMilliseconds"",""ExactMatching"",""RowsNumber"",""RowsNumberPEP"",""CandidatTenantId"",""CandidatClientId"",""EvaluationClobDataId"",""CreationTime"")
                     VALUES (@e,1,2,now(),false,1,0,0,0,0,0,1,501,@e,now()),(@e+1,2,2,now(),false,0,0,0,0,0,0,2,502,@e+1,now());
@@ -42,14 +39,14 @@ namespace Peltafen.Compliance.LdiModule.Tests
         [Fact]
         public async Task A_treatment_is_stored_with_the_labels_and_the_subject_and_reads_back()
         {
-            var treated = await Call(HttpMethod.Post, "RegisterAlertTreatment", new { id = AlertId, labels = new[] { "PEP", "High risk" }, objectId = Id, typeCode = "F", treatmentStatus = 2,
+            var treated = await _host.ResultAsync(Alerts + "RegisterAlertTreatment", new { id = AlertId, labels = new[] { "PEP", "High risk" }, objectId = Id, typeCode = "F", treatmentStatus = 2,
                 matches = new[] { new { candidatClientId = 501, idInternal = Id, nameValue = "ACME SA", birthDateValue = "1980-01-01" } } });
-            await Call(HttpMethod.Post, "RegisterAlertTreatment", new { id = AlertId, labels = new[] { "PEP", "Sanctioned" }, objectId = Id, typeCode = "F", treatmentStatus = 3 });
+            await _host.ResultAsync(Alerts + "RegisterAlertTreatment", new { id = AlertId, labels = new[] { "PEP", "Sanctioned" }, objectId = Id, typeCode = "F", treatmentStatus = 3 });
 
-            var alert = await Call(HttpMethod.Get, $"GetSourceKindBatchAlert?Id={AlertId}");
-            Assert.Equal(2, treated.GetProperty("treatmentStatus").GetInt32());
-            Assert.Equal((3, Id), (alert.GetProperty("treatmentStatus").GetInt32(), alert.GetProperty("objectId").GetInt64()));
-            Assert.Equal(10, alert.GetProperty("configuration").GetProperty("items")[0].GetProperty("kindId").GetInt32());
+            var alert = await _host.ResultAsync($"{Alerts}GetSourceKindBatchAlert?Id={AlertId}");
+            Assert.Equal(2, (int)treated["treatmentStatus"]);
+            Assert.Equal((3, Id), ((int)alert["treatmentStatus"], (long)alert["objectId"]));
+            Assert.Equal(10, (int)alert["configuration"]["items"][0]["kindId"]);
             Assert.Equal("PEP,Sanctioned|1|ACME SA", Scalar($@"SELECT (SELECT string_agg(""Label"", ',' ORDER BY ""Label"") FROM ""ClientLabels"" WHERE ""ClientName"" = 'ACME')
                 || '|' || (SELECT count(*) FROM ""TraceabilitySubjects"" WHERE ""ObjectId"" = {Id} AND ""ClientId"" = 501) || '|' || (SELECT ""CandidatBirthName"" FROM ""EvaluationMatches"" WHERE ""Id"" = {Id})"));
         }
@@ -57,37 +54,28 @@ namespace Peltafen.Compliance.LdiModule.Tests
         [Fact]
         public async Task Attachments_are_listed_read_renamed_and_deleted()
         {
-            Assert.Equal(2, (await Call(HttpMethod.Get, $"GetSourceKindBatchAlertAttachments?alertId={AlertId}")).GetArrayLength());
-            Assert.Equal("contract.txt", (await Call(HttpMethod.Get, $"GetSourceKindBatchAlertAttachmentForEdit?Id={Id + 1}")).GetProperty("fileName").GetString());
-            var file = await Call(HttpMethod.Get, $"GetSourceKindBatchAlertAttachmentFileDto?Id={Id}");
-            Assert.Equal("Report", System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(file.GetProperty("fileContent").GetString())));
+            Assert.Equal(2, (await _host.ResultAsync($"{Alerts}GetSourceKindBatchAlertAttachments?alertId={AlertId}")).AsArray().Count);
+            Assert.Equal("contract.txt", (string)(await _host.ResultAsync($"{Alerts}GetSourceKindBatchAlertAttachmentForEdit?Id={Id + 1}"))["fileName"]);
+            var file = await _host.ResultAsync($"{Alerts}GetSourceKindBatchAlertAttachmentFileDto?Id={Id}");
+            Assert.Equal("Report", System.Text.Encoding.UTF8.GetString(Convert.FromBase64String((string)file["fileContent"])));
 
-            await Call(HttpMethod.Post, "UpdateAlertAttachment", new { attachmentId = Id + 1, fileName = "signed.txt" });
-            await Call(HttpMethod.Post, "DeleteAlertAttachment", new { id = Id });
+            await _host.ResultAsync(Alerts + "UpdateAlertAttachment", new { attachmentId = Id + 1, fileName = "signed.txt" });
+            await _host.ResultAsync(Alerts + "DeleteAlertAttachment", new { id = Id });
 
-            var left = await Call(HttpMethod.Get, $"GetSourceKindBatchAlertAttachments?alertId={AlertId}");
-            Assert.Equal("signed.txt", left[0].GetProperty("fileName").GetString());
-            Assert.Equal(1, left.GetArrayLength());
+            var left = await _host.ResultAsync($"{Alerts}GetSourceKindBatchAlertAttachments?alertId={AlertId}");
+            Assert.Equal("signed.txt", (string)left[0]["fileName"]);
+            Assert.Equal(1, left.AsArray().Count);
         }
 
         [Fact]
         public async Task Another_tenants_alert_and_attachment_are_not_found()
         {
-            await Assert.ThrowsAsync<Xunit.Sdk.TrueException>(() => Call(HttpMethod.Get, $"GetSourceKindBatchAlert?Id={AlertId}-2"));
-            await Assert.ThrowsAsync<Xunit.Sdk.TrueException>(() => Call(HttpMethod.Post, "RegisterAlertTreatment", new { id = AlertId + "-2", objectId = 1 }));
-            await Assert.ThrowsAsync<Xunit.Sdk.TrueException>(() => Call(HttpMethod.Post, "DeleteAlertAttachment", new { id = Id + 2 }));
+            await Assert.ThrowsAsync<Xunit.Sdk.TrueException>(() => _host.ResultAsync($"{Alerts}GetSourceKindBatchAlert?Id={AlertId}-2"));
+            await Assert.ThrowsAsync<Xunit.Sdk.TrueException>(() => _host.ResultAsync(Alerts + "RegisterAlertTreatment", new { id = AlertId + "-2", objectId = 1 }));
+            await Assert.ThrowsAsync<Xunit.Sdk.TrueException>(() => _host.ResultAsync(Alerts + "DeleteAlertAttachment", new { id = Id + 2 }));
             Assert.Equal("0", Scalar($@"SELECT count(*) FROM ""TraceabilitySubjects"" WHERE ""ObjectId"" = 1"));
         }
 
-        private async Task<JsonElement> Call(HttpMethod method, string call, object body = null)
-        {
-            var request = new HttpRequestMessage(method, Alerts + call) { Content = body == null ? null : JsonContent.Create(body) };
-            var text = await (await _host.Client(HostFixture.TenantKey).SendAsync(request)).Content.ReadAsStringAsync();
-            var json = JsonDocument.Parse(text).RootElement;
-            Assert.True(json.GetProperty("success").GetBoolean(), text);
-            return json.GetProperty("result");
-        }
-
-        private string Scalar(string sql) => DashboardChartTests.Sql(_host, sql)?.ToString();
+        private string Scalar(string sql) => _host.Sql(sql)?.ToString();
     }
 }

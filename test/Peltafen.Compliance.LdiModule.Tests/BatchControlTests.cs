@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Json;
-using System.Text.Json;
 using System.Threading.Tasks;
 using Hangfire;
 using Microsoft.EntityFrameworkCore;
@@ -26,14 +25,6 @@ namespace Peltafen.Compliance.LdiModule.Tests
             _client = host.Client(HostFixture.TenantKey);
         }
 
-        private async Task<JsonElement> Call(string method, object body = null)
-        {
-            var response = body == null ? await _client.GetAsync(Api + method) : await _client.PostAsJsonAsync(Api + method, body);
-            var json = JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement;
-            Assert.True(json.GetProperty("success").GetBoolean(), json.ToString());
-            return json.GetProperty("result");
-        }
-
         private async Task<long> CreateConfig(string name, long segmentId, DateTime? availableUntil = null)
         {
             int kindId;
@@ -42,12 +33,12 @@ namespace Peltafen.Compliance.LdiModule.Tests
                 db.Database.ExecuteSqlRaw("insert into \"HostSourceKinds\"(\"Name\",\"GroupId\") select 'Sanciones', 0 where not exists (select 1 from \"HostSourceKinds\")");
                 kindId = await db.Set<HostSourceKind>().IgnoreQueryFilters().Select(k => k.Id).FirstAsync();
             }
-            var config = await Call("CreateOrUpdateBatchControlConfig", new
+            var config = await _host.ResultAsync(Api + "CreateOrUpdateBatchControlConfig", new
             {
                 configId = 0, name, segmentId, statement = "onlySegments:" + segmentId, availableFrom = new DateTime(2026, 1, 1), availableUntil,
                 sources = new[] { new { hostSourceKindID = kindId } }
             });
-            return config.GetProperty("id").GetInt64();
+            return (long)config["id"];
         }
 
         private ComplianceDbContext Db() =>
@@ -57,15 +48,15 @@ namespace Peltafen.Compliance.LdiModule.Tests
         public async Task A_configuration_is_created_updated_listed_and_recovered_after_delete()
         {
             var id = await CreateConfig("B1 control", 4);
-            await Call("CreateOrUpdateBatchControlConfig", new { configId = id, name = "B1 control renamed", segmentId = 4, sources = Array.Empty<object>() });
-            await Call("DeleteBatchControlConfig", new { id });
-            await Call("RecoverBatchControlConfig", new { id });
+            await _host.ResultAsync(Api + "CreateOrUpdateBatchControlConfig", new { configId = id, name = "B1 control renamed", segmentId = 4, sources = Array.Empty<object>() });
+            await _host.ResultAsync(Api + "DeleteBatchControlConfig", new { id });
+            await _host.ResultAsync(Api + "RecoverBatchControlConfig", new { id });
 
-            var details = await Call($"GetBatchControlConfigForDetails?Id={id}");
-            var list = await Call("GetBatchControlConfigForUIList", new { filter = "B1 control", sorting = "Name", maxResultCount = 10 });
-            Assert.Equal("B1 control renamed", details.GetProperty("config").GetProperty("name").GetString());
-            Assert.True(details.GetProperty("config").GetProperty("isConfigurationComplete").GetBoolean());
-            Assert.Equal(1, list.GetProperty("totalCount").GetInt32());
+            var details = await _host.ResultAsync($"{Api}GetBatchControlConfigForDetails?Id={id}");
+            var list = await _host.ResultAsync(Api + "GetBatchControlConfigForUIList", new { filter = "B1 control", sorting = "Name", maxResultCount = 10 });
+            Assert.Equal("B1 control renamed", (string)details["config"]["name"]);
+            Assert.True((bool)details["config"]["isConfigurationComplete"]);
+            Assert.Equal(1, (int)list["totalCount"]);
             using var db2 = Db();
             Assert.Equal(0, await db2.Set<SourceKindBatchControl>().IgnoreQueryFilters().CountAsync(k => k.BatchControlConfigId == id));
         }
@@ -77,7 +68,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
             var reversed = await CreateConfig("B1 reversed", 4, new DateTime(2025, 1, 1));
 
             foreach (var id in new[] { noSegment, reversed })
-                Assert.False((await Call($"GetBatchControlConfigForEdit?Id={id}")).GetProperty("config").GetProperty("isConfigurationComplete").GetBoolean());
+                Assert.False((bool)(await _host.ResultAsync($"{Api}GetBatchControlConfigForEdit?Id={id}"))["config"]["isConfigurationComplete"]);
         }
 
         [Fact]
@@ -86,15 +77,15 @@ namespace Peltafen.Compliance.LdiModule.Tests
             var id = await CreateConfig("B2 control", 4);
             var jobId = $"Ldi-BatchControl-{id}";
 
-            await Call("ScheduleBatchControlProcess", new { id, cron = "0 6 * * *" });
+            await _host.ResultAsync(Api + "ScheduleBatchControlProcess", new { id, cron = "0 6 * * *" });
             var registered = JobStorage.Current.GetConnection().GetAllEntriesFromHash($"recurring-job:{jobId}");
             var rejected = await _client.PostAsJsonAsync(Api + "ScheduleBatchControlProcess", new { id, cron = "not a cron" });
-            var kept = await Call($"GetBatchControlConfigForSchedule?Id={id}");
-            await Call("ScheduleBatchControlProcess", new { id, cron = (string)null });
+            var kept = await _host.ResultAsync($"{Api}GetBatchControlConfigForSchedule?Id={id}");
+            await _host.ResultAsync(Api + "ScheduleBatchControlProcess", new { id, cron = (string)null });
 
             Assert.Equal("0 6 * * *", registered["Cron"]);
             Assert.False(rejected.IsSuccessStatusCode);
-            Assert.Equal("0 6 * * *", kept.GetProperty("cron").GetString());
+            Assert.Equal("0 6 * * *", (string)kept["cron"]);
             Assert.Null(JobStorage.Current.GetConnection().GetAllEntriesFromHash($"recurring-job:{jobId}"));
         }
 
@@ -116,12 +107,12 @@ namespace Peltafen.Compliance.LdiModule.Tests
         {
             var (configId, recordId) = await MakeRun("B4 control");
 
-            var records = await Call("GetBatchControlRecordsForUIList", new { controlId = configId, maxResultCount = 10 });
-            var alertsUnanswered = await Call("GetPeopleEvaluatedByControlForUIList", new { controlRecordId = recordId, evalResult = 6, sorting = "EntityId", maxResultCount = 10 });
+            var records = await _host.ResultAsync(Api + "GetBatchControlRecordsForUIList", new { controlId = configId, maxResultCount = 10 });
+            var alertsUnanswered = await _host.ResultAsync(Api + "GetPeopleEvaluatedByControlForUIList", new { controlRecordId = recordId, evalResult = 6, sorting = "EntityId", maxResultCount = 10 });
 
-            Assert.Equal(recordId, records.GetProperty("items")[0].GetProperty("id").GetInt64());
-            Assert.Equal(1, alertsUnanswered.GetProperty("totalCount").GetInt32());
-            Assert.Equal(1002, alertsUnanswered.GetProperty("items")[0].GetProperty("entityId").GetInt64());
+            Assert.Equal(recordId, (long)records["items"][0]["id"]);
+            Assert.Equal(1, (int)alertsUnanswered["totalCount"]);
+            Assert.Equal(1002, (long)alertsUnanswered["items"][0]["entityId"]);
         }
 
         [Fact]
@@ -129,11 +120,11 @@ namespace Peltafen.Compliance.LdiModule.Tests
         {
             var (configId, recordId) = await MakeRun("B5 control");
 
-            var file = await Call($"GetBatchControlReport?controlId={configId}&batchControlRecordId={recordId}");
-            var download = await _client.GetAsync($"/File/DownloadTempFile?fileToken={file.GetProperty("fileToken").GetString()}&fileType=application/pdf");
+            var file = await _host.ResultAsync($"{Api}GetBatchControlReport?controlId={configId}&batchControlRecordId={recordId}");
+            var download = await _client.GetAsync($"/File/DownloadTempFile?fileToken={(string)file["fileToken"]}&fileType=application/pdf");
             var content = await download.Content.ReadAsByteArrayAsync();
 
-            Assert.StartsWith($"B5 control_{recordId:00000}_", file.GetProperty("fileName").GetString());
+            Assert.StartsWith($"B5 control_{recordId:00000}_", (string)file["fileName"]);
             Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(content, 0, 4));
         }
     }

@@ -3,11 +3,10 @@ using System.Linq;
 using System.IO;
 using System.Net.Http;
 using System.Net.Http.Json;
-using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using ClosedXML.Excel;
 using Microsoft.Extensions.DependencyInjection;
-using Npgsql;
 using Peltafen.Compliance.LdiModule.Batch;
 using Xunit;
 
@@ -30,31 +29,31 @@ namespace Peltafen.Compliance.LdiModule.Tests
         public async Task A_run_keeps_the_segments_people_found_in_a_source_and_its_export_lists_them()
         {
             var configId = await MakeConfigurationAsync("Run and export");
-            await PostAsync("CreateOrUpdateBatchControlExportConfiguration", new
+            await _host.ResultAsync(Api + "CreateOrUpdateBatchControlExportConfiguration", new
             {
                 controlId = configId,
                 name = "Run and export",
                 exportConfiguration = new { name = "People", modelTypeId = 1, outputDataConfig = "[{\"sheetName\":\"Run\",\"columns\":{\"fieNo\":\"Documento\",\"fuente\":\"Fuente\"}}]" }
             });
 
-            await PostAsync("LaunchBatchControlProcess", new { id = configId });
+            await _host.ResultAsync(Api + "LaunchBatchControlProcess", new { id = configId });
             var record = await WaitForRunsAsync(configId, 1);
-            Assert.Equal(3, record.GetProperty("candidatesCount").GetInt32());
-            Assert.Equal(2, record.GetProperty("evaluatedCount").GetInt32());
-            var recordId = record.GetProperty("id").GetInt64();
-            var people = await PostAsync("GetPeopleEvaluatedByControlForUIList", new { controlRecordId = recordId, sorting = "EntityId", maxResultCount = 10 });
+            Assert.Equal(3, (int)record["candidatesCount"]);
+            Assert.Equal(2, (int)record["evaluatedCount"]);
+            var recordId = (long)record["id"];
+            var people = await _host.ResultAsync(Api + "GetPeopleEvaluatedByControlForUIList", new { controlRecordId = recordId, sorting = "EntityId", maxResultCount = 10 });
             // Person 1004 is in the source too, but not in the segment.
-            Assert.Equal(new long[] { 1, 3 }, people.GetProperty("items").EnumerateArray().Select(p => p.GetProperty("entityId").GetInt64()).ToArray());
-            Assert.Equal(2, (long)await ScalarAsync($"select count(*) from \"SourceKindBatchControlAlerts\" a join \"SourceKindBatchControls\" k on k.\"Id\" = a.\"SourceKindBatchControlId\" where k.\"BatchControlConfigId\" = {configId}"));
+            Assert.Equal(new long[] { 1, 3 }, people["items"].AsArray().Select(p => (long)p["entityId"]).ToArray());
+            Assert.Equal(2, (long)_host.Sql($"select count(*) from \"SourceKindBatchControlAlerts\" a join \"SourceKindBatchControls\" k on k.\"Id\" = a.\"SourceKindBatchControlId\" where k.\"BatchControlConfigId\" = {configId}"));
             // An alert the run wrote can be treated: its evaluation names the client.
-            var alertId = await ScalarAsync($"select a.\"Id\" from \"SourceKindBatchControlAlerts\" a join \"SourceKindBatchControls\" k on k.\"Id\" = a.\"SourceKindBatchControlId\" where k.\"BatchControlConfigId\" = {configId} limit 1");
+            var alertId = _host.Sql($"select a.\"Id\" from \"SourceKindBatchControlAlerts\" a join \"SourceKindBatchControls\" k on k.\"Id\" = a.\"SourceKindBatchControlId\" where k.\"BatchControlConfigId\" = {configId} limit 1");
             var treated = await _client.PostAsJsonAsync("/api/services/app/LdiBatchAlerts/RegisterAlertTreatment", new { id = alertId, labels = new[] { "PEP" }, matches = new object[0] });
             Assert.True(treated.IsSuccessStatusCode, await treated.Content.ReadAsStringAsync());
 
-            await PostAsync("LaunchBatchExportProcess", new { id = recordId, controlId = configId });
+            await _host.ResultAsync(Api + "LaunchBatchExportProcess", new { id = recordId, controlId = configId });
             byte[] bytes = null;
             for (var i = 0; i < 120 && bytes == null; i++, await Task.Delay(1000))
-                bytes = await ScalarAsync($"select b.\"Bytes\" from \"BinaryObjects\" b join \"BatchControlRecordExports\" e on e.\"BinaryObjectId\" = b.\"Id\" where e.\"BatchControlRecordId\" = {recordId}") as byte[];
+                bytes = _host.Sql($"select b.\"Bytes\" from \"BinaryObjects\" b join \"BatchControlRecordExports\" e on e.\"BinaryObjectId\" = b.\"Id\" where e.\"BatchControlRecordId\" = {recordId}") as byte[];
             Assert.NotNull(bytes);
             using var workbook = new XLWorkbook(new MemoryStream(bytes));
             var rows = workbook.Worksheet("Run").RowsUsed().Select(r => r.Cell(1).GetString() + "/" + r.Cell(2).GetString()).ToArray();
@@ -66,10 +65,10 @@ namespace Peltafen.Compliance.LdiModule.Tests
         {
             var configId = await MakeConfigurationAsync("HR source", SourceType.Snava12);
 
-            await PostAsync("LaunchBatchControlProcess", new { id = configId });
+            await _host.ResultAsync(Api + "LaunchBatchControlProcess", new { id = configId });
             var record = await WaitForRunsAsync(configId, 1);
-            Assert.Equal(2, record.GetProperty("evaluatedCount").GetInt32());
-            Assert.Equal(1L, await ScalarAsync($"select count(*) from \"BatchControlRecordLogs\" where \"BatchControlRecordId\" = {record.GetProperty("id")} and \"Key\" = 'Ldi:Settings:BatchEvaluation:Hr:End'"));
+            Assert.Equal(2, (int)record["evaluatedCount"]);
+            Assert.Equal(1L, _host.Sql($"select count(*) from \"BatchControlRecordLogs\" where \"BatchControlRecordId\" = {record["id"]} and \"Key\" = 'Ldi:Settings:BatchEvaluation:Hr:End'"));
         }
 
         [Fact]
@@ -83,7 +82,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
 
             await WaitForRunsAsync(configId, 1);
             await Task.Delay(10000);
-            Assert.Equal(1, (long)await ScalarAsync($"select count(*) from \"BatchControlRecords\" where \"ControlConfigId\" = {configId}"));
+            Assert.Equal(1, (long)_host.Sql($"select count(*) from \"BatchControlRecords\" where \"ControlConfigId\" = {configId}"));
         }
 
         /// <summary>
@@ -94,7 +93,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
         private async Task<long> MakeConfigurationAsync(string name, SourceType source = SourceType.Hespe2)
         {
             var port = new Uri(_host.ElasticUrl).Port;
-            await ScalarAsync($@"insert into ""HostSourceKinds"" (""Id"",""Name"",""GroupId"") values (910,'Batch lists',0) on conflict do nothing;
+            _host.Sql($@"insert into ""HostSourceKinds"" (""Id"",""Name"",""GroupId"") values (910,'Batch lists',0) on conflict do nothing;
                 insert into ""HostSources"" (""Id"",""Name"",""Order"",""Enabled"",""KindId"") values (910,'BR-LIST',1,true,910) on conflict do nothing;
                 delete from ""ExternalServiceEndpoints"" where ""Slug"" in ('Hespe2','Snava12','BR-LIST');
                 insert into ""ExternalServiceEndpoints"" (""Slug"",""Host"",""UseSSL"",""Port"",""Index"") values ('Hespe2','127.0.0.1',false,{port},'br-people'),('Snava12','127.0.0.1',false,{port},'br-people'),('BR-LIST','127.0.0.1',false,{port},'br-lists');
@@ -105,39 +104,24 @@ namespace Peltafen.Compliance.LdiModule.Tests
             foreach (var id in new[] { 1, 3, 4 })
                 await _host.IndexAsync("br-lists", $"l{id}", new { sourceId = "910", name = $"Person {id}", documentNumber = $"100{id}" });
 
-            var config = await PostAsync("CreateOrUpdateBatchControlConfig", new
+            var config = await _host.ResultAsync(Api + "CreateOrUpdateBatchControlConfig", new
             {
                 name, isEnabled = true, controlKind = 1, availableFrom = DateTime.Today, tipoFuente = source, segmentId = 910,
                 sources = new[] { new { hostSourceKindID = 910 } }
             });
-            return config.GetProperty("id").GetInt64();
+            return (long)config["id"];
         }
 
-        private async Task<JsonElement> WaitForRunsAsync(long configId, int count)
+        private async Task<JsonNode> WaitForRunsAsync(long configId, int count)
         {
             for (var i = 0; i < 120; i++, await Task.Delay(1000))
             {
-                var records = await PostAsync("GetBatchControlRecordsForUIList", new { controlId = configId, maxResultCount = 10 });
-                if (records.GetProperty("totalCount").GetInt32() >= count)
-                    return records.GetProperty("items")[0];
+                var records = await _host.ResultAsync(Api + "GetBatchControlRecordsForUIList", new { controlId = configId, maxResultCount = 10 });
+                if ((int)records["totalCount"] >= count)
+                    return records["items"][0];
             }
             throw new TimeoutException($"No run of configuration {configId}.");
         }
 
-        private async Task<JsonElement> PostAsync(string method, object body)
-        {
-            var response = await _client.PostAsJsonAsync(Api + method, body);
-            var text = await response.Content.ReadAsStringAsync();
-            Assert.True(response.IsSuccessStatusCode, text);
-            return JsonDocument.Parse(text).RootElement.GetProperty("result");
-        }
-
-        private static async Task<object> ScalarAsync(string sql)
-        {
-            var database = Environment.GetEnvironmentVariable("LDI_TEST_DB") ?? "ldi_test";
-            await using var connection = new NpgsqlConnection($"Host=127.0.0.1;Port=5432;Username=ldi;Password=ldi;Database={database}");
-            await connection.OpenAsync();
-            return await new NpgsqlCommand(sql, connection).ExecuteScalarAsync();
-        }
     }
 }

@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Http.Json;
 using System.Net.Sockets;
+using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
@@ -46,13 +47,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
 
             var port = int.TryParse(Environment.GetEnvironmentVariable("LDI_TEST_ES_PORT"), out var p) ? p : FreePort();
             ElasticUrl = "http://127.0.0.1:" + port;
-            var root = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(root, "stubs", "elasticsearch", "server.py")))
-                root = Path.GetDirectoryName(root);
-            _elastic = Process.Start("python3", $"\"{Path.Combine(root, "stubs", "elasticsearch", "server.py")}\" {port}");
-            using (var client = new HttpClient())
-                for (var i = 0; i < 50 && !Answers(client); i++)
-                    System.Threading.Thread.Sleep(100);
+            _elastic = StartStandIn("stubs/elasticsearch/server.py", port.ToString());
 
             // The host's search settings point at the stand-in.
             var elastic = new { host = "127.0.0.1", port, useSSL = false, pathSearch = "", pathRelatedItems = "", apiKeyName = "", apiKeyValue = "", database = "ldi", databaseIGJ = "igj" };
@@ -68,13 +63,20 @@ namespace Peltafen.Compliance.LdiModule.Tests
                 (await client.PutAsJsonAsync($"{ElasticUrl}/{index}/_doc/{id}?refresh=true", document)).EnsureSuccessStatusCode();
         }
 
-        private bool Answers(HttpClient client)
+        /// <summary>
+        /// Starts a python3 stand-in server of stubs/ from the repository root and waits for the line it prints once it listens.
+        /// </summary>
+        public static Process StartStandIn(string script, string arguments)
         {
-            try { return client.GetAsync(ElasticUrl).Result.IsSuccessStatusCode; }
-            catch (AggregateException) { return false; }
+            var root = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, script)))
+                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
+            var process = Process.Start(new ProcessStartInfo("python3", $"{script} {arguments}") { WorkingDirectory = root, RedirectStandardOutput = true });
+            process.StandardOutput.ReadLine();
+            return process;
         }
 
-        private static int FreePort()
+        public static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -89,6 +91,39 @@ namespace Peltafen.Compliance.LdiModule.Tests
             if (apiKey != null)
                 client.DefaultRequestHeaders.Add(ApiKeyAuthenticationHandler.HeaderName, apiKey);
             return client;
+        }
+
+        /// <summary>
+        /// Calls the path with the key: GET without a body, else POST (or PUT); answers the status and the JSON body.
+        /// </summary>
+        public async Task<(HttpStatusCode Status, JsonNode Body)> CallAsync(string path, object body = null, string apiKey = TenantKey, bool put = false)
+        {
+            var client = Client(apiKey);
+            var response = body == null ? await client.GetAsync(path) : put ? await client.PutAsJsonAsync(path, body) : await client.PostAsJsonAsync(path, body);
+            return (response.StatusCode, JsonNode.Parse(await response.Content.ReadAsStringAsync()));
+        }
+
+        /// <summary>
+        /// Calls an application service as CallAsync does, asserts its success (its failure with success false) and answers its result.
+        /// </summary>
+        public async Task<JsonNode> ResultAsync(string path, object body = null, string apiKey = TenantKey, bool put = false, bool success = true)
+        {
+            var (_, json) = await CallAsync(path, body, apiKey, put);
+            Assert.True((bool)json["success"] == success, json.ToJsonString());
+            return json["result"];
+        }
+
+        /// <summary>
+        /// Runs made-input SQL on the test database; answers the first value it selects.
+        /// </summary>
+        public object Sql(string sql, params (string Name, object Value)[] parameters)
+        {
+            using var connection = new NpgsqlConnection(Server + ";Database=" + Database);
+            connection.Open();
+            using var command = new NpgsqlCommand(sql, connection);
+            foreach (var (name, value) in parameters)
+                command.Parameters.AddWithValue(name, value);
+            return command.ExecuteScalar();
         }
 
         public void Dispose()

@@ -1,11 +1,7 @@
 using System;
 using System.Linq;
 using System.Net;
-using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
-using Newtonsoft.Json.Linq;
-using Npgsql;
 using Xunit;
 
 namespace Peltafen.Compliance.LdiModule.Tests
@@ -19,51 +15,36 @@ namespace Peltafen.Compliance.LdiModule.Tests
         public OutsideSearchServicesTests(HostFixture host, SearchGatewayFixture gateway)
         {
             _host = host;
-            gateway.PointHost(host);
+            gateway.PointHost();
         }
 
-        private async Task<(HttpStatusCode Status, JToken Body)> CallAsync(string path, string body = null)
-        {
-            var client = _host.Client(HostFixture.TenantKey);
-            var response = body == null
-                ? await client.GetAsync(path)
-                : await client.PostAsync(path, new StringContent(body, Encoding.UTF8, "application/json"));
-            return (response.StatusCode, JToken.Parse(await response.Content.ReadAsStringAsync()));
-        }
-
-        private static long Scalar(string sql)
-        {
-            var database = Environment.GetEnvironmentVariable("LDI_TEST_DB") ?? "ldi_test";
-            using var connection = new NpgsqlConnection("Host=127.0.0.1;Port=5432;Username=ldi;Password=ldi;Database=" + database);
-            connection.Open();
-            return Convert.ToInt64(new NpgsqlCommand(sql, connection).ExecuteScalar());
-        }
+        private long Scalar(string sql) => Convert.ToInt64(_host.Sql(sql));
 
         [Fact]
         public async Task O1_gafi_list_comes_from_the_gateway()
         {
-            var (_, body) = await CallAsync(App + "LdiEvaluation/GetGafiInfo");
+            var (_, body) = await _host.CallAsync(App + "LdiEvaluation/GetGafiInfo");
 
-            Assert.Equal(new[] { "KP", "MM" }, body["result"].Select(r => (string)r["countryCode"]));
+            Assert.Equal(new[] { "KP", "MM" }, body["result"].AsArray().Select(r => (string)r["countryCode"]));
         }
 
         [Fact]
         public async Task O2_bulletins_of_the_term_are_found_and_an_unknown_term_finds_none()
         {
-            var (_, found) = await CallAsync(App + "LdiEvaluation/SearchBulletins", "{\"searchCriteria\":\"juan perez\"}");
-            var (_, none) = await CallAsync(App + "LdiEvaluation/SearchBulletins", "{\"searchCriteria\":\"nadie\"}");
+            var (_, found) = await _host.CallAsync(App + "LdiEvaluation/SearchBulletins", new { searchCriteria = "juan perez" });
+            var (_, none) = await _host.CallAsync(App + "LdiEvaluation/SearchBulletins", new { searchCriteria = "nadie" });
 
-            Assert.Equal(new[] { "http://b/1.pdf", "http://b/2.pdf" }, found["result"]["certificateUrls"].Select(u => (string)u));
+            Assert.Equal(new[] { "http://b/1.pdf", "http://b/2.pdf" }, found["result"]["certificateUrls"].AsArray().Select(u => (string)u));
             Assert.Equal(0, (int)found["result"]["status"]);
-            Assert.Empty(none["result"]["certificateUrls"]);
+            Assert.Empty(none["result"]["certificateUrls"].AsArray());
             Assert.Equal(1, (int)none["result"]["status"]);
         }
 
         [Fact]
         public async Task O3_O4_tax_data_and_more_information_of_the_terms_sent()
         {
-            var (_, tax) = await CallAsync(App + "LdiEvaluation/GetInformacionFiscal?idTributaria=1790011674001");
-            var (_, more) = await CallAsync(App + "LdiEvaluation/GetMoreInformation?codigo=OFAC-1&fuente=OFAC");
+            var (_, tax) = await _host.CallAsync(App + "LdiEvaluation/GetInformacionFiscal?idTributaria=1790011674001");
+            var (_, more) = await _host.CallAsync(App + "LdiEvaluation/GetMoreInformation?codigo=OFAC-1&fuente=OFAC");
 
             Assert.Equal("COMERCIAL ANDINA S.A.", (string)tax["result"]["data"]["razonSocial"]);
             Assert.Equal("SANCIONES", (string)more["result"]["data"][0]["labels"]);
@@ -72,9 +53,9 @@ namespace Peltafen.Compliance.LdiModule.Tests
         [Fact]
         public async Task O5_pack_argentina_so_and_dc_through_both_branches()
         {
-            var (_, so) = await CallAsync(App + "LdiEvaluation/GetPackArgentinaSO?identificacion=20123456");
-            var (_, dni) = await CallAsync(App + "LdiEvaluation/GetPackArgentinaDC?tipo_documento=DNI&identificacion=20123456&sexo=M");
-            var (_, cuit) = await CallAsync(App + "LdiEvaluation/GetPackArgentinaDC?tipo_documento=CUIT&identificacion=30712345678&sexo=");
+            var (_, so) = await _host.CallAsync(App + "LdiEvaluation/GetPackArgentinaSO?identificacion=20123456");
+            var (_, dni) = await _host.CallAsync(App + "LdiEvaluation/GetPackArgentinaDC?tipo_documento=DNI&identificacion=20123456&sexo=M");
+            var (_, cuit) = await _host.CallAsync(App + "LdiEvaluation/GetPackArgentinaDC?tipo_documento=CUIT&identificacion=30712345678&sexo=");
 
             Assert.Equal("GOMEZ CARLOS", (string)so["result"]["data"][0]["customer"]);
             Assert.Equal("GOMEZ CARLOS", (string)dni["result"]["data"][0]["customer"]);
@@ -84,15 +65,15 @@ namespace Peltafen.Compliance.LdiModule.Tests
         [Fact]
         public async Task O6_ecuador_packs_find_the_record_check_the_terms_and_find_nothing_for_others()
         {
-            var (_, found) = await CallAsync(App + "LdiPackEcuador/SearchAntecedentesPenales", "{\"identification\":\"1712345678\",\"fingerprint\":\"V1\"}");
-            var (_, processes) = await CallAsync(App + "LdiPackEcuador/SearchProcesosJudiciales", "{\"identification\":\"1712345678\",\"fingerprint\":\"V1\"}");
-            var (_, none) = await CallAsync(App + "LdiPackEcuador/SearchAntecedentesPenales", "{\"identification\":\"0000000000\",\"fingerprint\":\"V1\"}");
-            var (_, invalid) = await CallAsync(App + "LdiPackEcuador/SearchProcesosJudiciales", "{\"identification\":\"\",\"fingerprint\":\"\"}");
+            var (_, found) = await _host.CallAsync(App + "LdiPackEcuador/SearchAntecedentesPenales", new { identification = "1712345678", fingerprint = "V1" });
+            var (_, processes) = await _host.CallAsync(App + "LdiPackEcuador/SearchProcesosJudiciales", new { identification = "1712345678", fingerprint = "V1" });
+            var (_, none) = await _host.CallAsync(App + "LdiPackEcuador/SearchAntecedentesPenales", new { identification = "0000000000", fingerprint = "V1" });
+            var (_, invalid) = await _host.CallAsync(App + "LdiPackEcuador/SearchProcesosJudiciales", new { identification = "", fingerprint = "" });
 
             Assert.Equal("ROBO", (string)found["result"]["crime"]);
             Assert.Equal("17230-2021-00123", (string)processes["result"]["judicialProcesses"][0]["process_number"]);
             Assert.False((bool)none["result"]["found"]);
-            Assert.Equal(2, invalid["result"]["errors"].Count());
+            Assert.Equal(2, invalid["result"]["errors"].AsArray().Count);
         }
 
         [Fact]
@@ -101,8 +82,8 @@ namespace Peltafen.Compliance.LdiModule.Tests
             const string Slug = "'[api/ldi/packs/ECU/v1/antecedentes-penales] EcuadorAntecedentesPenalesPackSearch'";
             var statuses = new HttpStatusCode[4];
             for (var i = 0; i < 4; i++)
-                statuses[i] = (await CallAsync("/api/ldi/packs/ECU/v1/antecedentes-penales?identification=1712345678")).Status;
-            var (status, processes) = await CallAsync("/api/ldi/packs/ECU/v1/procesos-judiciales?identification=1712345678");
+                statuses[i] = (await _host.CallAsync("/api/ldi/packs/ECU/v1/antecedentes-penales?identification=1712345678")).Status;
+            var (status, processes) = await _host.CallAsync("/api/ldi/packs/ECU/v1/procesos-judiciales?identification=1712345678");
 
             Assert.Equal(new[] { HttpStatusCode.OK, HttpStatusCode.OK, HttpStatusCode.OK, HttpStatusCode.Forbidden }, statuses);
             Assert.Equal(HttpStatusCode.OK, status);
@@ -120,7 +101,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
             try
             {
                 var credits = Scalar(Credits);
-                var (_, gafi) = await CallAsync(App + "LdiEvaluation/GetGafiInfo");
+                var (_, gafi) = await _host.CallAsync(App + "LdiEvaluation/GetGafiInfo");
                 var ecuador = await _host.Client(HostFixture.TenantKey).GetAsync("/api/ldi/packs/ECU/v1/procesos-judiciales?identification=1712345678");
 
                 Assert.False((bool)gafi["success"]);

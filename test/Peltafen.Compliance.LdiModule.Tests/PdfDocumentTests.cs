@@ -4,7 +4,6 @@ using System.IO;
 using System.Net.Http;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
-using Npgsql;
 using Xunit;
 
 namespace Peltafen.Compliance.LdiModule.Tests
@@ -12,6 +11,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
     [Collection("host")]
     public class PdfDocumentTests
     {
+        private const string App = "/api/services/app/";
         private readonly HostFixture _host;
 
         public PdfDocumentTests(HostFixture host)
@@ -40,10 +40,10 @@ namespace Peltafen.Compliance.LdiModule.Tests
         public async Task The_certificate_of_a_stored_evaluation_downloads_with_its_subject_and_sources()
         {
             var client = _host.Client(HostFixture.TenantKey);
-            var id = await OnlineEvaluationTests.RegisterAsync(client, "홍길동", "ofac");
+            var id = await OnlineEvaluationTests.RegisterAsync(_host, "홍길동", "ofac");
 
-            var text = await DownloadTextAsync(client, await OnlineEvaluationTests.CallAsync(client, "LdiEvaluation/GetCertificate", new { id }));
-            var unknown = await OnlineEvaluationTests.CallAsync(client, "LdiEvaluation/GetCertificate", new { id = 987654 });
+            var text = await DownloadTextAsync(client, (await _host.CallAsync(App + "LdiEvaluation/GetCertificate", new { id })).Body);
+            var (_, unknown) = await _host.CallAsync(App + "LdiEvaluation/GetCertificate", new { id = 987654 });
 
             Assert.Contains("Search criteria: 홍길동", text);
             Assert.Contains("ofac | 90 | Match", text);
@@ -54,31 +54,21 @@ namespace Peltafen.Compliance.LdiModule.Tests
         public async Task The_history_merges_the_screen_data_pdfs_of_the_evaluations_one_page_each()
         {
             var client = _host.Client(HostFixture.TenantKey);
-            var ids = new[] { await OnlineEvaluationTests.RegisterAsync(client, "a", "ofac"), await OnlineEvaluationTests.RegisterAsync(client, "b", "un") };
+            var ids = new[] { await OnlineEvaluationTests.RegisterAsync(_host, "a", "ofac"), await OnlineEvaluationTests.RegisterAsync(_host, "b", "un") };
             var files = new string[2];
             for (var i = 0; i < 2; i++)
             {
                 var clob = new JsonObject { ["serviceKind"] = "개인 사정", ["serviceKindCode"] = "P" + i, ["systemResult"] = "일치", ["isRepeatedHostService"] = "해당 없음" };
-                var screen = await OnlineEvaluationTests.CallAsync(client, "LdiEvaluations/GetEvaluationScreenDataAsPdf", new { clobData = clob.ToJsonString() });
+                var (_, screen) = await _host.CallAsync(App + "LdiEvaluations/GetEvaluationScreenDataAsPdf", new { clobData = clob.ToJsonString() });
                 Assert.Contains("개인 사정(P" + i + ")", await DownloadTextAsync(client, screen));
                 files[i] = (string)screen["result"]["fileName"];
             }
             // No job writes an evaluation's PdfFileId (the stored screen PDF), so the test sets it.
-            var database = Environment.GetEnvironmentVariable("LDI_TEST_DB") ?? "ldi_test";
-            await using (var connection = new NpgsqlConnection("Host=127.0.0.1;Port=5432;Username=ldi;Password=ldi;Database=" + database))
-            {
-                await connection.OpenAsync();
-                for (var i = 0; i < 2; i++)
-                {
-                    var command = new NpgsqlCommand(@"update ""Evaluations"" set ""PdfFileId"" = @file where ""Id"" = @id", connection);
-                    command.Parameters.AddWithValue("file", files[i]);
-                    command.Parameters.AddWithValue("id", ids[i]);
-                    await command.ExecuteNonQueryAsync();
-                }
-            }
+            for (var i = 0; i < 2; i++)
+                _host.Sql(@"update ""Evaluations"" set ""PdfFileId"" = @file where ""Id"" = @id", ("file", files[i]), ("id", ids[i]));
 
-            var text = await DownloadTextAsync(client, await OnlineEvaluationTests.CallAsync(client, "LdiEvaluations/GetEvaluationHistoryAsPdf", new { ids }));
-            var none = await OnlineEvaluationTests.CallAsync(client, "LdiEvaluations/GetEvaluationHistoryAsPdf", new { ids = new[] { 987654 } });
+            var text = await DownloadTextAsync(client, (await _host.CallAsync(App + "LdiEvaluations/GetEvaluationHistoryAsPdf", new { ids })).Body);
+            var (_, none) = await _host.CallAsync(App + "LdiEvaluations/GetEvaluationHistoryAsPdf", new { ids = new[] { 987654 } });
 
             Assert.Equal(2, text.Split('\f', StringSplitOptions.RemoveEmptyEntries).Length - (text.EndsWith("\f") ? 0 : 1));
             Assert.Contains("개인 사정(P0)", text);

@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using Abp.Configuration;
 using Abp.Dependency;
 using Abp.Threading;
@@ -32,23 +30,11 @@ namespace Peltafen.Compliance.LdiModule.Tests
 
         public SearchGatewayFixture()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            Port = HostFixture.FreePort();
 
             var dataFile = Path.Combine(Path.GetTempPath(), $"search-gateway-{Port}.json");
             File.WriteAllText(dataFile, Data);
-            var root = AppContext.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(root, "stubs", "search-gateway")))
-                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
-
-            _process = Process.Start(new ProcessStartInfo("python3", $"stubs/search-gateway/search_gateway.py --port {Port} --data \"{dataFile}\"")
-            {
-                WorkingDirectory = root,
-                RedirectStandardOutput = true
-            });
-            _process.StandardOutput.ReadLine();
+            _process = HostFixture.StartStandIn("stubs/search-gateway/search_gateway.py", $"--port {Port} --data \"{dataFile}\"");
         }
 
         public int Port { get; }
@@ -56,11 +42,10 @@ namespace Peltafen.Compliance.LdiModule.Tests
         /// <summary>
         /// Points the started host's gateway settings at this stand-in (once).
         /// </summary>
-        public void PointHost(HostFixture host)
+        public void PointHost()
         {
             if (_hostPointed)
                 return;
-            host.Client();
             foreach (var name in new[] { "App.Ldi.Bulletins.Port", "App.PackArgentina.Port", "App.PackArgentinaDC.Port", "App.PackArgentinaSO.Port", "App.Ldi.EcuadorEndpoint.Port" })
                 ChangeSetting(name, Port.ToString());
             ChangeSetting("App.Ldi.Gafi.Host", "127.0.0.1:" + Port);
