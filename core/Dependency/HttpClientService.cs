@@ -12,28 +12,26 @@ namespace Peltafen.Compliance.Dependency
     /// </summary>
     public class HttpClientService
     {
-        public SourceHttpClient CreateForSource(HostSourceDto source, LdiModule.SearchEngines.Packs.Ecuador.Sources.ProcesosPenales.Uri uri, ExternalServiceEndpoint endpoint = null)
+        public SourceHttpClient CreateForSource(HostSourceDto source, LdiModule.SearchEngines.Packs.Ecuador.Sources.ProcesosPenales.Uri uri)
         {
-            return Create(endpoint, uri.PathAndQuery);
+            return Create(uri.PathAndQuery);
         }
 
-        public SourceHttpClient CreateForSource(HostSourceDto source, LdiModule.SearchEngines.Packs.Ecuador.Sources.ProcesosJudiciales.Uri uri, ExternalServiceEndpoint endpoint = null)
+        public SourceHttpClient CreateForSource(HostSourceDto source, LdiModule.SearchEngines.Packs.Ecuador.Sources.ProcesosJudiciales.Uri uri)
         {
-            return Create(endpoint, uri.PathAndQuery);
+            return Create(uri.PathAndQuery);
         }
 
         /// <summary>
-        /// A client for the pack gateway at the endpoint (by default the one of the settings), signed with its
-        /// credentials as the gateway expects them: base64 of {"username","password"}.
+        /// A client for the pack gateway of the settings, signed with its credentials as the gateway expects
+        /// them: base64 of {"username","password"}.
         /// </summary>
-        private static SourceHttpClient Create(ExternalServiceEndpoint endpoint, string pathAndQuery)
+        private static SourceHttpClient Create(string pathAndQuery)
         {
-            if (endpoint == null)
+            ExternalServiceEndpoint endpoint;
+            using (var settings = IocManager.Instance.ResolveAsDisposable<LdiExternalServicesSettingsService>())
             {
-                using (var settings = IocManager.Instance.ResolveAsDisposable<LdiExternalServicesSettingsService>())
-                {
-                    endpoint = AsyncHelper.RunSync(() => settings.Object.GetExternalServiceSettings(LdiServiceNames.EcuadorEndpoint));
-                }
+                endpoint = AsyncHelper.RunSync(() => settings.Object.GetExternalServiceSettings(LdiServiceNames.EcuadorEndpoint));
             }
 
             var client = new HttpClient();

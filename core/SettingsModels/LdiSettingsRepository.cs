@@ -1,7 +1,4 @@
 using Abp.Dependency;
-using Abp.Threading;
-using Peltafen.Compliance.LdiModule;
-using Peltafen.Compliance.LdiModule.SearchEngines;
 using Peltafen.Compliance.LdiModule.SearchEngines.SettingsModels;
 
 namespace Peltafen.Compliance.SettingsModels
@@ -12,19 +9,13 @@ namespace Peltafen.Compliance.SettingsModels
     /// </summary>
     public class LdiSettingsRepository : ITransientDependency
     {
-        private readonly LdiExternalServicesSettingsService externalServicesSettingsService;
-
-        public LdiSettingsRepository(ExternalServicesSettingsRepository externalServicesSettingsRepository, LdiExternalServicesSettingsService externalServicesSettingsService)
+        public LdiSettingsRepository(ExternalServicesSettingsRepository externalServicesSettingsRepository)
         {
             ExternalServices_SettingsRepository = externalServicesSettingsRepository;
-            this.externalServicesSettingsService = externalServicesSettingsService;
         }
 
         public ExternalServicesSettingsRepository ExternalServices_SettingsRepository { get; }
 
-        public ConsultationMachineSettings LegalRecordsSettings => new ConsultationMachineSettings
-        {
-            Endpoint = AsyncHelper.RunSync(() => externalServicesSettingsService.GetExternalServiceSettings(LdiServiceNames.EcuadorEndpoint))
-        };
+        public ConsultationMachineSettings LegalRecordsSettings => new ConsultationMachineSettings();
     }
 }

@@ -20,11 +20,6 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
             return instance;
         }
 
-        /// <summary>
-        /// The module's name, written as the producer of its documents.
-        /// </summary>
-        public string Producer { get; } = typeof(PdfDocumentInfoGenerator).Assembly.GetName().Name;
-
         public WriterProperties getPdfWriterProperties()
         {
             return new WriterProperties().SetFullCompressionMode(true);
@@ -32,7 +27,7 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 
         public void HandleEvent(Event currentEvent)
         {
-            ((PdfDocumentEvent)currentEvent).GetDocument().GetDocumentInfo().SetProducer(Producer);
+            ((PdfDocumentEvent)currentEvent).GetDocument().GetDocumentInfo().SetProducer(typeof(PdfDocumentInfoGenerator).Assembly.GetName().Name);
         }
     }
 }

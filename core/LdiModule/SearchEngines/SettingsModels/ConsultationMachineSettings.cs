@@ -5,9 +5,5 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines.SettingsModels
     /// </summary>
     public class ConsultationMachineSettings
     {
-        /// <summary>
-        /// Where the legal-records source is reached.
-        /// </summary>
-        public ExternalServiceEndpoint Endpoint { get; set; }
     }
 }

@@ -16,11 +16,5 @@ namespace iText.Kernel.Pdf
             info.Creator = producer;
             return this;
         }
-
-        public PdfDocumentInfo SetTitle(string title)
-        {
-            info.Title = title;
-            return this;
-        }
     }
 }

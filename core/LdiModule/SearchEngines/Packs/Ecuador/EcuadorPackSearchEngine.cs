@@ -16,7 +16,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines.Packs.Ecuador
         {
             var terms = new EcuadorAntecedentesPenalesPackSearchTerms { Identification = settings.IdentityDocumentNumber };
             var source = InstanceResponsibilities.HostConfigurationService.FindSource(terms);
-            var client = InstanceResponsibilities.HttpClientService.CreateForSource(source, new Sources.ProcesosPenales.Uri(terms), settings.ConsultationMachineSettings?.Endpoint);
+            var client = InstanceResponsibilities.HttpClientService.CreateForSource(source, new Sources.ProcesosPenales.Uri(terms));
 
             var result = AsyncHelper.RunSync(() => ReadAsync<EcuadorAntecedentesPenalesPackSearchResult>(client, terms, source));
             result.StatusCode = 200;
