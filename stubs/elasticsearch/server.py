@@ -2,8 +2,8 @@
 """Stand-in for an Elasticsearch 7.17 cluster, for the NEST 7.17.5 client of the LDI module.
 
 Keeps in memory the documents indexed into it (index and bulk APIs) and answers _search and
-_count over them: bool (filter/must/should/must_not), match, match_phrase, multi_match, term,
-terms, ids, range, exists, match_all; sort, from/size, _source includes/excludes, terms aggregations.
+_count over them: bool (filter/must/should), match, multi_match, term, terms, exists, match_all;
+sort, from/size, _source includes, terms aggregations.
 Usage: python3 server.py [port]   (port from the argument, else $ES_PORT, else 9200)
 """
 import json
@@ -12,7 +12,7 @@ import re
 import sys
 import threading
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
-from urllib.parse import urlparse, parse_qs
+from urllib.parse import urlparse
 
 indices = {}  # index name -> {id: source}
 lock = threading.Lock()
@@ -46,7 +46,7 @@ def same(a, b):
     return str(a).lower() == str(b).lower() if isinstance(a, str) or isinstance(b, str) else a == b
 
 
-def match_text(doc, field, spec, phrase=False):
+def match_text(doc, field, spec):
     if not isinstance(spec, dict):
         spec = {"query": spec}
     wanted = tokens(spec.get("query", ""))
@@ -54,27 +54,11 @@ def match_text(doc, field, spec, phrase=False):
     for f in fields:
         for value in values(doc, f):
             have = tokens(value)
-            if phrase:
-                if any(have[i:i + len(wanted)] == wanted for i in range(len(have))):
-                    return 1.0
-            elif wanted:
+            if wanted:
                 common = sum(1 for t in wanted if t in have)
                 if common == len(wanted) or (common and str(spec.get("operator", "or")).lower() == "or"):
                     return common / len(wanted)
     return 0.0
-
-
-def in_range(doc, field, spec):
-    for value in values(doc, field):
-        try:
-            ok = all(op not in spec or test(value, spec[op]) for op, test in (
-                ("gt", lambda a, b: a > b), ("gte", lambda a, b: a >= b),
-                ("lt", lambda a, b: a < b), ("lte", lambda a, b: a <= b)))
-        except TypeError:
-            ok = False
-        if ok:
-            return True
-    return False
 
 
 def score(query, doc_id, doc):
@@ -94,31 +78,25 @@ def score(query, doc_id, doc):
             if s is None:
                 return None
             total += s if clause in clauses("must") else 0.0
-        if any(score(c, doc_id, doc) is not None for c in clauses("must_not")):
-            return None
         should = [s for s in (score(c, doc_id, doc) for c in clauses("should")) if s is not None]
         minimum = body.get("minimum_should_match",
                            1 if clauses("should") and not clauses("must") and not clauses("filter") else 0)
         if len(should) < int(minimum):
             return None
         return total + sum(should) or 1.0
-    if kind == "ids":
-        return 1.0 if doc_id in body.get("values", []) else None
     if kind == "exists":
         return 1.0 if values(doc, body["field"]) else None
     if kind == "multi_match":
         s = max([match_text(doc, f.split("^")[0], body) for f in body.get("fields", ["*"])] or [0.0])
         return s or None
     field, spec = next(iter(body.items()))
-    if kind in ("match", "match_phrase"):
-        return match_text(doc, field, spec, kind == "match_phrase") or None
+    if kind == "match":
+        return match_text(doc, field, spec) or None
     if kind == "term":
         wanted = spec.get("value") if isinstance(spec, dict) else spec
         return 1.0 if any(same(v, wanted) for v in values(doc, field)) else None
     if kind == "terms":
         return 1.0 if any(same(v, w) for v in values(doc, field) for w in spec) else None
-    if kind == "range":
-        return 1.0 if in_range(doc, field, spec) else None
     raise ValueError("query not supported by the stand-in: " + kind)
 
 
@@ -130,12 +108,9 @@ def source_filter(doc, spec):
     if isinstance(spec, (str, list)):
         spec = {"includes": spec}
     includes = spec.get("includes") or spec.get("include") or []
-    excludes = spec.get("excludes") or spec.get("exclude") or []
     includes = [includes] if isinstance(includes, str) else includes
-    excludes = [excludes] if isinstance(excludes, str) else excludes
     return {k: v for k, v in doc.items()
-            if (not includes or any(k == i or k.startswith(i + ".") or i.startswith(k + ".") for i in includes))
-            and k not in excludes}
+            if not includes or any(k == i or k.startswith(i + ".") or i.startswith(k + ".") for i in includes)}
 
 
 def sort_key(value):
@@ -248,28 +223,9 @@ class Handler(BaseHTTPRequestHandler):
             if parts[-1] in ("_search", "_count"):
                 names = [] if len(parts) == 1 or parts[0] in ("_all", "*") else parts[0].split(",")
                 body = json.loads(text) if text.strip() else {}
-                if "q" in parse_qs(url.query):
-                    body["query"] = {"multi_match": {"query": parse_qs(url.query)["q"][0]}}
                 return self.answer(200, search(names, body, parts[-1] == "_count"))
-            if len(parts) == 1 and method == "DELETE":
-                with lock:
-                    indices.pop(parts[0], None)
-                return self.answer(200, {"acknowledged": True})
-            if len(parts) == 1 and method == "PUT":
-                with lock:
-                    indices.setdefault(parts[0], {})
-                return self.answer(200, {"acknowledged": True, "index": parts[0]})
-            if len(parts) >= 2 and parts[1] in ("_doc", "_create"):
-                doc_id = parts[2] if len(parts) > 2 else None
-                if method in ("PUT", "POST"):
-                    return self.answer(201, put(parts[0], doc_id, json.loads(text)))
-                with lock:
-                    doc = indices.get(parts[0], {}).get(doc_id)
-                    if method == "DELETE" and doc is not None:
-                        del indices[parts[0]][doc_id]
-                if doc is None:
-                    return self.answer(404, {"_index": parts[0], "_id": doc_id, "found": False})
-                return self.answer(200, {"_index": parts[0], "_id": doc_id, "found": True, "_source": doc})
+            if len(parts) >= 2 and parts[1] in ("_doc", "_create") and method in ("PUT", "POST"):
+                return self.answer(201, put(parts[0], parts[2] if len(parts) > 2 else None, json.loads(text)))
             return self.answer(400, {"error": {"type": "illegal_argument_exception",
                                                "reason": "not supported by the stand-in: %s %s" % (method, url.path)},
                                      "status": 400})
@@ -282,18 +238,12 @@ class Handler(BaseHTTPRequestHandler):
         while i < len(lines):
             action, meta = next(iter(lines[i].items()))
             target, doc_id = meta.get("_index", index), meta.get("_id")
-            if action == "delete":
-                with lock:
-                    indices.get(target, {}).pop(doc_id, None)
-                items.append({action: {"_index": target, "_id": doc_id, "status": 200}})
-                i += 1
-                continue
             result = put(target, doc_id, lines[i + 1])
             items.append({action: dict(result, status=201)})
             i += 2
         return {"took": 1, "errors": False, "items": items}
 
-    do_GET = do_POST = do_PUT = do_DELETE = do_HEAD = handle_any
+    do_GET = do_POST = do_PUT = do_HEAD = handle_any
 
     def log_message(self, format, *args):
         pass
