@@ -104,25 +104,10 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
         /// <summary>
         /// Looks up the record of a CUIT or CUIL.
         /// </summary>
-        public async Task<PackArgentinaDCDto[]> GetPackArgentinaDCCuitCuilAsync(string tipo_documento, string identificacion)
+        public Task<PackArgentinaDCDto[]> GetPackArgentinaDCCuitCuilAsync(string tipo_documento, string identificacion)
         {
-            var authentication = SerializerUtils.Serialize(new { username = endpoint.Username, password = endpoint.Password });
-
-            using (var httpClient = new HttpClient())
-            {
-                httpClient.DefaultRequestHeaders.TryAddWithoutValidation("Authorization", StringUtils.Base64Encode(authentication));
-
-                var body = new { tipo_documento, identificacion, command = "GafiPack" };
-                var content = new StringContent(SerializerUtils.Serialize(body), Encoding.UTF8, MediaTypeNames.Application.Json);
-                var httpResponseMessage = await httpClient.PostAsync($"{endpoint.GetUrl()}/buscarService/buscar/GafiPack", content);
-
-                if (!httpResponseMessage.IsSuccessStatusCode)
-                {
-                    throw new ValidationErrorException(new ErrorCollection { new HttpStatusCodeError(httpResponseMessage.StatusCode) });
-                }
-
-                return JsonConverter.ToObject<PackArgentinaDCDto[]>(converter: new SearchPackArgentinaDCConverter(), json: await httpResponseMessage.Content.ReadAsStringAsync());
-            }
+            // The same lookup as the DNI one, with no sexo.
+            return GetPackArgentinaDCAsync(tipo_documento, identificacion, null);
         }
         #endregion
 
