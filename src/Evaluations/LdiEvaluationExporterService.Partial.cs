@@ -14,9 +14,9 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
         private string GetQrDataFor(LdiEvaluationInput input) => $"{input.WorkerRequest.CustomId}|{input.WorkerId}|{input.WorkerRequestId}";
 
         /// <summary>
-        /// The lines of the colour vision test list: the worker and request it belongs to (the module stores no test results).
+        /// The lines of the colour vision test list: none, as the module stores no test results.
         /// </summary>
-        private string[] GetWorker2013CoapasColorVisionTestData(long workerId, long workerRequestId) => new[] { workerId.ToString(), workerRequestId.ToString() };
+        private string[] GetWorker2013CoapasColorVisionTestData(long workerId, long workerRequestId) => new string[0];
 
         private Paragraph BuildAlligmentIcon() => new Paragraph();
 
