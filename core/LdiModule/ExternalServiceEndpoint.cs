@@ -1,4 +1,7 @@
+using System;
 using Abp.Domain.Entities;
+using Elasticsearch.Net;
+using Nest;
 
 namespace Peltafen.Compliance.LdiModule
 {
@@ -43,6 +46,17 @@ namespace Peltafen.Compliance.LdiModule
             var url = $"{(UseSSL ? "https" : "http")}://{Host}{(Port > 0 ? $":{Port}" : string.Empty)}";
 
             return string.IsNullOrWhiteSpace(Path) ? url : $"{url}/{Path.Trim('/')}";
+        }
+
+        /// <summary>
+        /// A search cluster client for this endpoint, with its API key when one is set.
+        /// </summary>
+        public IElasticClient CreateElasticClient()
+        {
+            var connectionSettings = new ConnectionSettings(new SingleNodeConnectionPool(new Uri(GetUrl() + "/")));
+            if (!string.IsNullOrEmpty(ApiKeyName))
+                connectionSettings.ApiKeyAuthentication(ApiKeyName, ApiKeyValue);
+            return new ElasticClient(connectionSettings);
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Abp.UI;
-using Elasticsearch.Net;
 using Nest;
 using Newtonsoft.Json.Linq;
 using Peltafen.Compliance.Configurations;
@@ -31,20 +30,8 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
             this.settings = settings;
             this.tenantId = tenantId;
 
-            elasticClient = CreateClient(settings.Corporate);
-            mainClient = CreateClient(settings.Main);
-        }
-
-        private static IElasticClient CreateClient(ExternalServiceEndpoint endpoint)
-        {
-            var connectionSettings = new ConnectionSettings(new SingleNodeConnectionPool(new Uri(endpoint.GetUrl() + "/")));
-
-            if (!string.IsNullOrEmpty(endpoint.ApiKeyName))
-            {
-                connectionSettings.ApiKeyAuthentication(endpoint.ApiKeyName, endpoint.ApiKeyValue);
-            }
-
-            return new ElasticClient(connectionSettings);
+            elasticClient = settings.Corporate.CreateElasticClient();
+            mainClient = settings.Main.CreateElasticClient();
         }
 
         private static TResponse Checked<TResponse>(TResponse response) where TResponse : IResponse

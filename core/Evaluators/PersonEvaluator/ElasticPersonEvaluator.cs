@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Abp.Collections.Extensions;
-using Elasticsearch.Net;
 using Nest;
 using Peltafen.Compliance.Errors;
 using Peltafen.Compliance.EvaluatorInterfaces;
@@ -99,12 +98,7 @@ namespace Peltafen.Compliance.Evaluators.PersonEvaluator
         {
             var url = endpoint.GetUrl() + "/";
             if (!clients.TryGetValue(url, out var client))
-            {
-                var connectionSettings = new ConnectionSettings(new SingleNodeConnectionPool(new Uri(url)));
-                if (!string.IsNullOrEmpty(endpoint.ApiKeyName))
-                    connectionSettings.ApiKeyAuthentication(endpoint.ApiKeyName, endpoint.ApiKeyValue);
-                clients[url] = client = new ElasticClient(connectionSettings);
-            }
+                clients[url] = client = endpoint.CreateElasticClient();
             return client;
         }
     }

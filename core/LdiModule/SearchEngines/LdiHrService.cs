@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Abp.Dependency;
-using Elasticsearch.Net;
 using Nest;
 using Peltafen.Compliance.Errors;
 using Peltafen.Compliance.LdiModule.Batch;
@@ -27,7 +26,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
             foreach (var source in sources)
             {
                 var endpoint = (await settingsService.GetSettingHrAsync(source)).Main;
-                var client = new ElasticClient(new ConnectionSettings(new SingleNodeConnectionPool(new Uri(endpoint.GetUrl() + "/"))));
+                var client = endpoint.CreateElasticClient();
                 var response = await client.Indices.RefreshAsync(endpoint.Index);
                 if (!response.IsValid)
                     throw new StatusCodeException(System.Net.HttpStatusCode.BadGateway, $"{tipoProceso} {source}: {response.DebugInformation}");
