@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Abp.AspNetCore;
 using Abp.AspNetCore.Configuration;
 using Abp.Configuration.Startup;
@@ -10,6 +11,8 @@ using Abp.Modules;
 using Abp.Reflection.Extensions;
 using Castle.MicroKernel.Registration;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Storage;
 using Microsoft.Extensions.Configuration;
 using Peltafen.Compliance.EntityFrameworkCore;
 using Peltafen.Compliance.LdiModule;
@@ -54,7 +57,12 @@ namespace Peltafen.Compliance.Web.Host
         {
             using (var context = new ComplianceDbContext(IocManager.Resolve<DbContextOptions<ComplianceDbContext>>()))
             {
-                context.Database.EnsureCreated();
+                // Hangfire's storage may have made its own schema first: the module's tables are made while the public schema has none.
+                var creator = context.GetService<IRelationalDatabaseCreator>();
+                if (!creator.Exists())
+                    creator.Create();
+                if (context.Database.SqlQueryRaw<bool>("SELECT NOT EXISTS (SELECT 1 FROM information_schema.tables WHERE table_schema = 'public') AS \"Value\"").Single())
+                    creator.CreateTables();
                 context.Database.ExecuteSqlRaw(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Sql", "functions.sql")));
             }
             IocManager.Resolve<SeedData>().Create(_configuration.GetSection("Seed"));

@@ -16,7 +16,7 @@ using Xunit;
 namespace Peltafen.Compliance.LdiModule.Tests
 {
     /// <summary>
-    /// Starts the real host once, on a fresh PostgreSQL database, for every test of the collection,
+    /// Starts the real host once, on a fresh, empty PostgreSQL database, for every test of the collection,
     /// with the Elasticsearch stand-in (stubs/elasticsearch) on a port of its own ($LDI_TEST_ES_PORT, else a free one).
     /// </summary>
     public class HostFixture : IDisposable
@@ -40,6 +40,8 @@ namespace Peltafen.Compliance.LdiModule.Tests
             {
                 connection.Open();
                 new NpgsqlCommand($"DROP DATABASE IF EXISTS {Database} WITH (FORCE)", connection).ExecuteNonQuery();
+                // Existing and empty, as .ci/run leaves the program's database: the host makes the module's tables itself.
+                new NpgsqlCommand($"CREATE DATABASE {Database} OWNER ldi", connection).ExecuteNonQuery();
             }
 
             Factory = new WebApplicationFactory<Program>().WithWebHostBuilder(b =>
