@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Abp.Dependency;
 using Abp.Domain.Repositories;
+using Abp.Domain.Uow;
 using Microsoft.EntityFrameworkCore;
 
 namespace Peltafen.Compliance.LdiModule
@@ -87,14 +88,15 @@ namespace Peltafen.Compliance.LdiModule
         public EvaluationClobData EvaluationClobData { get; set; }
 
         /// <summary>
-        /// The last evaluation of the subject with the given document number.
+        /// The last evaluation of the subject with the given document number, within the tenant of the current unit of work.
         /// </summary>
         public static async Task<Evaluation> GetLastAsync(string idToCheck)
         {
+            var tenantId = IocManager.Instance.Resolve<IUnitOfWorkManager>().Current.GetTenantId();
             using (var repository = IocManager.Instance.ResolveAsDisposable<IRepository<Evaluation, long>>())
             {
                 return await repository.Object.GetAll()
-                    .Where(e => e.DocumentNumber == idToCheck)
+                    .Where(e => e.DocumentNumber == idToCheck && e.TenantId == tenantId)
                     .OrderByDescending(e => e.Id)
                     .FirstOrDefaultAsync();
             }

@@ -73,6 +73,31 @@ namespace Peltafen.Compliance.LdiModule.Tests
         }
 
         [Fact]
+        public async Task Evaluate_and_report_read_only_the_evaluations_of_the_callers_tenant()
+        {
+            var (source, _) = Sources();
+            var document = Unique();
+            var other = "key-" + document;
+            _host.Sql(@"with t as (insert into ""Tenants""(""TenancyName"",""Name"",""CreationTime"",""IsDeleted"",""IsActive"") values (@key,@key,now(),false,true) returning ""Id""),
+                u as (insert into ""Users""(""CreationTime"",""IsDeleted"",""TenantId"",""UserName"",""IsActive"") select now(),false,""Id"",'admin',true from t returning ""Id"",""TenantId"")
+                insert into ""ApiKeyUsages""(""TenantId"",""UserId"",""Key"") select ""TenantId"",""Id"",@key from u", ("key", other));
+            await _host.IndexAsync("ldi", document, new { sourceId = source, name = "Eva Ruiz", documentNumber = document });
+            var request = new { idToCheck = document, name = "Eva Ruiz" };
+
+            var first = await _host.CallAsync("/api/ldi/v2/Evaluate", request);
+            var (reportStatus, report) = await _host.CallAsync("/api/ldi/v1/EvaluationReport", new { idToCheck = document }, other);
+            var (_, otherFirst) = await _host.CallAsync("/api/ldi/v1/Evaluate", request, other);
+            var (_, otherSecond) = await _host.CallAsync("/api/ldi/v2/Evaluate", request, other);
+            var (_, second) = await _host.CallAsync("/api/ldi/v1/Evaluate", request);
+
+            Assert.Equal(HttpStatusCode.OK, reportStatus);
+            Assert.Null(report["evaluation"]);
+            Assert.Null(otherFirst["previousEvaluationId"]);
+            Assert.Equal((long)otherFirst["evaluationId"], (long)otherSecond["previousEvaluationId"]);
+            Assert.Equal((long)first.Body["evaluationId"], (long)second["previousEvaluationId"]);
+        }
+
+        [Fact]
         public async Task Sources_and_data_change_date_are_read()
         {
             var (source, _) = Sources();
