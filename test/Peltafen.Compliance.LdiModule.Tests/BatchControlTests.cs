@@ -35,7 +35,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
             }
             var config = await _host.ResultAsync(Api + "CreateOrUpdateBatchControlConfig", new
             {
-                configId = 0, name, segmentId, statement = "onlySegments:" + segmentId, availableFrom = new DateTime(2026, 1, 1), availableUntil,
+                configId = 0, name, segmentId, tipoFuente = SourceType.Hespe2, statement = "onlySegments:" + segmentId, availableFrom = new DateTime(2026, 1, 1), availableUntil,
                 sources = new[] { new { hostSourceKindID = kindId } }
             });
             return (long)config["id"];
@@ -93,7 +93,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
         {
             var configId = await CreateConfig(name, 4);
             using var db = Db();
-            var record = new BatchControlRecord { TenantId = 1, ControlConfigId = configId, CreationTime = DateTime.Now, Processed = DateTime.Now };
+            var record = new BatchControlRecord { TenantId = 1, ControlConfigId = configId, Type = BatchControlType.Full, CreationTime = DateTime.Now, Processed = DateTime.Now };
             record.PersonsControl.Add(new PersonControlRecord { EntityId = 1001, HasAlert = true, EvaluationResult = new PersonEvaluationResult { ApprovalResult = EvaluationResultType.Match } });
             record.PersonsControl.Add(new PersonControlRecord { EntityId = 1002, HasAlert = true });
             record.PersonsControl.Add(new PersonControlRecord { EntityId = 1003 });
@@ -120,12 +120,13 @@ namespace Peltafen.Compliance.LdiModule.Tests
         {
             var (configId, recordId) = await MakeRun("B5 control");
 
-            var file = await _host.ResultAsync($"{Api}GetBatchControlReport?controlId={configId}&batchControlRecordId={recordId}");
-            var download = await _client.GetAsync($"/File/DownloadTempFile?fileToken={(string)file["fileToken"]}&fileType=application/pdf");
-            var content = await download.Content.ReadAsByteArrayAsync();
+            var (_, answer) = await _host.CallAsync($"{Api}GetBatchControlReport?controlId={configId}&batchControlRecordId={recordId}");
+            var text = await PdfDocumentTests.DownloadTextAsync(_client, answer);
 
-            Assert.StartsWith($"B5 control_{recordId:00000}_", (string)file["fileName"]);
-            Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(content, 0, 4));
+            Assert.StartsWith($"B5 control_{recordId:00000}_", (string)answer["result"]["fileName"]);
+            Assert.Contains("Person data (Hespe2)", text);
+            Assert.Contains("Full", text);
+            Assert.DoesNotContain("[Ldi:", text.Replace("[Ldi:Batch:Result:", ""));
         }
     }
 }

@@ -88,7 +88,8 @@ namespace Peltafen.Compliance.LdiModule.Tests
             var page = await _host.ResultAsync(App + "LdiConfiguration/GetSearchConfigurations", new { sorting = "Name", maxResultCount = 99 }, T);
             Assert.Equal(second, Id(page["items"].AsArray().Single(c => (bool)c["isDefault"])));
 
-            await _host.ResultAsync(App + "LdiConfiguration/DeleteSearchConfiguration", new { id = second }, T, success: false);
+            var (_, refused) = await _host.CallAsync(App + "LdiConfiguration/DeleteSearchConfiguration", new { id = second }, T);
+            Assert.Equal("Not allowed", (string)refused["error"]["message"]);
             await _host.ResultAsync(App + "LdiConfiguration/DeleteSearchConfiguration", new { id = first }, T);
         }
 

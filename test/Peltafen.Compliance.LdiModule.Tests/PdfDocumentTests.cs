@@ -22,7 +22,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
         /// <summary>
         /// Downloads the file of the answer's token and reads its text back with pdftotext (poppler-utils); pages end with a form feed.
         /// </summary>
-        private static async Task<string> DownloadTextAsync(HttpClient client, JsonNode answer)
+        internal static async Task<string> DownloadTextAsync(HttpClient client, JsonNode answer)
         {
             Assert.True((bool)answer["success"], answer.ToJsonString());
             var file = answer["result"];
