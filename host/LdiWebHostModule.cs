@@ -57,12 +57,10 @@ namespace Peltafen.Compliance.Web.Host
         {
             using (var context = new ComplianceDbContext(IocManager.Resolve<DbContextOptions<ComplianceDbContext>>()))
             {
-                // Hangfire's storage may have made its own schema first: the module's tables are made while the public schema has none.
-                var creator = context.GetService<IRelationalDatabaseCreator>();
-                if (!creator.Exists())
-                    creator.Create();
+                context.Database.EnsureCreated();
+                // Hangfire's storage may have made its own schema first, so EnsureCreated found tables and made none.
                 if (context.Database.SqlQueryRaw<bool>("SELECT NOT EXISTS (SELECT 1 FROM information_schema.tables WHERE table_schema = 'public') AS \"Value\"").Single())
-                    creator.CreateTables();
+                    context.GetService<IRelationalDatabaseCreator>().CreateTables();
                 context.Database.ExecuteSqlRaw(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Sql", "functions.sql")));
             }
             IocManager.Resolve<SeedData>().Create(_configuration.GetSection("Seed"));

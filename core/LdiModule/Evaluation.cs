@@ -92,9 +92,10 @@ namespace Peltafen.Compliance.LdiModule
         /// </summary>
         public static async Task<Evaluation> GetLastAsync(string idToCheck)
         {
-            var tenantId = IocManager.Instance.Resolve<IUnitOfWorkManager>().Current.GetTenantId();
+            using (var unitOfWorkManager = IocManager.Instance.ResolveAsDisposable<IUnitOfWorkManager>())
             using (var repository = IocManager.Instance.ResolveAsDisposable<IRepository<Evaluation, long>>())
             {
+                var tenantId = unitOfWorkManager.Object.Current.GetTenantId();
                 return await repository.Object.GetAll()
                     .Where(e => e.DocumentNumber == idToCheck && e.TenantId == tenantId)
                     .OrderByDescending(e => e.Id)
