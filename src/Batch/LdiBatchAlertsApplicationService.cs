@@ -115,7 +115,9 @@ namespace Peltafen.Compliance.LdiModule.Batch
         {
             var tenantId = GetCurrentTenantId();
 
-            var eval = await this._evaluationRepository.GetAsync(fromEvaluationId);
+            var eval = await this._evaluationRepository.FirstOrDefaultAsync(f =>
+                           f.Id == fromEvaluationId && f.CandidatTenantId == tenantId) ??
+                       throw new Exception($"evaluation {fromEvaluationId} not found.");
 
             var results = new List<EvaluationDto>();
 

@@ -73,6 +73,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
             await Assert.ThrowsAsync<Xunit.Sdk.TrueException>(() => _host.ResultAsync($"{Alerts}GetSourceKindBatchAlert?Id={AlertId}-2"));
             await Assert.ThrowsAsync<Xunit.Sdk.TrueException>(() => _host.ResultAsync(Alerts + "RegisterAlertTreatment", new { id = AlertId + "-2", objectId = 1 }));
             await Assert.ThrowsAsync<Xunit.Sdk.TrueException>(() => _host.ResultAsync(Alerts + "DeleteAlertAttachment", new { id = Id + 2 }));
+            await Assert.ThrowsAsync<Xunit.Sdk.TrueException>(() => _host.ResultAsync($"{Alerts}GetMoreEvaluationHistory?fromEvaluationId={Id + 1}"));
             Assert.Equal("0", Scalar($@"SELECT count(*) FROM ""TraceabilitySubjects"" WHERE ""ObjectId"" = 1"));
         }
 
