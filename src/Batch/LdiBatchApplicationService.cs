@@ -170,7 +170,8 @@ namespace Peltafen.Compliance.LdiModule.Batch
             return new BatchControlDetails()
             {
                 Config = config.MapTo<BatchControlConfigListDto>(),
-                Latest = await batchControlRecordRepository.FirstOrDefaultAsync(r => r.ControlConfigId == config.Id),
+                Latest = await batchControlRecordRepository.GetAll().Where(r => r.ControlConfigId == config.Id)
+                    .OrderByDescending(r => r.CreationTime).FirstOrDefaultAsync(),
                 Schedule = config.BatchControlSchedule.MapTo<BatchControlConfigScheduleDto>(),
                 Fields = config.GetControlFieldSet().MapTo<List<SegmentDto>>()
             };
@@ -290,14 +291,16 @@ namespace Peltafen.Compliance.LdiModule.Batch
             // The semester number is padded to two digits, so semester 1 gives "01".
             model.FileName = model.FileName.Replace("SS", model.SemesterNumber.ToString().PadLeft(2, '0'));
             model.FileName = model.FileName.Replace("MES", model.StartAsText);
-            model.FileName = model.FileName.Replace("CONFIG", model.Name);
-            model.FileName = model.FileName.Replace("CUSTOMER", model.Customer);
             // The ZZZZZ token is replaced with the file id before the shorter date tokens run.
             model.FileName = model.FileName.Replace("ZZZZZ", model.FileId);
             // yyyy and dd take today's date, not the run start. A report downloaded on the 5th
             // gets "05" even for an older run.
             model.FileName = model.FileName.Replace("yyyy", DateTime.Today.Year.ToString());
             model.FileName = model.FileName.Replace("dd", DateTime.Today.Day.ToString().PadLeft(2, '0'));
+            // The names go in after the date tokens, so letters such as "dd" in a name stay as
+            // written.
+            model.FileName = model.FileName.Replace("CONFIG", model.Name);
+            model.FileName = model.FileName.Replace("CUSTOMER", model.Customer);
             // Every capital F still left in the name becomes the first letter of the Pascal-cased
             // export format, including any F in the config name or customer inserted above.
             // Substring(0, 1) needs a non-empty format.

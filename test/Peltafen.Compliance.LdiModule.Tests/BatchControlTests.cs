@@ -116,6 +116,18 @@ namespace Peltafen.Compliance.LdiModule.Tests
         }
 
         [Fact]
+        public async Task The_details_name_the_newest_run_as_the_latest()
+        {
+            var (configId, _) = await MakeRun("B1 latest");
+            using var db = Db();
+            var newer = new BatchControlRecord { TenantId = 1, ControlConfigId = configId, Type = BatchControlType.Full, CreationTime = DateTime.Now.AddMinutes(1) };
+            db.Add(newer);
+            await db.SaveChangesAsync();
+
+            Assert.Equal(newer.Id, (long)(await _host.ResultAsync($"{Api}GetBatchControlConfigForDetails?Id={configId}"))["latest"]["id"]);
+        }
+
+        [Fact]
         public async Task The_report_of_a_run_is_a_pdf_downloaded_by_its_token()
         {
             var (configId, recordId) = await MakeRun("B5 control");
