@@ -70,10 +70,9 @@ FOR JSON AUTO;";
             {
                 var jsonString = rd.GetString(0);
                 var usageJson = jsonString.FromJsonString<LdiPortfolioBatchControlUsage[]>();
-                // An empty result, meaning no usage in the range, throws rather than returning
-                // zero counts.
+                // An empty result, meaning no usage in the range, leaves the zero counts.
                 if ((usageJson?.Length ?? 0) == 0)
-                    throw new Exception("Failed to fetch Usage Infromation.");
+                    return;
                 // Copies every property from the first JSON element onto the target object. With a
                 // null tenant id, only the first tenant's row is used.
                 foreach (var prop in typeof(LdiPortfolioBatchControlUsage).GetProperties())

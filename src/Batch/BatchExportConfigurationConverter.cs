@@ -18,8 +18,7 @@ namespace Peltafen.Compliance.LdiModule.Batch
         public override BatchControlExportConfiguration ReadJson(JsonReader reader, Type objectType, BatchControlExportConfiguration existingValue, bool hasExistingValue, JsonSerializer serializer)
         {
             var json = JObject.Load(reader);
-            // Reading keeps only SearchType and Columns; FormatFile and KeyFileStatement are
-            // written but not read back.
+            // Reading restores every value that WriteJson writes.
             var jarray = json["Columns"].Value<JArray>();
             var columns = jarray.ToDictionary<string>();
             return new BatchControlExportConfiguration()
@@ -29,7 +28,9 @@ namespace Peltafen.Compliance.LdiModule.Batch
                     "List" => BatchControlExportSearchType.ListToSearch,
                     "File" => BatchControlExportSearchType.FileToSearch
                 },
-                Columns = columns
+                Columns = columns,
+                FormatFile = json["FormatFile"]?.Value<string>(),
+                KeyFileStatement = json["KeyFileStatement"]?.Value<string>()
             };
         }
 
