@@ -286,11 +286,12 @@ namespace Peltafen.Compliance.LdiModule.Batch
                         .AsAsyncEnumerable().ForEachAsync(async (p) =>
                         {
                             string currentCC = default;
-                            // A progress line is written unless HasFlag holds for the current
-                            // counter, or when the row's fieNo value reads as null.
-                            if (!personIdx.HasFlag(Page: 1, Max: 500) ||
+                            // The counter advances for every candidate. A progress line is written
+                            // unless HasFlag holds for the counter, or when the row's fieNo value
+                            // reads as null.
+                            if (!(personIdx++).HasFlag(Page: 1, Max: 500) ||
                                 (p.Item.TryGetValue("fieNo", out var cc) && (currentCC = cc.GetRawString()) == null))
-                                Logger.Debug($"Evaluation Batch[{batchControlConfig.Name}] - Processing Person {++personIdx}/{total}");
+                                Logger.Debug($"Evaluation Batch[{batchControlConfig.Name}] - Processing Person {personIdx}/{total}");
                             await foreach (IDictionary<string, object> resultado in evaluator.EvaluateAsync(p.Config,
                                     p.PreFilter.AddExtentions(p.LanHistSource).Append($"{nameof(PartialPersonQueryParamExtention.ReferencedIndex)}:_list", "_list")
                                     .Append(batchControlConfig.ActiveOnly ? new ActivePersonParamExtention { IsActive = true } : null)).ConfigureAwait(false)

@@ -99,13 +99,13 @@ namespace Peltafen.Compliance.LdiModule.Batch
             attachKeyValueFunc(new PdfString("Fecha de ejecución"), $"{model.LastExecution.Processed:yyyy-MM-dd HH:mm}");
             attachKeyValueFunc(new PdfString("Tipo"), localizer.Localize($"Ldi:BatchControlType:{model.LastExecution.Type}"));
             attachKeyValueFunc(new PdfString("Estado cierre"), localizer.Localize($"Ldi:Batch:Result:{model.LastExecution.StatusResultMessage}"));
-            // Format "#,##" prints an empty string for zero.
-            attachKeyValueFunc(new PdfString("Duración total"), $"{model.LastExecution.ExecutionTime.TotalSeconds:#,##}s");
-            attachKeyValueFunc(new PdfString("Eventos afectados"), $"{model.LastExecution.PersonsControl.Count:#,##}");
-            attachKeyValueFunc(new PdfString("Evaluados positivos"), $"{model.EvaluatedPositives:#,##}");
-            attachKeyValueFunc(new PdfString("Evaluados negativos"), $"{model.EvaluatedNegatives:#,##}");
-            attachKeyValueFunc(new PdfString("No evaluado"), $"{model.NotEvaluated:#,##}");
-            attachKeyValueFunc(new PdfString("Posibles"), $"{model.Posibles:#,##}");
+            // Format "#,##0" prints 0 for zero.
+            attachKeyValueFunc(new PdfString("Duración total"), $"{model.LastExecution.ExecutionTime.TotalSeconds:#,##0}s");
+            attachKeyValueFunc(new PdfString("Eventos afectados"), $"{model.LastExecution.PersonsControl.Count:#,##0}");
+            attachKeyValueFunc(new PdfString("Evaluados positivos"), $"{model.EvaluatedPositives:#,##0}");
+            attachKeyValueFunc(new PdfString("Evaluados negativos"), $"{model.EvaluatedNegatives:#,##0}");
+            attachKeyValueFunc(new PdfString("No evaluado"), $"{model.NotEvaluated:#,##0}");
+            attachKeyValueFunc(new PdfString("Posibles"), $"{model.Posibles:#,##0}");
             attachKeyValueFunc(new PdfString("Usuario que ejecutó último batch"), model.LastRunUserName);
 
             // The config table is laid out on a 3000x3000 area to measure it, and the page size is
@@ -145,9 +145,9 @@ namespace Peltafen.Compliance.LdiModule.Batch
                 blockDiv.Add(subTable.SetTextAlignment(TextAlignment.RIGHT));
                 var canvas = new PdfCanvas(page.GetLastContentStream(), page.GetResources(), page.GetDocument());
                 var pageSize = page.GetPageSize();
-                canvas.Rectangle(pageSize.GetX() + 6, pageSize.GetY() + 7, pageSize.GetWidth() + 6, 43).SetLineWidth(2).SetLineCapStyle(PdfCanvasConstants.LineCapStyle.ROUND).SetStrokeColor(new DeviceRgb(114, 255, 78)).Stroke();
-                canvas.Rectangle(pageSize.GetX() + 9, pageSize.GetY() + 10, pageSize.GetWidth() + 0, 37).SetColor(new DeviceRgb(114, 255, 78), true).Fill();
-                var canvasLayout = new Canvas(canvas, new Rectangle(pageSize.GetX() + 9, pageSize.GetY() + 12, pageSize.GetWidth(), 35));
+                canvas.Rectangle(pageSize.GetX() + 6, pageSize.GetY() + 7, pageSize.GetWidth() - 12, 43).SetLineWidth(2).SetLineCapStyle(PdfCanvasConstants.LineCapStyle.ROUND).SetStrokeColor(new DeviceRgb(114, 255, 78)).Stroke();
+                canvas.Rectangle(pageSize.GetX() + 9, pageSize.GetY() + 10, pageSize.GetWidth() - 18, 37).SetColor(new DeviceRgb(114, 255, 78), true).Fill();
+                var canvasLayout = new Canvas(canvas, new Rectangle(pageSize.GetX() + 9, pageSize.GetY() + 12, pageSize.GetWidth() - 18, 35));
                 canvasLayout.Add(blockDiv);
                 canvasLayout.Close();
             }
