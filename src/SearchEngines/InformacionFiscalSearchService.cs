@@ -127,7 +127,8 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
                     
                     OnProcessDuration(stopwatchProcess);
 
-                    return infoFiscalDto;           
+                    // The source has no record of the tax id: no data, never the sample record above.
+                    return null;
                 }
                 else
                 {

@@ -44,9 +44,11 @@ namespace Peltafen.Compliance.LdiModule.Tests
         public async Task O3_O4_tax_data_and_more_information_of_the_terms_sent()
         {
             var (_, tax) = await _host.CallAsync(App + "LdiEvaluation/GetInformacionFiscal?idTributaria=1790011674001");
+            var (_, noTax) = await _host.CallAsync(App + "LdiEvaluation/GetInformacionFiscal?idTributaria=1790099999001");
             var (_, more) = await _host.CallAsync(App + "LdiEvaluation/GetMoreInformation?codigo=OFAC-1&fuente=OFAC");
 
             Assert.Equal("COMERCIAL ANDINA S.A.", (string)tax["result"]["data"]["razonSocial"]);
+            Assert.Null(noTax["result"]["data"]);
             Assert.Equal("SANCIONES", (string)more["result"]["data"][0]["labels"]);
         }
 
