@@ -75,8 +75,8 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
                 // Reads the first element of the RecordCount array, e.g.
                 // {"RecordCount":[{"RecordCount":3}]} gives 3.
                 RecordCount = document.SelectToken($"{nameof(RecordCount)}[0].{nameof(RecordCount)}").ConvertToNumericOrDefault();
-                // The cast throws when Message holds text rather than an object.
-                Hit = ConvertToHit((JObject)hit);
+                // A Message that holds text rather than an object gives no hit.
+                Hit = hit is JObject message ? ConvertToHit(message) : null;
 
                 // A Message that converts to no hit still counts as not-found, not as a failure.
                 result = Hit is null
