@@ -46,6 +46,7 @@ namespace Peltafen.Compliance
             public static class Gafi
             {
                 public const string HostKey = "App.Ldi.Gafi.Host";
+                public const string UseSSL = "App.Ldi.Gafi.UseSSL";
                 public const string PathKey = "App.Ldi.Gafi.Path";
                 public const string Username = "App.Ldi.Gafi.Username";
                 public const string Password = "App.Ldi.Gafi.Password";
@@ -65,6 +66,7 @@ namespace Peltafen.Compliance
         public static class PackArgentinaDC
         {
             public const string HostKey = "App.PackArgentinaDC.Host";
+            public const string UseSSL = "App.PackArgentinaDC.UseSSL";
             public const string PortKey = "App.PackArgentinaDC.Port";
             public const string PathKey = "App.PackArgentinaDC.Path";
             public const string Username = "App.PackArgentinaDC.Username";
@@ -74,6 +76,7 @@ namespace Peltafen.Compliance
         public static class PackArgentinaSO
         {
             public const string HostKey = "App.PackArgentinaSO.Host";
+            public const string UseSSL = "App.PackArgentinaSO.UseSSL";
             public const string PortKey = "App.PackArgentinaSO.Port";
             public const string PathKey = "App.PackArgentinaSO.Path";
             public const string Username = "App.PackArgentinaSO.Username";

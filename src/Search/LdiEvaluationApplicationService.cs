@@ -1053,16 +1053,18 @@ namespace Peltafen.Compliance.LdiModule.Search
         }
 
         /// <summary>
-        /// Only host and path are read for this endpoint. Port and SSL stay at the type's defaults.
+        /// Only host, SSL and path are read for this endpoint. Port stays at the type's default.
         /// </summary>
         private async Task<ExternalServiceEndpoint> GetExternalEndpointGafiAsync()
         {
             var host = await SettingManager.GetSettingValueAsync(ComplianceSettings.Ldi.Gafi.HostKey);
+            var use_ssl = await SettingManager.GetSettingValueAsync(ComplianceSettings.Ldi.Gafi.UseSSL);
             var path = await SettingManager.GetSettingValueAsync(ComplianceSettings.Ldi.Gafi.PathKey);
 
             var settings = new ExternalServiceEndpoint
             {
                 Host = host,
+                UseSSL = Boolean.Parse(use_ssl),
                 Path = path,
                 Username = await SettingManager.GetSettingValueAsync(ComplianceSettings.Ldi.Gafi.Username),
                 Password = await SettingManager.GetSettingValueAsync(ComplianceSettings.Ldi.Gafi.Password)
@@ -1074,6 +1076,7 @@ namespace Peltafen.Compliance.LdiModule.Search
         private async Task<ExternalServiceEndpoint> GetExternalEndpointPackArgentinaDCAuthAsync()
         {
             var host = await SettingManager.GetSettingValueAsync(ComplianceSettings.PackArgentinaDC.HostKey);
+            var use_ssl = await SettingManager.GetSettingValueAsync(ComplianceSettings.PackArgentinaDC.UseSSL);
             var port = await SettingManager.GetSettingValueAsync(ComplianceSettings.PackArgentinaDC.PortKey);
             var path = await SettingManager.GetSettingValueAsync(ComplianceSettings.PackArgentinaDC.PathKey);
             var username = await SettingManager.GetSettingValueAsync(ComplianceSettings.PackArgentinaDC.Username);
@@ -1081,6 +1084,7 @@ namespace Peltafen.Compliance.LdiModule.Search
 
             var settings = new ExternalServiceEndpoint();
             settings.Host = host;
+            settings.UseSSL = Boolean.Parse(use_ssl);
             settings.Port = Int32.Parse(port);
             settings.Path = path;
             settings.Username = username;
@@ -1092,6 +1096,7 @@ namespace Peltafen.Compliance.LdiModule.Search
         private async Task<ExternalServiceEndpoint> GetExternalEndpointPackArgentinaSOAuthAsync()
         {
             var host = await SettingManager.GetSettingValueAsync(ComplianceSettings.PackArgentinaSO.HostKey);
+            var use_ssl = await SettingManager.GetSettingValueAsync(ComplianceSettings.PackArgentinaSO.UseSSL);
             var port = await SettingManager.GetSettingValueAsync(ComplianceSettings.PackArgentinaSO.PortKey);
             var path = await SettingManager.GetSettingValueAsync(ComplianceSettings.PackArgentinaSO.PathKey);
             var username = await SettingManager.GetSettingValueAsync(ComplianceSettings.PackArgentinaSO.Username);
@@ -1099,6 +1104,7 @@ namespace Peltafen.Compliance.LdiModule.Search
 
             var settings = new ExternalServiceEndpoint();
             settings.Host = host;
+            settings.UseSSL = Boolean.Parse(use_ssl);
             settings.Port = Int32.Parse(port);
             settings.Path = path;
             settings.Username = username;

@@ -95,6 +95,28 @@ namespace Peltafen.Compliance.LdiModule.Tests
         }
 
         [Fact]
+        public async Task Gafi_and_pack_argentina_so_dc_take_https_from_their_settings()
+        {
+            var names = new[] { "App.Ldi.Gafi.UseSSL", "App.PackArgentinaSO.UseSSL", "App.PackArgentinaDC.UseSSL" };
+            foreach (var name in names)
+                SearchGatewayFixture.ChangeSetting(name, "true");
+            try
+            {
+                // The stand-in speaks plain HTTP, so each call sent over https fails.
+                var (_, gafi) = await _host.CallAsync(App + "LdiEvaluation/GetGafiInfo");
+                var (_, so) = await _host.CallAsync(App + "LdiEvaluation/GetPackArgentinaSO?identificacion=20123456");
+                var (_, dc) = await _host.CallAsync(App + "LdiEvaluation/GetPackArgentinaDC?tipo_documento=DNI&identificacion=20123456&sexo=M");
+
+                Assert.All(new[] { gafi, so, dc }, r => Assert.False((bool)r["success"]));
+            }
+            finally
+            {
+                foreach (var name in names)
+                    SearchGatewayFixture.ChangeSetting(name, "false");
+            }
+        }
+
+        [Fact]
         public async Task A_gateway_refusing_the_credentials_fails_the_call_without_charging()
         {
             const string Credits = "select sum(\"NumberOfCredits\") from \"ApiKeyUsageWallets\"";
