@@ -44,9 +44,11 @@ namespace Peltafen.Compliance.LdiModule.Tests
         public async Task O3_O4_tax_data_and_more_information_of_the_terms_sent()
         {
             var (_, tax) = await _host.CallAsync(App + "LdiEvaluation/GetInformacionFiscal?idTributaria=1790011674001");
+            var (_, noTax) = await _host.CallAsync(App + "LdiEvaluation/GetInformacionFiscal?idTributaria=1790099999001");
             var (_, more) = await _host.CallAsync(App + "LdiEvaluation/GetMoreInformation?codigo=OFAC-1&fuente=OFAC");
 
             Assert.Equal("COMERCIAL ANDINA S.A.", (string)tax["result"]["data"]["razonSocial"]);
+            Assert.Null(noTax["result"]["data"]);
             Assert.Equal("SANCIONES", (string)more["result"]["data"][0]["labels"]);
         }
 
@@ -90,6 +92,28 @@ namespace Peltafen.Compliance.LdiModule.Tests
             Assert.Equal("17230-2021-00123", (string)processes["judicialProcesses"][0]["process_number"]);
             Assert.Equal(0, Scalar("select \"NumberOfCredits\" from \"ApiKeyUsageWallets\" w join \"ExternalServices\" s on s.\"Id\" = w.\"ExternalServiceId\" where s.\"Slug\" = 'EcuadorAntecedentesPenalesPackSearch'"));
             Assert.Equal(3, Scalar($"select count(*) from \"ServiceUsages\" u join \"ExternalServiceTransactions\" t on t.\"Id\" = u.\"ExternalServiceTransactionId\" where u.\"ServiceSlug\" = {Slug}"));
+        }
+
+        [Fact]
+        public async Task Gafi_and_pack_argentina_so_dc_take_https_from_their_settings()
+        {
+            var names = new[] { "App.Ldi.Gafi.UseSSL", "App.PackArgentinaSO.UseSSL", "App.PackArgentinaDC.UseSSL" };
+            foreach (var name in names)
+                SearchGatewayFixture.ChangeSetting(name, "true");
+            try
+            {
+                // The stand-in speaks plain HTTP, so each call sent over https fails.
+                var (_, gafi) = await _host.CallAsync(App + "LdiEvaluation/GetGafiInfo");
+                var (_, so) = await _host.CallAsync(App + "LdiEvaluation/GetPackArgentinaSO?identificacion=20123456");
+                var (_, dc) = await _host.CallAsync(App + "LdiEvaluation/GetPackArgentinaDC?tipo_documento=DNI&identificacion=20123456&sexo=M");
+
+                Assert.All(new[] { gafi, so, dc }, r => Assert.False((bool)r["success"]));
+            }
+            finally
+            {
+                foreach (var name in names)
+                    SearchGatewayFixture.ChangeSetting(name, "false");
+            }
         }
 
         [Fact]
