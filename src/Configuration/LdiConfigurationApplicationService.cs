@@ -107,11 +107,12 @@ namespace Peltafen.Compliance.LdiModule.Configuration
         public async Task<PagedResultDto<ClientSourceListOutput>> GetClientSourcesForUIList(ClientSourceListInput input)
         {
             var tenantId = AbpSession.GetTenantId();
-            // An inner join, so a client source with no bulletin sources never shows up in the
-            // list or in the total count.
+            // A left join, so a client source with no bulletin sources still shows up in the
+            // list and in the total count, with counts of zero.
             var query = from hs in HostSourceRepo.GetAll()
                         where hs.TenantId == tenantId && hs.Kind == HostSourceKind.Client
-                        join bs in BulletinsSourceRepo.GetAll() on hs.Id equals bs.HostSourceId
+                        join j in BulletinsSourceRepo.GetAll() on hs.Id equals j.HostSourceId into bss
+                        from bs in bss.DefaultIfEmpty()
                         group bs by new { hs.Id, hs.Name, hs.Enabled } into g
                         select new ClientSourceListOutput
                         {

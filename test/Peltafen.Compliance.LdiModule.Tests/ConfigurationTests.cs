@@ -99,11 +99,14 @@ namespace Peltafen.Compliance.LdiModule.Tests
             var own = Id(await _host.ResultAsync(App + "LdiConfiguration/CreateOrUpdateClientSource", new { download = new { url = "https://client.example/list.csv" } }, T));
             var other = Sql(@"insert into ""HostSources""(""TenantId"",""KindId"",""Enabled"",""Name"",""Order"") values (1,1,true,'zz',0) returning ""Id""");
             Sql($@"insert into ""BulletinsSources""(""HostSourceId"",""HostKind"") values ({own},0),({own},0),({own},1),({other},1)");
+            // A client source without bulletin sources is listed too, with counts of zero.
+            var bare = Sql(@"insert into ""HostSources""(""TenantId"",""KindId"",""Enabled"",""Name"",""Order"") values (1,1,true,'bare',0) returning ""Id""");
 
             foreach (var sorting in new[] { "LdiCount desc", "Name", "IsEnabled", "LblCount" })
             {
                 var page = await _host.ResultAsync(App + "LdiConfiguration/GetClientSourcesForUIList", new { sorting, maxResultCount = 99 }, T);
                 Assert.Equal(2, (int)page["items"].AsArray().Single(s => Id(s) == own)["ldiCount"]);
+                Assert.Equal(0, (int)page["items"].AsArray().Single(s => Id(s) == bare)["lblCount"]);
             }
 
             await _host.ResultAsync(App + "LdiConfiguration/ToggleClientSourceEnabled", new { id = other }, T);
