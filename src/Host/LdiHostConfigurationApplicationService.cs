@@ -92,13 +92,13 @@ namespace Peltafen.Compliance.LdiModule.Host
         {
             var hostSourceKind = await _sourceKinds.GetAsync(input.Id);
 
-            // Every source of this kind is deleted with it; their own addresses, headers, files
-            // and sends are not loaded here.
+            // Every source of this kind is deleted with it, as DeleteHostSource deletes one: with
+            // its addresses, headers, files and sends.
             await _unitOfWorkManager.ExecuteOnNestedTransaction(async () =>
             {
                 await _sourceKinds.EnsureCollectionLoadedAsync(hostSourceKind, e => e.HostSources);
 
-                foreach (var source in hostSourceKind.HostSources) await _sources.DeleteAsync(source);
+                foreach (var source in hostSourceKind.HostSources) await DeleteHostSource(new EntityDto(source.Id));
 
                 await _sourceKinds.DeleteAsync(hostSourceKind);
             });
