@@ -17,10 +17,13 @@ namespace Peltafen.Compliance.LdiModule.Certificates
             var ev = (PdfDocumentEvent)currentEvent;
             var pdfCanvas = new iText.Kernel.Pdf.Canvas.PdfCanvas(
                 ev.GetPage().NewContentStreamBefore(), ev.GetPage().GetResources(), ev.GetDocument());
-            pdfCanvas.Rectangle(0, Units.H(ev.GetPage().GetPageSize()) - tmargin - ysize,
+            // The colour is set before the path, and the state saved around it, so the band colour
+            // does not carry into the page content drawn afterwards.
+            pdfCanvas.SaveState().SetFillColor(PrimaryBack)
+                .Rectangle(0, Units.H(ev.GetPage().GetPageSize()) - tmargin - ysize,
                                 Units.W(ev.GetPage().GetPageSize()), ysize)
-                .SetFillColor(PrimaryBack)
-                .Fill();
+                .Fill()
+                .RestoreState();
         }
     }
 }

@@ -153,10 +153,11 @@ namespace Peltafen.Compliance.LdiModule.Certificates
                     .AddCell(new Cell().AddCardCertificate(leftResult1, leftSources1, $"{leftSources1.FirstOrDefault()?.DataPreset.Name ?? "Not Exist"}"));
             }
 
-            var companyWidth = entityName.Length;
+            // A name longer than 15 characters counts as 15, so the second width stays positive.
+            var companyWidth = Math.Min(entityName.Length, 15);
             const int rightWidth = 24;
             // Column widths add up to 40. For example, a 10-character tenant name gives 34 and 6;
-            // a name longer than 16 characters makes the second width negative.
+            // a name of 15 characters or more gives 39 and 1.
             var dashCellArray = new[] { companyWidth + rightWidth, 40.0f - companyWidth - rightWidth };
             var dashCellArrayRight = new[] { 3, 40f - 3 };
 
@@ -233,28 +234,27 @@ namespace Peltafen.Compliance.LdiModule.Certificates
                     switch (match.HostKind)
                     {
                         case HostKind.UN:
-                            // The ?? binds to the whole concatenation, so when the date is null
-                            // the text is just ", ".
-                            entityDate = ", " + match.PrimaryDate?.ToString("yyyy-MM-dd") ?? "";
+                            // The ?? applies to the date alone, so a null date gives empty text.
+                            entityDate = match.PrimaryDate?.ToString(", yyyy-MM-dd") ?? "";
                             break;
                         case HostKind.OFAC:
-                            entityDate = ", " + match.PrimaryDate?.ToString("yyyy-MM-dd") ?? "";
+                            entityDate = match.PrimaryDate?.ToString(", yyyy-MM-dd") ?? "";
                             break;
                         case HostKind.WB:
                             entityDate = ", " + match.SecundaryDate?.ToString("yyyy-MM-dd") + " to " + match.PrimaryDate?.ToString("yyyy-MM-dd") ?? "";
                             break;
                         case HostKind.WMO:
-                            entityDate = ", " + match.PrimaryDate?.ToString("yyyy-MM-dd") ?? "";
+                            entityDate = match.PrimaryDate?.ToString(", yyyy-MM-dd") ?? "";
                             break;
                         case HostKind.NAR:
                             // For NAR the date column shows the biography text instead of a date.
                             entityDate = match.Biography;
                             break;
                         case HostKind.Informa:
-                            entityDate = ", " + match.PrimaryDate?.ToString("yyyy-MM-dd") ?? "";
+                            entityDate = match.PrimaryDate?.ToString(", yyyy-MM-dd") ?? "";
                             break;
                         case HostKind.LBL:
-                            entityDate = ", " + match.PrimaryDate?.ToString("yyyy-MM-dd") ?? "";
+                            entityDate = match.PrimaryDate?.ToString(", yyyy-MM-dd") ?? "";
                             rtType = match.AlternativeKind;
                             break;
                     }
