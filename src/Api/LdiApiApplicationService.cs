@@ -143,6 +143,7 @@ namespace Peltafen.Compliance.LdiModule.Api
                 // The total handler is attached before any step runs, so early returns and
                 // exceptions are still timed.
                 stopwatch.StoppedWatch += onStoppedWatchTotal;
+                try
                 {
                     if (request.PerformCacheNow)
                     {
@@ -191,6 +192,10 @@ namespace Peltafen.Compliance.LdiModule.Api
                         // configuration check and the search itself.
                         stopwtachGetHostSources.Stop();
                     }
+                }
+                finally
+                {
+                    stopwatch.Stop();
                 }
             }
         }
@@ -270,6 +275,7 @@ namespace Peltafen.Compliance.LdiModule.Api
 
                 stopwatch.StoppedWatch += onStoppedWatchTotal;
 
+                try
                 {
                     // As in v1, the last evaluation is read first, before any search work for this
                     // request.
@@ -316,6 +322,10 @@ namespace Peltafen.Compliance.LdiModule.Api
                         stopwtachGetHostSources.Stop();
                     }
                 }
+                finally
+                {
+                    stopwatch.Stop();
+                }
             }
         }
 
@@ -351,6 +361,7 @@ namespace Peltafen.Compliance.LdiModule.Api
 
                 stopwatch.StoppedWatch += onStoppedWatchTotal;
 
+                try
                 {
                     var stopwtachGetHostSources = Stopwatch.StartNew();
 
@@ -378,6 +389,10 @@ namespace Peltafen.Compliance.LdiModule.Api
                     {
                         stopwtachGetHostSources.Stop();
                     }
+                }
+                finally
+                {
+                    stopwatch.Stop();
                 }
             }
         }
@@ -414,6 +429,7 @@ namespace Peltafen.Compliance.LdiModule.Api
 
                 stopwatch.StoppedWatch += onStoppedWatchTotal;
 
+                try
                 {
                     var stopwtachElasticSearchService = Stopwatch.StartNew();
 
@@ -445,6 +461,10 @@ namespace Peltafen.Compliance.LdiModule.Api
                     {
                         stopwtachElasticSearchService.Stop();
                     }
+                }
+                finally
+                {
+                    stopwatch.Stop();
                 }
             }
         }

@@ -105,9 +105,8 @@ namespace Peltafen.Compliance.LdiModule.Dashboard
 				groupId = input.GroupId.GetValueOrDefault();
 			r.Chart.GroupId = groupId;
 
-			// Only null or 100 gets the overall title; 0 goes to the else branch with groupId 0
-			// and index 0.
-			if (input.GroupId.HasValue == false || input.GroupId == 100)
+			// Null, 0 and 100 (group 0) get the overall title; any other group its kind's title.
+			if (input.GroupId.HasValue == false || input.GroupId == 0 || input.GroupId == 100)
 			{
 				r.Chart.Title = @"정보제공업무 현황";
 				r.Chart.GroupName = @"전체";
