@@ -53,6 +53,9 @@ namespace Peltafen.Compliance.LdiModule.Tests
                 .AsArray().ToDictionary(x => (string)x["label"], x => (double)x["data"]);
             Assert.Equal((1, 2), (byKind["Sanctions"], byKind["PEP"]));
             Assert.False(byKind.ContainsKey("Courts") || byKind.ContainsKey("Other tenant") || byKind.ContainsKey("UN list"));
+            // The range counts: from today on, last month's PEP match is left out.
+            var today = await _host.ResultAsync($"{Dashboard}GetMatchesBySourceKindChartData?from={Today:yyyy-MM-dd}&to={Today:yyyy-MM-dd}");
+            Assert.Equal(1, (double)today.AsArray().Single(x => (string)x["label"] == "PEP")["data"]);
 
             var registered = await _host.ResultAsync(Dashboard + "GetRegisteredSourceKinds");
             Assert.Equal(new[] { "9010:False", "9020:False", "9030:True" }, registered.AsArray().Where(x => (int)x["id"] >= 9000).Select(x => $"{(int)x["id"]}:{(bool)x["hide"]}").OrderBy(x => x));
