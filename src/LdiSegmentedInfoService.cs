@@ -70,11 +70,12 @@ namespace Peltafen.Compliance.LdiModule
 
             var dataSet = await GetDataSetByName(tenantId, dataSetName);
 
-            // The switch matches case-sensitively although the filter above ignores case, so
-            // "Country" passes the filter but reaches the null return.
-            switch (columnName)
+            // The switch matches the lower-cased name, as the filter above ignores case.
+            switch (columnName.ToLowerInvariant())
             {
                 case "country":
+                case "region":
+                case "realm":
                     return (await DataSourceRepository.GetAllListAsync(x => x.DataSetId == dataSet.Id)).Select(x => new NameValue(x.Name, x.Code)).ToArray();
 
             }
@@ -97,7 +98,7 @@ namespace Peltafen.Compliance.LdiModule
                 return await base.GetDataSetColumnBuildStepOptions(tenantId, dataSetName, dataSetColumnName, step, selectedValues);
 
             var dataSet = await GetDataSetByName(tenantId, dataSetName);
-            var dataSetColumn = await DataSetColumnRepository.FirstOrDefaultAsync(x => x.DataSetId == dataSet.Id && string.Equals(x.Name, dataSetColumnName, StringComparison.OrdinalIgnoreCase));
+            var dataSetColumn = await DataSetColumnRepository.FirstOrDefaultAsync(x => x.DataSetId == dataSet.Id && x.Name.ToLower() == dataSetColumnName.ToLower());
 
             if (needsOptions.Any(c => string.Equals(dataSetColumnName, c, StringComparison.OrdinalIgnoreCase)))
             {
@@ -116,9 +117,10 @@ namespace Peltafen.Compliance.LdiModule
                 if (items != null)
                     foreach (var item in items)
                     {
-                        // The code is cut after (step + 1) * 2 characters; with step 0 and code
-                        // "NLZH01" the value is "ZH01". A code shorter than that cut throws.
-                        var trgCode = item.Code.Substring((step + 1) * 2);
+                        // The value is the two characters of the step; with step 1 and code
+                        // "NLZH01" the value is "ZH". A code that ends before the step is skipped.
+                        if (item.Code.Length < (step + 1) * 2) continue;
+                        var trgCode = item.Code.Substring(step * 2, 2);
                         // Codes that reduce to the same value are listed once, keeping the name of
                         // the first source in code order.
                         if (sources.Any(x => x.Value.ToString() == trgCode)) continue;

@@ -122,6 +122,30 @@ namespace Peltafen.Compliance.LdiModule.Tests
         }
 
         [Fact]
+        public async Task Country_region_and_realm_options_list_the_sources_and_each_step_takes_its_two_characters()
+        {
+            await WithContextAsync(async c =>
+            {
+                var dataSet = c.DataSets.Add(new DataSetDefinition { Code = "ldi_person_evaluations", Name = "LDI regions" }).Entity;
+                await c.SaveChangesAsync();
+                foreach (var code in new[] { "NL", "NLZH", "NLZH01", "NLNH" })
+                    c.DataSources.Add(new DataSource { DataSetId = dataSet.Id, Code = code, Name = "Place " + code });
+                return await c.SaveChangesAsync();
+            });
+            var service = _ioc.Resolve<LdiSegmentedInfoService>();
+            using (_ioc.Resolve<IAbpSession>().Use(1, null))
+            using (var uow = _ioc.Resolve<IUnitOfWorkManager>().Begin())
+            {
+                foreach (var column in new[] { "Country", "region", "realm" })
+                    Assert.Equal(4, (await service.GetDataSetColumnValueOptions(1, "LDI regions", column))?.Length);
+                var steps = new[] { (0, new string[0]), (1, new[] { "NL" }), (2, new[] { "NL", "ZH" }) };
+                foreach (var (step, picked) in steps)
+                    Assert.Equal(new[] { "NL", "NH ZH", "01" }[step], string.Join(" ", (await service.GetDataSetColumnBuildStepOptions(1, "LDI regions", "Country", step, picked)).Select(x => x.Value)));
+                await uow.CompleteAsync();
+            }
+        }
+
+        [Fact]
         public void Manifest_kinds_become_known_and_repositories_are_found_by_name()
         {
             var manifest = XmlFileSource.GetManifest();
