@@ -311,10 +311,11 @@ namespace Peltafen.Compliance.LdiModule
                             {
                                 var dataSetColumn = await DataSetColumnRepository.FirstOrDefaultAsync(x => x.DataSetId == dataSet.Id && x.Name == ruleParameter.Expression);
                                 // A parameter whose column is missing in the data set is skipped
-                                // with a warning, leaving its left bracket on the stack.
+                                // with a warning, its left bracket closed on the stack.
                                 if (dataSetColumn == null)
                                 {
                                     Logger.Warn($"{nameof(LdiSegmentedInfoService)}.ExecuteSegmentedRuleAsync: Column not found for Rule [{ruleParameter.Id}]");
+                                    sscs.Push(new SearchCondition(SearchCondition.RightBracket, true));
                                     continue;
                                 }
 

@@ -101,7 +101,7 @@ namespace Peltafen.Compliance.LdiModule
                 {
                     // Tenant database
                     using var context = await CreateDbContextAsync();
-                    context.Database.SetDbConnection(new SqlConnection(tenant.ConnectionString));
+                    context.Database.SetDbConnection(new SqlConnection(tenant.ConnectionString ?? context.Database.GetConnectionString()), true);
 
                     foreach (var kind in HostSourceKind.Snapshot.Values)
                         if (!registeredKinds.Contains(kind.Id))
@@ -176,7 +176,7 @@ namespace Peltafen.Compliance.LdiModule
                 using (CurrentUnitOfWork.SetTenantId(tenant.Id))
                 {
                     using var context = await CreateDbContextAsync();
-                    context.Database.SetDbConnection(new SqlConnection(tenant.ConnectionString));
+                    context.Database.SetDbConnection(new SqlConnection(tenant.ConnectionString ?? context.Database.GetConnectionString()), true);
                     // A name inserted for one tenant is added to the set, so only the first tenant
                     // lacking it gets the row.
                     if (!non.Contains(source.Name))
@@ -234,7 +234,7 @@ namespace Peltafen.Compliance.LdiModule
                   using (CurrentUnitOfWork.SetTenantId(tenant.Id))
                   {
                       using var context = await CreateDbContextAsync();
-                      context.Database.SetDbConnection(new SqlConnection(tenant.ConnectionString));
+                      context.Database.SetDbConnection(new SqlConnection(tenant.ConnectionString), true);
                       if (!non.Contains(kind.Id))
                       {
                           // Insert

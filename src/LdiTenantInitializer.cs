@@ -38,9 +38,9 @@ namespace Peltafen.Compliance.LdiModule
                     using var context = await CreateDbContextAsync();
 
                     var tenantConnectionString = context.Database.GetDbConnection()?.ConnectionString;
-                    // A new connection on the same connection string replaces the context
-                    // connection before any writes.
-                    context.Database.SetDbConnection(new SqlConnection(tenantConnectionString));
+                    // A new connection on the same connection string, owned by the context,
+                    // replaces the context connection before any writes.
+                    context.Database.SetDbConnection(new SqlConnection(tenantConnectionString), true);
 
                     var manifest = XmlFileSource.GetManifest();
                     foreach (var fileSource in manifest.Items)
@@ -71,8 +71,8 @@ namespace Peltafen.Compliance.LdiModule
 
                     var persistentSearchConfigurations = new Dictionary<string, string>()
                     {
-                        { "ldi-chartdata-sourceimport", "[{\"Id\": \"ef1bcbc0-a8ff-4995-546f-2c4c0a2379f1\", \"Label\": \"MM\", \"Group\": \"Month\"}, {\"Id\": \"538f2b25-8acf-75fb-fe7d-a237262f3b66\", \"Label\": \"WW\", \"Group\": \"Week\"}, {\"Id\": \"7e1dff24-1dba-b9cd-b5da-4f9037c26c67\", \"Label\": \"QQ\", \"Group\": \"Quarter\"}, {\"Id\": \"538f2b25-8acf-75fb-fe7d-a237262f3b66\", \"Label\": \"YW\", \"Group\": \"Year\"}]" },
-                        { "ldi-chartspec-sourceimport",  "[{\"Id\": \"ef1bcbc0-a8ff-4995-546f-2c4c0a2379f1\", \"Label\": \"MM\", \"Group\": \"Month\"}, {\"Id\": \"538f2b25-8acf-75fb-fe7d-a237262f3b66\", \"Label\": \"WW\", \"Group\": \"Week\"}, {\"Id\": \"7e1dff24-1dba-b9cd-b5da-4f9037c26c67\", \"Label\": \"QQ\", \"Group\": \"Quarter\"}, {\"Id\": \"538f2b25-8acf-75fb-fe7d-a237262f3b66\", \"Label\": \"YW\", \"Group\": \"Year\"}]" }
+                        { "ldi-chartdata-sourceimport", "[{\"Id\": \"ef1bcbc0-a8ff-4995-546f-2c4c0a2379f1\", \"Label\": \"MM\", \"Group\": \"Month\"}, {\"Id\": \"538f2b25-8acf-75fb-fe7d-a237262f3b66\", \"Label\": \"WW\", \"Group\": \"Week\"}, {\"Id\": \"7e1dff24-1dba-b9cd-b5da-4f9037c26c67\", \"Label\": \"QQ\", \"Group\": \"Quarter\"}, {\"Id\": \"4a6d0c1e-93b7-4f52-a8e3-6c2f1d9b7e05\", \"Label\": \"YW\", \"Group\": \"Year\"}]" },
+                        { "ldi-chartspec-sourceimport",  "[{\"Id\": \"ef1bcbc0-a8ff-4995-546f-2c4c0a2379f1\", \"Label\": \"MM\", \"Group\": \"Month\"}, {\"Id\": \"538f2b25-8acf-75fb-fe7d-a237262f3b66\", \"Label\": \"WW\", \"Group\": \"Week\"}, {\"Id\": \"7e1dff24-1dba-b9cd-b5da-4f9037c26c67\", \"Label\": \"QQ\", \"Group\": \"Quarter\"}, {\"Id\": \"4a6d0c1e-93b7-4f52-a8e3-6c2f1d9b7e05\", \"Label\": \"YW\", \"Group\": \"Year\"}]" }
                     };
 
                     // Each configuration is saved as persistent and private only if its key is not

@@ -31,7 +31,7 @@ namespace Peltafen.Compliance.LdiModule
             const string q = @"
                 SELECT 
 	                  OBJECT_NAME([p].[object_id]) AS [TableName], 
-	                  SUM([ps].[reserved_page_count]) AS [TotalSpaceInMb], 
+	                  (SELECT SUM([reserved_page_count]) FROM [sys].[dm_db_partition_stats] WHERE [object_id] = [p].[object_id]) AS [TotalSpaceInMb], 
 	                  COUNT([id].[column_id]) AS [IndexColumnsCount]
                 FROM [sys].[dm_db_partition_stats] AS [ps]
                 JOIN [sys].[partitions] AS [p] ON [p].[object_id] = [ps].[object_id] 
@@ -39,7 +39,7 @@ namespace Peltafen.Compliance.LdiModule
                 JOIN [sys].[indexes] AS [i] ON [p].[object_id] = [i].[object_id]
                 LEFT JOIN [sys].[index_columns] AS [id] ON [i].[object_id] = [id].[object_id] 
 	                  AND [i].[index_id] = [id].[index_id]
-                WHERE SUBSTRING(OBJECT_NAME([p].[object_id]), 0, 0) = 'T' -- Only for user tables, i.e. ignore internal tables such as Microsoft functions
+                WHERE SUBSTRING(OBJECT_SCHEMA_NAME([p].[object_id]), 1, 1) = 'T' -- Only for user tables, i.e. ignore internal tables such as Microsoft functions
                 GROUP BY [p].[object_id]
                 ORDER BY [TotalSpaceInMb]
                 ";
@@ -49,17 +49,17 @@ namespace Peltafen.Compliance.LdiModule
             using (var context = await ComplianceDbContextProvider.GetDbContextAsync())
             {
                 // Read cost usage
-                var c = context.Database.GetDbConnection().CreateCommand();
+                using var c = context.Database.GetDbConnection().CreateCommand();
                 c.CommandText = q;
-                var r = await c.ExecuteReaderAsync();
+                using var r = await c.ExecuteReaderAsync();
 
                 // Only rows named Source or SourceImport are kept; the others are read and
                 // ignored, and either value stays at its default when missing.
                 while (r.Read())
                     switch (r.GetFieldValue<string>("TableName"))
                     {
-                        case "Source": serviceUsage.Sources = r.GetFieldValue<int>("TotalSpaceInMb"); break;
-                        case "SourceImport": serviceUsage.SourceImports = r.GetFieldValue<int>("TotalSpaceInMb"); break;
+                        case "Source": serviceUsage.Sources = (int)r.GetFieldValue<long>("TotalSpaceInMb"); break;
+                        case "SourceImport": serviceUsage.SourceImports = (int)r.GetFieldValue<long>("TotalSpaceInMb"); break;
                     }
 
                 r.Close();
@@ -84,7 +84,7 @@ namespace Peltafen.Compliance.LdiModule
                 JOIN [taldalia].[Source] AS d ON d.Id = id.DataSourceId
                 JOIN [taldalia].[Segment] AS m ON m.[TenantId] = id.[TenantId]
 	                AND d.Code LIKE m.Criteria + '%'
-                WHERE [id].[createdon] BETWEEN @f AND @t
+                WHERE [id].[createdon] BETWEEN @f AND @t AND [id].[TenantId] = @tenantId
                 GROUP BY id.createdOn, m.Label, m.[Group]
                 ORDER BY id.createdOn;
             ";
@@ -104,11 +104,12 @@ namespace Peltafen.Compliance.LdiModule
             {
                 // Read usage
                 var values = new List<ChartData>();
-                var c = context.Database.GetDbConnection().CreateCommand();
+                using var c = context.Database.GetDbConnection().CreateCommand();
                 c.Parameters.Add(new SqlParameter("f", f));
                 c.Parameters.Add(new SqlParameter("t", t));
+                c.Parameters.Add(new SqlParameter("tenantId", tenantId));
                 c.CommandText = q;
-                var r = await c.ExecuteReaderAsync();
+                using var r = await c.ExecuteReaderAsync();
                 Func<DbDataReader, ChartData> ExtractValue = r => new ChartData(r.GetDateTime(r.GetOrdinal("createdOn")), Convert.ToDouble(r.GetInt32(r.GetOrdinal("Consumption"))));
                 while (r.Read())
                 {
