@@ -107,12 +107,12 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
                 var document = new Document(pdfDocument);
 
                 // The worker text spans the whole width from x 0 and is centered; the history list
-                // sits 100 points below it.
+                // sits 100 points below it, 25 points in from both sides.
                 document
                     .Add(BuildWorkerText(buildModel.WorkerBasicData)
                         .SetTextAlignment(iText.Layout.Properties.TextAlignment.CENTER)
-                        .SetFixedPosition(0, 525, 25))
-                    .Add(BuildEvaluationHistoryList(buildModel.Evaluations).SetFixedPosition(25, 425, 25)
+                        .SetFixedPosition(0, 525, EvaluationPageExportDefinitions.Size.GetWidth()))
+                    .Add(BuildEvaluationHistoryList(buildModel.Evaluations).SetFixedPosition(25, 425, EvaluationPageExportDefinitions.Size.GetWidth() - 50)
                     );
 
                 document.Close();

@@ -25,6 +25,7 @@ using Peltafen.Compliance.LdiModule.Configuration;
 using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
 using Abp.UI;
+using iText.IO.Font;
 using iText.Kernel.Colors;
 using iText.Kernel.Font;
 using iText.Kernel.Pdf;
@@ -546,8 +547,10 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 			{
 				var page = pdfDocument.AddNewPage(iText.Kernel.Geom.PageSize.A4);
 				var canvas = new PdfCanvas(page);
-				var boldFont = PdfFontFactory.CreateFont("Helvetica-Bold");
-				var normalFont = PdfFontFactory.CreateFont("Helvetica");
+				// The labels and values are Korean, which the standard Helvetica fonts cannot show:
+				// NanumGothic (fonts-nanum) is embedded with Identity-H encoding instead.
+				var boldFont = PdfFontFactory.CreateFont("/usr/share/fonts/truetype/nanum/NanumGothicBold.ttf", PdfEncodings.IDENTITY_H);
+				var normalFont = PdfFontFactory.CreateFont("/usr/share/fonts/truetype/nanum/NanumGothic.ttf", PdfEncodings.IDENTITY_H);
 
 				var pageSize = page.GetPageSize();
 				var left = pageSize.GetLeft() + 10;
@@ -634,7 +637,9 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 							.ToListAsync();
 
 			string[] fileNames = evals.Select(x => x.PdfFileId).ToArray();
-			var mergedFilePath = Path.Combine(WebHostEnv.WebRootPath + @"/temp/", "사정내역.pdf");
+			// Each call merges into its own file (tenant id plus a new GUID), so calls at the same time
+			// do not write or read each other's merged file.
+			var mergedFilePath = Path.Combine(WebHostEnv.WebRootPath + @"/temp/", $"{tenantId}-{Guid.NewGuid()}-사정내역.pdf");
 
 			// At least one selected evaluation is needed to build the merged file.
 			if (fileNames.Length <= 0)

@@ -28,6 +28,7 @@ using Peltafen.Compliance.Ldi.Dto;
 using Peltafen.Compliance.LdiModule.Dto;
 using Peltafen.Compliance.LdiModule.SearchEngines;
 using Peltafen.Compliance.Diagnostics;
+using iText.IO.Font;
 using iText.Kernel.Font;
 using iText.Kernel.Pdf;
 using iText.Kernel.Pdf.Canvas;
@@ -736,7 +737,9 @@ namespace Peltafen.Compliance.LdiModule.Search
             {
                 using (var document = new PdfDocument(new PdfWriter(stream)))
                 {
-                    var font = PdfFontFactory.CreateFont();
+                    // Names and criteria may be Korean, which the default Helvetica cannot show:
+                    // NanumGothic (fonts-nanum) is embedded with Identity-H encoding instead.
+                    var font = PdfFontFactory.CreateFont("/usr/share/fonts/truetype/nanum/NanumGothic.ttf", PdfEncodings.IDENTITY_H);
                     PdfCanvas canvas = null;
                     float top = 0;
 

@@ -60,7 +60,9 @@ namespace Peltafen.Compliance.LdiModule.Tests
             {
                 var clob = new JsonObject { ["serviceKind"] = "개인 사정", ["serviceKindCode"] = "P" + i, ["systemResult"] = "일치", ["isRepeatedHostService"] = "해당 없음" };
                 var (_, screen) = await _host.CallAsync(App + "LdiEvaluations/GetEvaluationScreenDataAsPdf", new { clobData = clob.ToJsonString() });
-                Assert.Contains("개인 사정(P" + i + ")", await DownloadTextAsync(client, screen));
+                var page = await DownloadTextAsync(client, screen);
+                Assert.Contains("개인 사정(P" + i + ")", page);
+                Assert.Contains("서비스 형태", page);
                 files[i] = (string)screen["result"]["fileName"];
             }
             // No job writes an evaluation's PdfFileId (the stored screen PDF), so the test sets it.

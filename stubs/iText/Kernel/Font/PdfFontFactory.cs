@@ -11,7 +11,12 @@ namespace iText.Kernel.Font
         public static PdfFont CreateFont(string fontProgram)
         {
             var (family, bold) = FontMap.Resolve(fontProgram);
-            return new PdfFont(family, bold);
+            return new PdfFont(family, bold, fontProgram == StandardFonts.HELVETICA || fontProgram == StandardFonts.HELVETICA_BOLD);
         }
+
+        /// <summary>
+        /// A font with an encoding: a font file in Identity-H shows every character that the file has.
+        /// </summary>
+        public static PdfFont CreateFont(string fontProgram, string encoding) => CreateFont(fontProgram);
     }
 }

@@ -146,6 +146,7 @@ namespace iText.Kernel.Pdf.Canvas
         /// </summary>
         public PdfCanvas ShowText(string text)
         {
+            text = font.Encodable(text);
             var xfont = font.ToXFont(fontSize, text);
             Graphics.DrawString(text, xfont, new XSolidBrush(state.Fill), textX, Page.Height - lineY, XStringFormats.BaseLineLeft);
             textX += Graphics.MeasureString(text, xfont).Width;
