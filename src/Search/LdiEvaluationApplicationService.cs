@@ -328,11 +328,14 @@ namespace Peltafen.Compliance.LdiModule.Search
                     EmailAddress = m.EmailAddress,
                     EntitySource = m.EntitySource,
                     EntitySourceId = m.EntitySourceId,
+                    IgjPersonId = m.IgjPersonId,
+                    IgjSociedadId = m.IgjSociedadId,
                     IsPep = m.IsPep,
                     LastName = m.LastName,
                     MaternalLastName = m.MaternalLastName,
                     KnownAs = m.KnownAs,
                     TenantId = tenantId,
+                    Title = m.Title
                 });
             }
 
@@ -489,7 +492,7 @@ namespace Peltafen.Compliance.LdiModule.Search
             {
                 // When the request carries related items, they replace each match's own related
                 // items before it is stored.
-                if (input.RelatedItems.Count() > 0)
+                if (input.RelatedItems?.Count() > 0)
                   m.RelatedItems = input.RelatedItems;
 
                 if (m.LabelNames != null && m.LabelNames.Length > 0)
@@ -900,7 +903,7 @@ namespace Peltafen.Compliance.LdiModule.Search
                     }
 
                     //Which available sources are referenced by the configuration.
-                    var sources = availableSources.Where(source => mappings.Any(mapping => mapping.SourceName.Equals(source.FriendlyName, StringComparison.OrdinalIgnoreCase)));
+                    var sources = availableSources.Where(source => mappings.Any(mapping => mapping.SourceName.Equals(source.SourceName, StringComparison.OrdinalIgnoreCase)));
 
                     return new SearchConfigurationOption()
                     {

@@ -21,6 +21,9 @@ namespace Peltafen.Compliance.LdiModule.Tests
             source,
             rate = 90,
             result = "Match",
+            igjPersonId = "P-" + source,
+            igjSociedadId = "S-" + source,
+            title = "Director",
             hit = new { sourceId = source + "-1", source = new { sourceName = source }, doc = new { name } }
         };
 
@@ -60,6 +63,23 @@ namespace Peltafen.Compliance.LdiModule.Tests
             Assert.Equal("<p>홍길동</p>", (string)bulletins["result"]["content"]);
             Assert.Equal("홍길동", (string)bulletins["result"]["excels"][0]["rows"][0][1]);
             Assert.Contains("revisión", tags["result"].AsArray().Select(t => (string)t["label"]));
+            Assert.Equal(2L, _host.Sql(@"select count(*) from ""EvaluationMatches"" where ""EvaluationId"" = @id and ""IgjPersonId"" like 'P-%'
+                and ""IgjSociedadId"" like 'S-%' and ""Title"" = 'Director'", ("id", id)));
+            // Matches appended without related items keep their own.
+            await _host.ResultAsync(App + "LdiEvaluation/UpdateRegisteredEvaluation", new { id, allMatches = new[] { Match("un", "HONG") } });
+        }
+
+        [Fact]
+        public async Task Search_options_enable_a_configuration_whose_mapping_names_an_enabled_source()
+        {
+            await _host.ResultAsync(App + "LdiHostConfiguration/CreateOrUpdateHostSource",
+                new { name = "opt-src", sourceName = "opt-src", friendlyName = "Option source", enabled = true, order = 990, kindId = 1 }, HostFixture.HostKey);
+            var config = (long)(await _host.ResultAsync(App + "LdiConfiguration/CreateOrUpdateSearchConfiguration",
+                new { name = "Options", enabled = true, sourceMapping = "{\"Operator\":\"Union\",\"Urls\":{\"opt-src\":\"opt-src\"}}" }))["id"];
+
+            var options = await _host.ResultAsync(App + "LdiEvaluation/GetAdvancedSearchOptions");
+
+            Assert.True((bool)options["searchConfigurations"].AsArray().Single(c => (long)c["value"] == config)["isEnabled"]);
         }
 
         [Fact]

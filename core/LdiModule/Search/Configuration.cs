@@ -5,7 +5,7 @@ namespace Peltafen.Compliance.LdiModule.Search
 {
     /// <summary>
     /// Source mapping of a search configuration, read from JSON such as
-    /// {"Operator":"Intersection","Urls":{"Friendly name":"source1;source2"}}.
+    /// {"Operator":"Intersection","Urls":{"sourceName":"source1;source2"}}, keyed by host source name.
     /// </summary>
     public class Configuration
     {
