@@ -73,7 +73,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
         public async Task Search_options_enable_a_configuration_whose_mapping_names_an_enabled_source()
         {
             await _host.ResultAsync(App + "LdiHostConfiguration/CreateOrUpdateHostSource",
-                new { name = "opt-src", sourceName = "opt-src", friendlyName = "Option source", enabled = true, order = 990, kindId = 1 }, HostFixture.HostKey);
+                new { name = "opt-src", sourceName = "opt-src", friendlyName = "Option source", enabled = true, order = 5, kindId = 1 }, HostFixture.HostKey);
             var config = (long)(await _host.ResultAsync(App + "LdiConfiguration/CreateOrUpdateSearchConfiguration",
                 new { name = "Options", enabled = true, sourceMapping = "{\"Operator\":\"Union\",\"Urls\":{\"opt-src\":\"opt-src\"}}" }))["id"];
 
