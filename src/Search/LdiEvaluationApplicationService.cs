@@ -28,6 +28,7 @@ using Peltafen.Compliance.Ldi.Dto;
 using Peltafen.Compliance.LdiModule.Dto;
 using Peltafen.Compliance.LdiModule.SearchEngines;
 using Peltafen.Compliance.Diagnostics;
+using iText.IO.Font;
 using iText.Kernel.Font;
 using iText.Kernel.Pdf;
 using iText.Kernel.Pdf.Canvas;
@@ -327,11 +328,14 @@ namespace Peltafen.Compliance.LdiModule.Search
                     EmailAddress = m.EmailAddress,
                     EntitySource = m.EntitySource,
                     EntitySourceId = m.EntitySourceId,
+                    IgjPersonId = m.IgjPersonId,
+                    IgjSociedadId = m.IgjSociedadId,
                     IsPep = m.IsPep,
                     LastName = m.LastName,
                     MaternalLastName = m.MaternalLastName,
                     KnownAs = m.KnownAs,
                     TenantId = tenantId,
+                    Title = m.Title
                 });
             }
 
@@ -488,7 +492,7 @@ namespace Peltafen.Compliance.LdiModule.Search
             {
                 // When the request carries related items, they replace each match's own related
                 // items before it is stored.
-                if (input.RelatedItems.Count() > 0)
+                if (input.RelatedItems?.Count() > 0)
                   m.RelatedItems = input.RelatedItems;
 
                 if (m.LabelNames != null && m.LabelNames.Length > 0)
@@ -736,7 +740,9 @@ namespace Peltafen.Compliance.LdiModule.Search
             {
                 using (var document = new PdfDocument(new PdfWriter(stream)))
                 {
-                    var font = PdfFontFactory.CreateFont();
+                    // Names and criteria may be Korean, which the default Helvetica cannot show:
+                    // NanumGothic (fonts-nanum) is embedded with Identity-H encoding instead.
+                    var font = PdfFontFactory.CreateFont("/usr/share/fonts/truetype/nanum/NanumGothic.ttf", PdfEncodings.IDENTITY_H);
                     PdfCanvas canvas = null;
                     float top = 0;
 
@@ -897,7 +903,7 @@ namespace Peltafen.Compliance.LdiModule.Search
                     }
 
                     //Which available sources are referenced by the configuration.
-                    var sources = availableSources.Where(source => mappings.Any(mapping => mapping.SourceName.Equals(source.FriendlyName, StringComparison.OrdinalIgnoreCase)));
+                    var sources = availableSources.Where(source => mappings.Any(mapping => mapping.SourceName.Equals(source.SourceName, StringComparison.OrdinalIgnoreCase)));
 
                     return new SearchConfigurationOption()
                     {
