@@ -3,12 +3,14 @@ using iText.Kernel.Font;
 namespace Peltafen.Compliance.Pdf
 {
     /// <summary>
-    /// Fonts of the project's PDF documents (Debian's fonts-noto-core).
+    /// Fonts of the project's PDF documents (Debian's fonts-noto-core; fonts-nanum for Korean text).
     /// </summary>
     public static class Resource
     {
         public const string NotoSansPath = "/usr/share/fonts/truetype/noto/NotoSans-Regular.ttf";
         public const string NotoSansBoldPath = "/usr/share/fonts/truetype/noto/NotoSans-Bold.ttf";
+        public const string NanumGothicPath = "/usr/share/fonts/truetype/nanum/NanumGothic.ttf";
+        public const string NanumGothicBoldPath = "/usr/share/fonts/truetype/nanum/NanumGothicBold.ttf";
 
         /// <summary>
         /// A new Noto Sans font on every call, as a font belongs to one document.

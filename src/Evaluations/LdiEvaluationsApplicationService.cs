@@ -26,6 +26,7 @@ using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
 using Abp.UI;
 using iText.IO.Font;
+using Peltafen.Compliance.Pdf;
 using iText.Kernel.Colors;
 using iText.Kernel.Font;
 using iText.Kernel.Pdf;
@@ -549,8 +550,8 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 				var canvas = new PdfCanvas(page);
 				// The labels and values are Korean, which the standard Helvetica fonts cannot show:
 				// NanumGothic (fonts-nanum) is embedded with Identity-H encoding instead.
-				var boldFont = PdfFontFactory.CreateFont("/usr/share/fonts/truetype/nanum/NanumGothicBold.ttf", PdfEncodings.IDENTITY_H);
-				var normalFont = PdfFontFactory.CreateFont("/usr/share/fonts/truetype/nanum/NanumGothic.ttf", PdfEncodings.IDENTITY_H);
+				var boldFont = PdfFontFactory.CreateFont(Resource.NanumGothicBoldPath, PdfEncodings.IDENTITY_H);
+				var normalFont = PdfFontFactory.CreateFont(Resource.NanumGothicPath, PdfEncodings.IDENTITY_H);
 
 				var pageSize = page.GetPageSize();
 				var left = pageSize.GetLeft() + 10;

@@ -29,6 +29,7 @@ using Peltafen.Compliance.LdiModule.Dto;
 using Peltafen.Compliance.LdiModule.SearchEngines;
 using Peltafen.Compliance.Diagnostics;
 using iText.IO.Font;
+using Peltafen.Compliance.Pdf;
 using iText.Kernel.Font;
 using iText.Kernel.Pdf;
 using iText.Kernel.Pdf.Canvas;
@@ -742,7 +743,7 @@ namespace Peltafen.Compliance.LdiModule.Search
                 {
                     // Names and criteria may be Korean, which the default Helvetica cannot show:
                     // NanumGothic (fonts-nanum) is embedded with Identity-H encoding instead.
-                    var font = PdfFontFactory.CreateFont("/usr/share/fonts/truetype/nanum/NanumGothic.ttf", PdfEncodings.IDENTITY_H);
+                    var font = PdfFontFactory.CreateFont(Resource.NanumGothicPath, PdfEncodings.IDENTITY_H);
                     PdfCanvas canvas = null;
                     float top = 0;
 
