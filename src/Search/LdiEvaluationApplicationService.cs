@@ -930,23 +930,23 @@ namespace Peltafen.Compliance.LdiModule.Search
 
             if (await SettingManager.GetSettingValueAsync<bool>(ComplianceSettings.Ldi.CacheExpirationManagement))
             {
-                var executionInput = await evaluationRepo.FirstOrDefaultAsync(x => x.Id == evaluationId && x.TenantId == model.TenantId);
+                var evaluation = await evaluationRepo.FirstOrDefaultAsync(x => x.Id == evaluationId && x.TenantId == model.TenantId);
 
-                if (executionInput != null)
+                if (evaluation != null)
                 {
                     // The name field is filled from the stored QueryLabels.
-                    model.FullName = executionInput.QueryLabels;
-                    model.DocumentType = executionInput.DocumentType;
-                    model.DocumentNumber = executionInput.DocumentNumber;
-                    model.ExactMatching = executionInput.ExactMatching;
-                    model.MinimumRate = executionInput.MinimumRate;
-                    model.NationalityId = executionInput.NationalityId;                    
-                    model.Gender = executionInput.Gender;
-                    model.FullAddress = executionInput.FullAddress;
-                    model.FiscalId = executionInput.FiscalId;
-                    model.RowsNumber = executionInput.RowsNumber;
-                    model.RowsNumberPEP = executionInput.RowsNumberPEP;
-                    model.NationalityText = executionInput.NationalityText;
+                    model.FullName = evaluation.QueryLabels;
+                    model.DocumentType = evaluation.DocumentType;
+                    model.DocumentNumber = evaluation.DocumentNumber;
+                    model.ExactMatching = evaluation.ExactMatching;
+                    model.MinimumRate = evaluation.MinimumRate;
+                    model.NationalityId = evaluation.NationalityId;                    
+                    model.Gender = evaluation.Gender;
+                    model.FullAddress = evaluation.FullAddress;
+                    model.FiscalId = evaluation.FiscalId;
+                    model.RowsNumber = evaluation.RowsNumber;
+                    model.RowsNumberPEP = evaluation.RowsNumberPEP;
+                    model.NationalityText = evaluation.NationalityText;
                 }
             }
 
