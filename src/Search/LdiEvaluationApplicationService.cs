@@ -842,7 +842,7 @@ namespace Peltafen.Compliance.LdiModule.Search
         [HttpGet]
         public async Task<List<HostBulletinsCountryRegionDto>> GetRegionsOfCountry(int countryId)
         {
-            var regions = await hostBulletinsCountryRegionRepo.GetAll()
+            return await hostBulletinsCountryRegionRepo.GetAll()
                 .Where(x => x.CountryId == countryId)
                 .Select(x => new HostBulletinsCountryRegionDto
                 {
@@ -852,8 +852,6 @@ namespace Peltafen.Compliance.LdiModule.Search
                     Code = x.Code
                 })
                 .ToListAsync();
-
-            return regions;
         }
 
         /// <summary>
@@ -879,9 +877,7 @@ namespace Peltafen.Compliance.LdiModule.Search
                     var configuration = new Configuration();
 
                     //Multisource feature.
-                    var contentJson = searchConfig.SourceMapping;
-
-                    configuration.FromJson(contentJson);
+                    configuration.FromJson(searchConfig.SourceMapping);
 
                     // Each mapping key is a source name. Its value is a ';'-separated list of URLs
                     // or source names.
@@ -1026,7 +1022,7 @@ namespace Peltafen.Compliance.LdiModule.Search
             var port = await SettingManager.GetSettingValueAsync(ComplianceSettings.PackArgentina.PortKey);
             var path = await SettingManager.GetSettingValueAsync(ComplianceSettings.PackArgentina.PathKey);
 
-            var settings = new ExternalServiceEndpoint
+            return new ExternalServiceEndpoint
             {
                 Host = host,
                 UseSSL = Boolean.Parse(use_ssl),
@@ -1035,8 +1031,6 @@ namespace Peltafen.Compliance.LdiModule.Search
                 Username = await SettingManager.GetSettingValueAsync(ComplianceSettings.PackArgentina.Username),
                 Password = await SettingManager.GetSettingValueAsync(ComplianceSettings.PackArgentina.Password)
             };
-
-            return settings;
         }
 
         private async Task<ExternalServiceEndpoint> GetExternalEndpointBulletinsAsync()
@@ -1046,7 +1040,7 @@ namespace Peltafen.Compliance.LdiModule.Search
             var port = await SettingManager.GetSettingValueAsync(ComplianceSettings.Ldi.Bulletins.PortKey);
             var path = await SettingManager.GetSettingValueAsync(ComplianceSettings.Ldi.Bulletins.PathKey);
 
-            var settings = new ExternalServiceEndpoint
+            return new ExternalServiceEndpoint
             {
                 Host = host,
                 UseSSL = Boolean.Parse(use_ssl),
@@ -1055,8 +1049,6 @@ namespace Peltafen.Compliance.LdiModule.Search
                 Username = await SettingManager.GetSettingValueAsync(ComplianceSettings.Ldi.Bulletins.Username),
                 Password = await SettingManager.GetSettingValueAsync(ComplianceSettings.Ldi.Bulletins.Password)
             };
-
-            return settings;
         }
 
         /// <summary>
@@ -1068,7 +1060,7 @@ namespace Peltafen.Compliance.LdiModule.Search
             var use_ssl = await SettingManager.GetSettingValueAsync(ComplianceSettings.Ldi.Gafi.UseSSL);
             var path = await SettingManager.GetSettingValueAsync(ComplianceSettings.Ldi.Gafi.PathKey);
 
-            var settings = new ExternalServiceEndpoint
+            return new ExternalServiceEndpoint
             {
                 Host = host,
                 UseSSL = Boolean.Parse(use_ssl),
@@ -1076,8 +1068,6 @@ namespace Peltafen.Compliance.LdiModule.Search
                 Username = await SettingManager.GetSettingValueAsync(ComplianceSettings.Ldi.Gafi.Username),
                 Password = await SettingManager.GetSettingValueAsync(ComplianceSettings.Ldi.Gafi.Password)
             };
-
-            return settings;
         }
 
         private async Task<ExternalServiceEndpoint> GetExternalEndpointPackArgentinaDCAuthAsync()
