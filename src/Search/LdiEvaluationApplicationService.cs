@@ -1156,9 +1156,7 @@ namespace Peltafen.Compliance.LdiModule.Search
                     dto.category = result.Data[0].sexo;
                     dto.rate = result.Data[0].score;
 
-                    var dtos = new PackArgentinaSODto[1] { dto };
-
-                    result.Data = dtos;
+                    result.Data = new PackArgentinaSODto[1] { dto };
 
                     await usage.Increase();
 
@@ -1244,9 +1242,7 @@ namespace Peltafen.Compliance.LdiModule.Search
                     }
                     }
 
-                    var dtos = new PackArgentinaDCDto[1] { dto };
-
-                    result.Data = dtos;
+                    result.Data = new PackArgentinaDCDto[1] { dto };
 
                     await usage.Increase();
 
@@ -1310,9 +1306,7 @@ namespace Peltafen.Compliance.LdiModule.Search
                     // sourceId mirrors bulletinId.
                     dto.sourceId = dto.bulletinId;
 
-                    var dtos = new MoreInformationDto[1] { dto };
-
-                    result.Data = dtos;
+                    result.Data = new MoreInformationDto[1] { dto };
 
                     await usage.Increase();
                 }
