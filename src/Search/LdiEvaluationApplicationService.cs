@@ -978,8 +978,7 @@ namespace Peltafen.Compliance.LdiModule.Search
 
             try
             {
-                var url = await GetExternalEndpointHostAsync();
-                var informacionFiscalSearchService = new InformacionFiscalSearchService(url);
+                var informacionFiscalSearchService = new InformacionFiscalSearchService(await GetExternalEndpointHostAsync());
                 var result = new InformacionFiscalOutput();
 
                 var stopwatch = new Stopwatch();
@@ -1132,8 +1131,7 @@ namespace Peltafen.Compliance.LdiModule.Search
                 {
                     Handle.ElasticOperationStarted?.Invoke(this, new StopwatchEventArgs("PackArgentinaSOSearchService.GetInformation", stopwatch));
 
-                    var url = await GetExternalEndpointPackArgentinaSOAuthAsync();
-                    var packArgentinaSOSearchService = new PackArgentinaSOSearchService(url);
+                    var packArgentinaSOSearchService = new PackArgentinaSOSearchService(await GetExternalEndpointPackArgentinaSOAuthAsync());
                     var result = new PackArgentinaSOOutput();
                     var dto = new PackArgentinaSODto();
                     result.Data = await packArgentinaSOSearchService.GetPackArgentinaSOAsync(identificacion);
@@ -1198,8 +1196,7 @@ namespace Peltafen.Compliance.LdiModule.Search
             {
                     Handle.ElasticOperationStarted?.Invoke(this, new StopwatchEventArgs("PackArgentinaDCSearchService.GetInformation", stopwatch));
 
-                    var url = await GetExternalEndpointPackArgentinaDCAuthAsync();
-                    var packArgentinaDCSearchService = new PackArgentinaDCSearchService(url);
+                    var packArgentinaDCSearchService = new PackArgentinaDCSearchService(await GetExternalEndpointPackArgentinaDCAuthAsync());
                     var result = new PackArgentinaDCOutput();
                     var dto = new PackArgentinaDCDto();
 
@@ -1284,8 +1281,7 @@ namespace Peltafen.Compliance.LdiModule.Search
             try
             {
 
-                var url = await GetExternalEndpointHostAsync();
-                var moreInformationSearchService = new MoreInformationSearchService(url, AbpSession.TenantId.Value);
+                var moreInformationSearchService = new MoreInformationSearchService(await GetExternalEndpointHostAsync(), AbpSession.TenantId.Value);
                 var result = new MoreInformationOutput();
 
                 var stopwatch = new Stopwatch();
@@ -1347,8 +1343,7 @@ namespace Peltafen.Compliance.LdiModule.Search
 
             try
             {
-                var elasticSeachSettings = await GetExternalEndpointAsync();
-                var elasticSearchService = new ElasticSearchService(elasticSeachSettings, tenant.Id);
+                var elasticSearchService = new ElasticSearchService(await GetExternalEndpointAsync(), tenant.Id);
 
                 var result = new MoreInformationHistoryOutput();
 
@@ -1426,17 +1421,11 @@ namespace Peltafen.Compliance.LdiModule.Search
             elasticSeachSettings.UseAllFields = useAllFields;
             elasticSeachSettings.UseRegex = false;
 
-            var corporateSettings = await GetExternalEndpointCorporateAsync();
+            elasticSeachSettings.Corporate = await GetExternalEndpointCorporateAsync();
 
-            elasticSeachSettings.Corporate = corporateSettings;
+            elasticSeachSettings.Host = await GetExternalEndpointHostAsync();
 
-            var serviceHostSettings = await GetExternalEndpointHostAsync();
-
-            elasticSeachSettings.Host = serviceHostSettings;
-
-            var mainSettings = await GetExternalEndpointMainAsync();
-
-            elasticSeachSettings.Main = mainSettings;
+            elasticSeachSettings.Main = await GetExternalEndpointMainAsync();
 
             return elasticSeachSettings;
         }
