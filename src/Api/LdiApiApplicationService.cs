@@ -86,10 +86,10 @@ namespace Peltafen.Compliance.LdiModule.Api
                 // this ensures that the settings stay as they should
                 // instead of getting unnoticed until a changer requires them
                 
-                ElasticSeachSettings _IfConfigurationExists = await ElasticSearchSettings.CreateAsync(tenantId);
+                ElasticSeachSettings searchSettings = await ElasticSearchSettings.CreateAsync(tenantId);
                 // A configuration error is returned as the response body. ObjectResult has no
                 // explicit status code here, so it goes out with the default success status.
-                if(_IfConfigurationExists.GetError() is object _Error)
+                if(searchSettings.GetError() is object _Error)
                 {
                     return new ObjectResult(_Error);
                 }
@@ -162,10 +162,10 @@ namespace Peltafen.Compliance.LdiModule.Api
                         // this ensures that the settings stay as they should
                         // instead of getting unnoticed until a changer requires them
 
-                        ElasticSeachSettings _IfConfigurationExists = await ElasticSearchSettings.CreateAsync(tenantId);
+                        ElasticSeachSettings searchSettings = await ElasticSearchSettings.CreateAsync(tenantId);
                         // The configuration check comes after the sources are loaded, so that load
                         // is still timed even when the settings are faulty.
-                        if (_IfConfigurationExists.GetError() is object _Error)
+                        if (searchSettings.GetError() is object _Error)
                         {
                             return new ObjectResult(_Error);
                         }
@@ -229,8 +229,8 @@ namespace Peltafen.Compliance.LdiModule.Api
                 // this ensures that the settings stay as they should
                 // instead of getting unnoticed until a changer requires them
 
-                ElasticSeachSettings _IfConfigurationExists = await ElasticSearchSettings.CreateAsync(tenantId);
-                if (_IfConfigurationExists.GetError() is object _Error)
+                ElasticSeachSettings searchSettings = await ElasticSearchSettings.CreateAsync(tenantId);
+                if (searchSettings.GetError() is object _Error)
                 {
                     return new ObjectResult(_Error);
                 }
@@ -298,8 +298,8 @@ namespace Peltafen.Compliance.LdiModule.Api
                         // this ensures that the settings stay as they should
                         // instead of getting unnoticed until a changer requires them
 
-                        ElasticSeachSettings _IfConfigurationExists = await ElasticSearchSettings.CreateAsync(tenantId);
-                        if (_IfConfigurationExists.GetError() is object _Error)
+                        ElasticSeachSettings searchSettings = await ElasticSearchSettings.CreateAsync(tenantId);
+                        if (searchSettings.GetError() is object _Error)
                         {
                             return new ObjectResult(_Error);
                         }
@@ -375,10 +375,10 @@ namespace Peltafen.Compliance.LdiModule.Api
                         // this ensures that the settings stay as they should
                         // instead of getting unnoticed until a changer requires them
 
-                        ElasticSeachSettings _IfConfigurationExists = await ElasticSearchSettings.CreateAsync(tenantId);
+                        ElasticSeachSettings searchSettings = await ElasticSearchSettings.CreateAsync(tenantId);
                         // The sources list is returned only when the search settings are valid,
                         // even though loading it does not use them.
-                        if (_IfConfigurationExists.GetError() is object _Error)
+                        if (searchSettings.GetError() is object _Error)
                         {
                             return new ObjectResult(_Error);
                         }
@@ -441,17 +441,17 @@ namespace Peltafen.Compliance.LdiModule.Api
                         // this ensures that the settings stay as they should
                         // instead of getting unnoticed until a changer requires them
 
-                        ElasticSeachSettings _IfConfigurationExists = await ElasticSearchSettings.CreateAsync(tenantId);
+                        ElasticSeachSettings searchSettings = await ElasticSearchSettings.CreateAsync(tenantId);
                         // Settings are validated before the search service is created, so a tenant
                         // without configuration gets the error object rather than a failed query.
-                        if (_IfConfigurationExists.GetError() is object _Error)
+                        if (searchSettings.GetError() is object _Error)
                         {
                             return new ObjectResult(_Error);
                         }
 
                         // A new service instance is created per call; nothing is shared between
                         // requests here.
-                        var searchService = new ElasticSearchService(_IfConfigurationExists, tenantId);
+                        var searchService = new ElasticSearchService(searchSettings, tenantId);
                         var response = await searchService.GetFechaNovedadAsync();
 
                         return new ObjectResult(response);
@@ -533,15 +533,15 @@ namespace Peltafen.Compliance.LdiModule.Api
 
                 // The settings are validated after the report data has already been read. An error
                 // still discards that data and returns only the error object.
-                ElasticSeachSettings _IfConfigurationExists = await ElasticSearchSettings.CreateAsync(tenantId);
-                if (_IfConfigurationExists.GetError() is object _Error)
+                ElasticSeachSettings searchSettings = await ElasticSearchSettings.CreateAsync(tenantId);
+                if (searchSettings.GetError() is object _Error)
                 {
                     return new ObjectResult(_Error);
                 }
                 var sources = await GetHostSourcesAsync();
                 // Sources are re-attached only in Hits classification mode. In any other mode each
                 // match keeps Source as null, cleared above or as loaded.
-                if (_IfConfigurationExists.ClassificationMode == NameSearchModes.Hits)
+                if (searchSettings.ClassificationMode == NameSearchModes.Hits)
                 {
                     foreach (var result in matches)
                     {
