@@ -167,7 +167,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 
         public List<IgjSociedad> GetSociedadesPorNumeroCorrelativo(params string[] numerosCorrelativos)
         {
-            var autoridadesIndex = AppSettings.SociedadesIgjIndex;
+            var sociedadesIndex = AppSettings.SociedadesIgjIndex;
 
             // Construir filtros
             var filterContainers = new List<QueryContainer>();
@@ -178,7 +178,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
             }
 
             var body = new SearchDescriptor<IgjSociedad>()
-                .Index(autoridadesIndex ?? "")
+                .Index(sociedadesIndex ?? "")
                 .Query(filterQuery => filterQuery.Bool(boolQuery => boolQuery.Should(filterContainers.ToArray())))
                 .Sort(ssd => ssd.Descending(d => d.Id))
                 .From(0)
