@@ -97,9 +97,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 
         public IgjAutoridad FindOneAutoridadDelDocumento(string numeroDocumento, string tipoDocumento = "1")
         {
-            var autoridad = GetAutoridadesDelDocumentoAgrupandoNumeroCorrelativo(numeroDocumento, tipoDocumento)?.FirstOrDefault();
-
-            return autoridad;
+            return GetAutoridadesDelDocumentoAgrupandoNumeroCorrelativo(numeroDocumento, tipoDocumento)?.FirstOrDefault();
         }
 
         public List<IgjAutoridad> GetAutoridadesDelDocumentoAgrupandoNumeroCorrelativo(string numeroDocumento, string tipoDocumento = "1")
