@@ -97,9 +97,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 
         public IgjAutoridad FindOneAutoridadDelDocumento(string numeroDocumento, string tipoDocumento = "1")
         {
-            var autoridad = GetAutoridadesDelDocumentoAgrupandoNumeroCorrelativo(numeroDocumento, tipoDocumento)?.FirstOrDefault();
-
-            return autoridad;
+            return GetAutoridadesDelDocumentoAgrupandoNumeroCorrelativo(numeroDocumento, tipoDocumento)?.FirstOrDefault();
         }
 
         public List<IgjAutoridad> GetAutoridadesDelDocumentoAgrupandoNumeroCorrelativo(string numeroDocumento, string tipoDocumento = "1")
@@ -167,7 +165,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
 
         public List<IgjSociedad> GetSociedadesPorNumeroCorrelativo(params string[] numerosCorrelativos)
         {
-            var autoridadesIndex = AppSettings.SociedadesIgjIndex;
+            var sociedadesIndex = AppSettings.SociedadesIgjIndex;
 
             // Construir filtros
             var filterContainers = new List<QueryContainer>();
@@ -178,7 +176,7 @@ namespace Peltafen.Compliance.LdiModule.SearchEngines
             }
 
             var body = new SearchDescriptor<IgjSociedad>()
-                .Index(autoridadesIndex ?? "")
+                .Index(sociedadesIndex ?? "")
                 .Query(filterQuery => filterQuery.Bool(boolQuery => boolQuery.Should(filterContainers.ToArray())))
                 .Sort(ssd => ssd.Descending(d => d.Id))
                 .From(0)
