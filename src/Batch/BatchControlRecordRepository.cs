@@ -18,10 +18,10 @@ namespace Peltafen.Compliance.LdiModule.Batch
     public class BatchControlRecordRepository : ComplianceRepositoryBase<ServiceUsage, long>
     {
         /// <summary>
-        /// Usage per batch type for one tenant within the half-open range [f, t). A null tenant id
+        /// Usage per batch type for one tenant within the half-open range [from, to). A null tenant id
         /// covers every tenant.
         /// </summary>
-        public async Task<LdiPortfolioBatchControlUsage> GetServiceUsageAsync(int? tenantId, DateTime f, DateTime t)
+        public async Task<LdiPortfolioBatchControlUsage> GetServiceUsageAsync(int? tenantId, DateTime from, DateTime to)
         {
             // BulletinsCount is the current total of bulletin rows, not a figure bounded by the
             // date range.
@@ -66,7 +66,7 @@ GROUP BY
     S.[TenantId]
 FOR JSON AUTO;";
             
-            var iMap = new Action<DbDataReader, LdiPortfolioBatchControlUsage>((rd, usage) =>
+            var map = new Action<DbDataReader, LdiPortfolioBatchControlUsage>((rd, usage) =>
             {
                 var jsonString = rd.GetString(0);
                 var usageJson = jsonString.FromJsonString<LdiPortfolioBatchControlUsage[]>();
@@ -79,8 +79,7 @@ FOR JSON AUTO;";
                     prop.SetValue(usage, prop.GetValue(usageJson![0]));
             });
             
-            var usage = await DbContextProvider.GetDbContext().FromSqlAsyncAs<LdiPortfolioBatchControlUsage>(sql, tenantId, f, t, isJson: true, map: iMap);
-            return usage;
+            return await DbContextProvider.GetDbContext().FromSqlAsyncAs<LdiPortfolioBatchControlUsage>(sql, tenantId, from, to, isJson: true, map: map);
         }
 
         /// <summary>
