@@ -264,7 +264,7 @@ namespace Peltafen.Compliance.LdiModule.Batch
                         // Total candidate count, used only for progress logging; a settings lookup
                         // blocks on Result for each source.
                         total = (int)await evaluator.BuildQuery(availSources.Select(p => p.QueryExtention)).GetCountAsync(
-                        availSources.Select(sources => settingsService.GetSettingAsync(sources.HostType).ExecuteAsync())
+                        availSources.Select(source => settingsService.GetSettingAsync(source.HostType).ExecuteAsync())
                         .Select(p => (HostId: p.Result.HostId, Settings: p.Result)).ToDictionary(p => p.HostId, p => p.Settings) ?? throw new ConfigurationException($"{L("Entity")} {TaskName} " +
                            $"{L("Ldi:Messages:NotFound", batchControlConfigId)}"));
                         Logger.Debug($"Encontro {total} candidatos....");
