@@ -68,7 +68,6 @@ namespace Peltafen.Compliance.LdiModule.Batch
                     })).Evaluate();
                 $"dataExporter is builded {args.BatchControlRecordId} at {Clock.Now}".LogTrace(Logger);
                 var binaryObject = await dataExporter.to_binary_stream;
-                var modifiedTime = DateTime.Now;
                 // The file name is the process name plus the exporter's first allowed format, and
                 // the media type is its first media type.
                 binaryObject.FileName = $"{process.Process.Name}.{dataExporter.formats_allowed[0]}";
