@@ -283,9 +283,7 @@ namespace Peltafen.Compliance.LdiModule.Batch
                 await this._evaluationMatchRepository.UpdateAsync(storedEvaluationMatch);
             }
 
-            var result = ObjectMapper.Map<SourceKindBatchControlAlertDto>(alert);
-
-            return result;
+            return ObjectMapper.Map<SourceKindBatchControlAlertDto>(alert);
         }
 
         [HttpPost]
