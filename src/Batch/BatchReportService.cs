@@ -56,7 +56,7 @@ namespace Peltafen.Compliance.LdiModule.Batch
                 ))
                 .SetBackgroundColor(new DeviceRgb(114, 255, 78));
             void attachKeyValue(PdfString key, object value,
-                TextAlignment keyTextAlignment = TextAlignment.RIGHT, TextAlignment valueKeyTextAlignment = TextAlignment.LEFT,
+                TextAlignment keyTextAlignment = TextAlignment.RIGHT, TextAlignment valueTextAlignment = TextAlignment.LEFT,
                 bool keyBold = false, bool valueBold = false,
                 int SpacingAfter = 10, int SpacingBefore = 10, bool paintCell = false, Table table = null)
             {
@@ -64,7 +64,7 @@ namespace Peltafen.Compliance.LdiModule.Batch
                     .SetMarginBottom(SpacingAfter).SetMarginTop(SpacingBefore)))
                             .If(paintCell, p => p.SetBackgroundColor(new DeviceRgb(114, 255, 78)));
                 (table ?? reportConfigTable).AddCell(new Cell().Add(new Paragraph($"{value}")
-                    .If(valueBold, p => p.SetBold()).SetTextAlignment(valueKeyTextAlignment)
+                    .If(valueBold, p => p.SetBold()).SetTextAlignment(valueTextAlignment)
                     .SetMarginBottom(SpacingAfter).SetMarginTop(SpacingBefore)));
             }
             var localizer = new AbpLocalizer(IocManager.Instance);
@@ -83,8 +83,8 @@ namespace Peltafen.Compliance.LdiModule.Batch
 
             // Padding rows: ceil(3.5)=4, minus 1 when Description is not null, giving 3 or 4 blank
             // rows.
-            for (int fields = (int)(Math.Ceiling(2 * 1.75) - new[] { model.Control.Description }.Count(p => p != default)), I = 0;
-                I < fields; I++)
+            for (int blankRows = (int)(Math.Ceiling(2 * 1.75) - new[] { model.Control.Description }.Count(p => p != default)), i = 0;
+                i < blankRows; i++)
                 attachKeyValue(new PdfString($" "), "");
             var generalExeucionTable = new Table(2).UseAllAvailableWidth();
             generalExeucionTable.AddCell(new Cell(1, 2).Add(new Paragraph("Resumen de las ultima ejecución del batch")
@@ -111,10 +111,10 @@ namespace Peltafen.Compliance.LdiModule.Batch
             // The config table is laid out on a 3000x3000 area to measure it, and the page size is
             // set to its size plus 36 points.
             var renderer = new TableRenderer(reportConfigTable);
-            var pageSize = renderer.SetParent(doc.GetRenderer()).GetNextRenderer()
+            var occupiedArea = renderer.SetParent(doc.GetRenderer()).GetNextRenderer()
                  .Layout(new LayoutContext(new LayoutArea(0, new Rectangle(3000, 3000)))).GetOccupiedArea();
 
-            destinationPdfDocument.SetDefaultPageSize(new PageSize(pageSize.GetBBox().GetWidth() + 36, pageSize.GetBBox().GetHeight() + 36));
+            destinationPdfDocument.SetDefaultPageSize(new PageSize(occupiedArea.GetBBox().GetWidth() + 36, occupiedArea.GetBBox().GetHeight() + 36));
             doc.Add(buildParagraphStyle(new Paragraph()).Add(reportConfigTable));
             doc.Add(buildParagraphStyle(new Paragraph()).Add(generalExeucionTable));
 
