@@ -54,7 +54,7 @@ namespace Peltafen.Compliance.LdiModule.Certificates
             // band.
             pdf.AddEventHandler(PdfDocumentEvent.END_PAGE, new CertificateEventHandler());
             DisableFirstPageBorders(doc);
-            var rawFontBytes = Resource.NotoSans;
+            var legendFont = Resource.NotoSans;
             var h1 = CreateFont(15, bold: true);
 
 
@@ -69,7 +69,7 @@ namespace Peltafen.Compliance.LdiModule.Certificates
             // The dash pattern alternates 7-unit dashes with 20-unit gaps.
             var cellDashArray = new float[] { 7f, 20f, 7, 20, 7, 20, 7, 20 };
             const float cellPadAll = 0;
-            const int tableFont = 10;
+            const int tableFontSize = 10;
 
             // Four columns, so each row holds two label/value pairs; the eight cells make two
             // rows.
@@ -77,38 +77,38 @@ namespace Peltafen.Compliance.LdiModule.Certificates
                 new Table(UnitValue.CreatePercentArray(new float[] { 24, 34, 19, 23 })).SetWidth(UnitValue.CreatePercentValue(100))
                     .SetMarginBottom(20)
                     .AddCell(new Cell(1, 1).Add(new Paragraph("Subject"))
-                     .SetPaddingAll(cellPadAll).SetFont(Noto).SetFontSize(tableFont).Set(new TextRenderInfo(cellDashArray))
+                     .SetPaddingAll(cellPadAll).SetFont(Noto).SetFontSize(tableFontSize).Set(new TextRenderInfo(cellDashArray))
                                  .SetFontColor(PrimaryFont))
                     .AddCell(new Cell(1, 1).Add(new Paragraph(request.Name))
-                                 .SetPaddingAll(cellPadAll).SetFont(Noto).SetFontSize(tableFont)
+                                 .SetPaddingAll(cellPadAll).SetFont(Noto).SetFontSize(tableFontSize)
                                  .Set(TextAlignment.RIGHT).Set(new TextRenderInfo(cellDashArray)).SetFontColor(ChartRed))
                     .AddCell(new Cell(1, 1).Add(new Paragraph("Report Type"))
-                                 .SetPaddingAll(cellPadAll).SetFont(Noto).SetFontSize(tableFont).Set(new TextRenderInfo(cellDashArray))
+                                 .SetPaddingAll(cellPadAll).SetFont(Noto).SetFontSize(tableFontSize).Set(new TextRenderInfo(cellDashArray))
                                  .SetFontColor(PrimaryFont))
                     .AddCell(new Cell(1, 1).Add(new Paragraph(request.LocType.GetDescription()))
-                                 .SetPaddingAll(cellPadAll).SetFont(Noto).SetFontSize(tableFont)
+                                 .SetPaddingAll(cellPadAll).SetFont(Noto).SetFontSize(tableFontSize)
                                  .Set(TextAlignment.RIGHT).Set(new TextRenderInfo(cellDashArray)).SetFontColor(ChartRed))
                     .AddCell(new Cell(1, 1).Add(new Paragraph("Groups"))
-                                 .SetPaddingAll(cellPadAll).SetFont(Noto).SetFontSize(tableFont).Set(new TextRenderInfo(cellDashArray))
+                                 .SetPaddingAll(cellPadAll).SetFont(Noto).SetFontSize(tableFontSize).Set(new TextRenderInfo(cellDashArray))
                                  .SetFontColor(PrimaryFont))
                     .AddCell(new Cell(1, 1).Add(new Paragraph(request.Financial.GdType(Enum.GetNames(typeof(GovernmentDataTypeFinancial)))))
-                                 .SetPaddingAll(cellPadAll).SetFont(Noto).SetFontSize(tableFont)
+                                 .SetPaddingAll(cellPadAll).SetFont(Noto).SetFontSize(tableFontSize)
                                  .Set(TextAlignment.RIGHT).Set(new TextRenderInfo(cellDashArray)).SetFontColor(ChartRed))
                     .AddCell(new Cell(1, 1).Add(new Paragraph("Risk Indexes"))
-                                 .SetPaddingAll(cellPadAll).SetFont(Noto).SetFontSize(tableFont).Set(new TextRenderInfo(cellDashArray))
+                                 .SetPaddingAll(cellPadAll).SetFont(Noto).SetFontSize(tableFontSize).Set(new TextRenderInfo(cellDashArray))
                                  .SetFontColor(PrimaryFont))
                     .AddCell(new Cell(1, 1).Add(new Paragraph(request.Riskiness.RdType(Enum.GetNames(typeof(GovernmentDataTypeRiskiness)).Where(c => c != GovernmentDataTypeRiskiness.Pep.GetDescription()).ToArray())))
-                                 .SetPaddingAll(cellPadAll).SetFont(Noto).SetFontSize(tableFont)
+                                 .SetPaddingAll(cellPadAll).SetFont(Noto).SetFontSize(tableFontSize)
                                  .Set(TextAlignment.RIGHT).Set(new TextRenderInfo(cellDashArray)).SetFontColor(ChartRed))
                     .AddCell(new Cell(1, 1).Add(new Paragraph("Report Date"))
-                                 .SetPaddingAll(cellPadAll).SetFont(Noto).SetFontSize(tableFont).Set(new TextRenderInfo(cellDashArray))
+                                 .SetPaddingAll(cellPadAll).SetFont(Noto).SetFontSize(tableFontSize).Set(new TextRenderInfo(cellDashArray))
                                  .SetFontColor(PrimaryFont))
                     .AddCell(new Cell(1, 1).Add(new Paragraph(DateTime.UtcNow.ToString("dd/MM/yyyy")))
-                                 .SetPaddingAll(cellPadAll).SetFont(Noto).SetFontSize(tableFont)
+                                 .SetPaddingAll(cellPadAll).SetFont(Noto).SetFontSize(tableFontSize)
                                  .Set(TextAlignment.RIGHT).Set(new TextRenderInfo(cellDashArray)).SetFontColor(ChartRed))
             );
 
-            var tables = new Table(new float[] { 1f, 1f });
+            var legendTable = new Table(new float[] { 1f, 1f });
             // resuts of local register Table
             var cells = new Dictionary<LegalBackgroundDataKind, KeyValuePair<string, string>>()
             {
@@ -146,11 +146,11 @@ namespace Peltafen.Compliance.LdiModule.Certificates
             // left out of these cards.
             for (var i = 0; i < 8; i += 2)
             {
-                var leftResult1 = matches.Where(match => match.Source.DataPreset.Id == (HostSourceDataPresetKind)Convert.ToInt32(i / 2 + (int)HostSourceDataPresetKind.Ap) && match.Source.DataPreset.Id != HostSourceDataPresetKind.UserList).ToList();
-                var leftSources1 = sources.Where(source => source.DataPreset.Id == (HostSourceDataPresetKind)Convert.ToInt32(i / 2 + (int)HostSourceDataPresetKind.Ap) && source.DataPreset.Id != HostSourceDataPresetKind.UserList).ToList();
+                var presetMatches = matches.Where(match => match.Source.DataPreset.Id == (HostSourceDataPresetKind)(i / 2 + (int)HostSourceDataPresetKind.Ap) && match.Source.DataPreset.Id != HostSourceDataPresetKind.UserList).ToList();
+                var presetSources = sources.Where(source => source.DataPreset.Id == (HostSourceDataPresetKind)(i / 2 + (int)HostSourceDataPresetKind.Ap) && source.DataPreset.Id != HostSourceDataPresetKind.UserList).ToList();
 
                 tableSources
-                    .AddCell(new Cell().AddCardCertificate(leftResult1, leftSources1, $"{leftSources1.FirstOrDefault()?.DataPreset.Name ?? "Not Exist"}"));
+                    .AddCell(new Cell().AddCardCertificate(presetMatches, presetSources, $"{presetSources.FirstOrDefault()?.DataPreset.Name ?? "Not Exist"}"));
             }
 
             // A name longer than 15 characters counts as 15, so the second width stays positive.
@@ -290,32 +290,32 @@ namespace Peltafen.Compliance.LdiModule.Certificates
                 new Paragraph("Qualification Legend").SetFont(Noto));
 
             // Qualification Table
-            void set(Cell cell) => cell.SetBorder(Border.NO_BORDER).SetPadding(0).SetFontSize(tableFont).SetFont(Noto);
+            void set(Cell cell) => cell.SetBorder(Border.NO_BORDER).SetPadding(0).SetFontSize(tableFontSize).SetFont(Noto);
             // Two columns, filled left to right, so these 22 entries make 11 rows.
-            tables.AddCell(new Cell().Add(new Paragraph().Add("B - 100% match with PAG").SetFont(rawFontBytes).AddFontColor(new DeviceRgb(0, 112, 210))).Apply(set));
-            tables.AddCell(new Cell().Add(new Paragraph().Add("RF - No identity documents provided").SetFont(rawFontBytes).AddFontColor(PrimaryFont)).Apply(set));
-            tables.AddCell(new Cell().Add(new Paragraph().Add("NEM001 - Name mismatch (set A)").SetFont(rawFontBytes).AddFontColor(ChartRed)).Apply(set));
-            tables.AddCell(new Cell().Add(new Paragraph().Add("TIE001 - Exact name match minus TID").SetFont(rawFontBytes).AddFontColor(ChartRed)).Apply(set));
-            tables.AddCell(new Cell().Add(new Paragraph().Add("NM - Last name mismatch").SetFont(rawFontBytes).AddFontColor(Orange)).Apply(set));
-            tables.AddCell(new Cell().Add(new Paragraph().Add("SP - Insufficient legal data").SetFont(rawFontBytes).AddFontColor(new DeviceRgb(88, 45, 9))).Apply(set));
-            tables.AddCell(new Cell().Add(new Paragraph().Add("NEMIN001 - Name mismatch (set B)").SetFont(rawFontBytes).AddFontColor(ChartRed)).Apply(set));
-            tables.AddCell(new Cell().Add(new Paragraph().Add("TIE002 - ID does not match").SetFont(rawFontBytes).AddFontColor(ChartRed)).Apply(set));
-            tables.AddCell(new Cell().Add(new Paragraph().Add("PND - No company tax number/permanent national identification document number in field").SetFont(rawFontBytes).AddFontColor(PrimaryFont)).Apply(set));
-            tables.AddCell(new Cell().Add(new Paragraph().Add("NIM001 - Name/ID mismatch").SetFont(rawFontBytes).AddFontColor(ChartRed)).Apply(set));
-            tables.AddCell(new Cell().Add(new Paragraph().Add("BON001 - Found in Birth or Origin list").SetFont(rawFontBytes).AddFontColor(ChartRed)).Apply(set));
-            tables.AddCell(new Cell().Add(new Paragraph().Add("TIE003 - Last name match").SetFont(rawFontBytes).AddFontColor(ChartRed)).Apply(set));
-            tables.AddCell(new Cell().Add(new Paragraph().Add("PPP - No first name/middle name").SetFont(rawFontBytes).AddFontColor(PrimaryFont)).Apply(set));
-            tables.AddCell(new Cell().Add(new Paragraph().Add("OO - Found in OP list").SetFont(rawFontBytes).AddFontColor(Orange)).Apply(set));
-            tables.AddCell(new Cell().Add(new Paragraph().Add("DS005 - Lacking data").SetFont(rawFontBytes).AddFontColor(ChartRed)).Apply(set));
-            tables.AddCell(new Cell().Add(new Paragraph().Add("UD - Date of birth less than 18 years old").SetFont(rawFontBytes).AddFontColor(ChartRed)).Apply(set));
-            tables.AddCell(new Cell().Add(new Paragraph().Add("TIE004 - Same initials").SetFont(rawFontBytes).AddFontColor(ChartRed)).Apply(set));
-            tables.AddCell(new Cell().Add(new Paragraph().Add("UTO - Continuous use of the same ID for a different person/organization type").SetFont(rawFontBytes).AddFontColor(ChartRed)).Apply(set));
-            tables.AddCell(new Cell().Add(new Paragraph().Add("TIE005 - Letter/Symbol missing in ID").SetFont(rawFontBytes).AddFontColor(ChartRed)).Apply(set));
-            tables.AddCell(new Cell().Add(new Paragraph().Add("LTZ001 - Not in parameters (passport, no nationality)").SetFont(rawFontBytes).AddFontColor(ChartRed)).Apply(set));
-            tables.AddCell(new Cell().Add(new Paragraph().Add("TIE006 - Same ID").SetFont(rawFontBytes).AddFontColor(ChartRed)).Apply(set));
-            tables.AddCell(new Cell().Add(new Paragraph().Add("UNI001 - Several matches with same name").SetFont(rawFontBytes).AddFontColor(ChartRed)).Apply(set));
+            legendTable.AddCell(new Cell().Add(new Paragraph().Add("B - 100% match with PAG").SetFont(legendFont).AddFontColor(new DeviceRgb(0, 112, 210))).Apply(set));
+            legendTable.AddCell(new Cell().Add(new Paragraph().Add("RF - No identity documents provided").SetFont(legendFont).AddFontColor(PrimaryFont)).Apply(set));
+            legendTable.AddCell(new Cell().Add(new Paragraph().Add("NEM001 - Name mismatch (set A)").SetFont(legendFont).AddFontColor(ChartRed)).Apply(set));
+            legendTable.AddCell(new Cell().Add(new Paragraph().Add("TIE001 - Exact name match minus TID").SetFont(legendFont).AddFontColor(ChartRed)).Apply(set));
+            legendTable.AddCell(new Cell().Add(new Paragraph().Add("NM - Last name mismatch").SetFont(legendFont).AddFontColor(Orange)).Apply(set));
+            legendTable.AddCell(new Cell().Add(new Paragraph().Add("SP - Insufficient legal data").SetFont(legendFont).AddFontColor(new DeviceRgb(88, 45, 9))).Apply(set));
+            legendTable.AddCell(new Cell().Add(new Paragraph().Add("NEMIN001 - Name mismatch (set B)").SetFont(legendFont).AddFontColor(ChartRed)).Apply(set));
+            legendTable.AddCell(new Cell().Add(new Paragraph().Add("TIE002 - ID does not match").SetFont(legendFont).AddFontColor(ChartRed)).Apply(set));
+            legendTable.AddCell(new Cell().Add(new Paragraph().Add("PND - No company tax number/permanent national identification document number in field").SetFont(legendFont).AddFontColor(PrimaryFont)).Apply(set));
+            legendTable.AddCell(new Cell().Add(new Paragraph().Add("NIM001 - Name/ID mismatch").SetFont(legendFont).AddFontColor(ChartRed)).Apply(set));
+            legendTable.AddCell(new Cell().Add(new Paragraph().Add("BON001 - Found in Birth or Origin list").SetFont(legendFont).AddFontColor(ChartRed)).Apply(set));
+            legendTable.AddCell(new Cell().Add(new Paragraph().Add("TIE003 - Last name match").SetFont(legendFont).AddFontColor(ChartRed)).Apply(set));
+            legendTable.AddCell(new Cell().Add(new Paragraph().Add("PPP - No first name/middle name").SetFont(legendFont).AddFontColor(PrimaryFont)).Apply(set));
+            legendTable.AddCell(new Cell().Add(new Paragraph().Add("OO - Found in OP list").SetFont(legendFont).AddFontColor(Orange)).Apply(set));
+            legendTable.AddCell(new Cell().Add(new Paragraph().Add("DS005 - Lacking data").SetFont(legendFont).AddFontColor(ChartRed)).Apply(set));
+            legendTable.AddCell(new Cell().Add(new Paragraph().Add("UD - Date of birth less than 18 years old").SetFont(legendFont).AddFontColor(ChartRed)).Apply(set));
+            legendTable.AddCell(new Cell().Add(new Paragraph().Add("TIE004 - Same initials").SetFont(legendFont).AddFontColor(ChartRed)).Apply(set));
+            legendTable.AddCell(new Cell().Add(new Paragraph().Add("UTO - Continuous use of the same ID for a different person/organization type").SetFont(legendFont).AddFontColor(ChartRed)).Apply(set));
+            legendTable.AddCell(new Cell().Add(new Paragraph().Add("TIE005 - Letter/Symbol missing in ID").SetFont(legendFont).AddFontColor(ChartRed)).Apply(set));
+            legendTable.AddCell(new Cell().Add(new Paragraph().Add("LTZ001 - Not in parameters (passport, no nationality)").SetFont(legendFont).AddFontColor(ChartRed)).Apply(set));
+            legendTable.AddCell(new Cell().Add(new Paragraph().Add("TIE006 - Same ID").SetFont(legendFont).AddFontColor(ChartRed)).Apply(set));
+            legendTable.AddCell(new Cell().Add(new Paragraph().Add("UNI001 - Several matches with same name").SetFont(legendFont).AddFontColor(ChartRed)).Apply(set));
 
-            doc.Add(tables.SetMarginBottom(10));
+            doc.Add(legendTable.SetMarginBottom(10));
 
             // Disclaimer
             doc.Add(new Paragraph("Disclaimer").SetFont(Noto));
