@@ -114,7 +114,7 @@ namespace Peltafen.Compliance.LdiModule
         public IDbContextProvider<ComplianceDbContext> hostDbContextProvider { get; set; }
 
         /// <summary>
-        /// The context of the current unit of work (G4: Evaluations, Dashboard).
+        /// The context of the current unit of work (Evaluations, Dashboard).
         /// </summary>
         protected Task<ComplianceDbContext> GetDbContextAsync()
         {
@@ -282,7 +282,7 @@ namespace Peltafen.Compliance.LdiModule
             Logger.Info($"{sender?.GetType().Name} {e.Name} {(long)e.Elapsed.TotalMilliseconds} ms");
         }
 
-        // G5: the members the tenant configuration and tenant settings services use.
+        // The members the tenant configuration and tenant settings services use.
 
         public IRepository<HostSource> HostSourceRepo { get; set; }
 
