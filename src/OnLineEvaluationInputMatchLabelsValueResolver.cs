@@ -25,7 +25,7 @@ namespace Peltafen.Compliance.LdiModule
                 labels.Add((string)jsonParent[1].tree.textNoXML);
             }
 
-            labels.Add((string)source.Motto);
+            labels.Add(source.Motto);
 
             return labels.ToArray();
         }
