@@ -80,9 +80,9 @@ namespace Peltafen.Compliance.LdiModule
 
                 while (reader.Read())
                 {
-                    long s = reader.GetInt64(0);
+                    long userId = reader.GetInt64(0);
 
-                    allIds.Add(s);
+                    allIds.Add(userId);
 
                 }
 
@@ -159,19 +159,19 @@ namespace Peltafen.Compliance.LdiModule
 
                 while (reader.Read())
                 {
-                    int numParam = reader.GetInt32(0);
-                    int numVal = reader.GetInt32(1);
+                    int yearMonth = reader.GetInt32(0);
+                    int evaluationResult = reader.GetInt32(1);
 
                     DateTime pdt;
 
-                    pdt = new DateTime(numParam / 100, numParam % 100, 1);
+                    pdt = new DateTime(yearMonth / 100, yearMonth % 100, 1);
 
                     string label = pdt.GetMonthLocale();
 
                     string evalResLabel;
 
-                    if (numVal == (byte)EvaluationResultType.Yes) { evalResLabel = "Sim"; }
-                    else if (numVal == (byte)EvaluationResultType.No) { evalResLabel = "Não"; }
+                    if (evaluationResult == (byte)EvaluationResultType.Yes) { evalResLabel = "Sim"; }
+                    else if (evaluationResult == (byte)EvaluationResultType.No) { evalResLabel = "Não"; }
                     else { evalResLabel = "Automático"; }
 
                     int data = reader.GetInt32(2);
@@ -180,11 +180,11 @@ namespace Peltafen.Compliance.LdiModule
 
                     if (chartDataFound == null)
                     {
-                        var obj = new ChartDataWithSeries(evalResLabel);
+                        var series = new ChartDataWithSeries(evalResLabel);
 
-                        obj.SetDataSeries(label, data);
+                        series.SetDataSeries(label, data);
 
-                        chartData.Add(obj);
+                        chartData.Add(series);
                     }
                     else
                     {
@@ -238,9 +238,9 @@ namespace Peltafen.Compliance.LdiModule
 
                 while (reader.Read())
                 {
-                    long s = reader.GetInt64(0);
+                    long userId = reader.GetInt64(0);
 
-                    allIds.Add(s);
+                    allIds.Add(userId);
 
                 }
 
