@@ -60,8 +60,8 @@ namespace Peltafen.Compliance.LdiModule
             // When the database function is missing, each tenant's own connection string is read,
             // falling back to the host connection; otherwise tenants are read without connection
             // strings.
-            var s = await DatabaseHelper.ExecuteScalarAsync<int>("SELECT COUNT(*) FROM [sys].[objects] WHERE type='FN' AND name=N'GetTenantIdByAppName'");
-            if(s == 0)
+            var functionCount = await DatabaseHelper.ExecuteScalarAsync<int>("SELECT COUNT(*) FROM [sys].[objects] WHERE type='FN' AND name=N'GetTenantIdByAppName'");
+            if(functionCount == 0)
                 using (var uow = UnitOfWorkManager.Begin(TransactionScopeOption.Suppress))
                 {
                     // Host tenant
@@ -133,18 +133,18 @@ namespace Peltafen.Compliance.LdiModule
         public async Task TryRemoveHostSourceAcrossDatabasesAsync(HostSource source)
         {
             var tenants = default(List<Tenant>);
-            var non = default(HashSet<string>);
+            var presentNames = default(HashSet<string>);
 
             // Same split on the database function as in the kind synchronization.
-            var s = await DatabaseHelper.ExecuteScalarAsync<int>("SELECT COUNT(*) FROM [sys].[objects] WHERE type='FN' AND name=N'GetTenantIdByAppName'");
-            if(s == 0)
+            var functionCount = await DatabaseHelper.ExecuteScalarAsync<int>("SELECT COUNT(*) FROM [sys].[objects] WHERE type='FN' AND name=N'GetTenantIdByAppName'");
+            if(functionCount == 0)
                 using (var uow = UnitOfWorkManager.Begin(TransactionScopeOption.Suppress))
                 {
                     // Host
                     using var context = await CreateDbContextAsync();
                     // Names already present in the host database are never inserted into any
                     // tenant.
-                    non = (await context.HostSources.Select(x => x.Name).ToListAsync()).ToHashSet();
+                    presentNames = (await context.HostSources.Select(x => x.Name).ToListAsync()).ToHashSet();
 
                     tenants = (await context.Tenants.Select(x => new
                     {
@@ -163,7 +163,7 @@ namespace Peltafen.Compliance.LdiModule
                 {
                     // Host
                     using var context = await CreateDbContextAsync();
-                    non = (await context.HostSources.Select(x => x.Name).ToListAsync()).ToHashSet();
+                    presentNames = (await context.HostSources.Select(x => x.Name).ToListAsync()).ToHashSet();
 
                     tenants = (await context.Tenants.Select(x => new Tenant(x.Id, x.Name)).Distinct().ToListAsync());
 
@@ -179,7 +179,7 @@ namespace Peltafen.Compliance.LdiModule
                     context.Database.SetDbConnection(new SqlConnection(tenant.ConnectionString ?? context.Database.GetConnectionString()), true);
                     // A name inserted for one tenant is added to the set, so only the first tenant
                     // lacking it gets the row.
-                    if (!non.Contains(source.Name))
+                    if (!presentNames.Contains(source.Name))
                     {
                         // Insert
                         var entity = await context.HostSources.FirstOrDefaultAsync(x => x.Name == source.Name);
@@ -190,7 +190,7 @@ namespace Peltafen.Compliance.LdiModule
                             context.HostSources.Add(entity);
                             await context.SaveChangesAsync();
 
-                            non.Add(source.Name);
+                            presentNames.Add(source.Name);
                         }
                     }
 
@@ -201,11 +201,11 @@ namespace Peltafen.Compliance.LdiModule
 
         public async Task TryRemoveHostSourceKindAcrossDatabasesAsync(HostSourceKind kind)
         {
-            var s = await DatabaseHelper.ExecuteScalarAsync<int>("SELECT COUNT(*) FROM [sys].[objects] WHERE type='FN' AND name=N'GetTenantIdByAppName'");
-            if(s == 0)
+            var functionCount = await DatabaseHelper.ExecuteScalarAsync<int>("SELECT COUNT(*) FROM [sys].[objects] WHERE type='FN' AND name=N'GetTenantIdByAppName'");
+            if(functionCount == 0)
             {
               var tenants = default(List<Tenant>);
-              var non = default(HashSet<int>);
+              var presentIds = default(HashSet<int>);
 
               using (var uow = UnitOfWorkManager.Begin(TransactionScopeOption.Suppress))
               {
@@ -226,7 +226,7 @@ namespace Peltafen.Compliance.LdiModule
               }
 
               // Ids already present in the host database are skipped for every tenant.
-              non = (await CreateDbContextAndQueryAsync(context => context.HostSourceKinds.Select(x => x.Id).ToListAsync())).ToHashSet();
+              presentIds = (await CreateDbContextAndQueryAsync(context => context.HostSourceKinds.Select(x => x.Id).ToListAsync())).ToHashSet();
 
               foreach (var tenant in tenants)
               {
@@ -235,7 +235,7 @@ namespace Peltafen.Compliance.LdiModule
                   {
                       using var context = await CreateDbContextAsync();
                       context.Database.SetDbConnection(new SqlConnection(tenant.ConnectionString), true);
-                      if (!non.Contains(kind.Id))
+                      if (!presentIds.Contains(kind.Id))
                       {
                           // Insert
                           var entity = await context.HostSourceKinds.FirstOrDefaultAsync(x => x.Id == kind.Id);
@@ -246,7 +246,7 @@ namespace Peltafen.Compliance.LdiModule
                               context.HostSourceKinds.Add(entity);
                               await context.SaveChangesAsync();
 
-                              non.Add(kind.Id);
+                              presentIds.Add(kind.Id);
                           }
                       }
 
