@@ -62,7 +62,7 @@ namespace Peltafen.Compliance.LdiModule
 
                         if ((await context.HostSourceKinds.AnyAsync(x => x.Id == source.KindId)) == false)
                         {
-                            var hostSourceKind = context.HostSourceKinds.Add(new HostSourceKind() { Id = source.KindId, Name = source.KindId.ToString() });
+                            context.HostSourceKinds.Add(new HostSourceKind() { Id = source.KindId, Name = source.KindId.ToString() });
                             await context.SaveChangesAsync();
                             // Adding a kind clears the tenant cache.
                             Tenant.Cache.Clear();
