@@ -271,7 +271,6 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 			// The source filter below runs over every row that matches, not only the page.
 			var all = q;
 
-			List<Evaluation> list;
 			// A SkipCount or MaxResultCount of zero or less turns that part of paging off;
 			// MaxResultCount 0 returns all matching rows.
 			if (input.SkipCount > 0)
@@ -279,8 +278,7 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 			if (input.MaxResultCount > 0)
 				q = q.Take(input.MaxResultCount);
 
-			list = await q.ToListAsync();
-			r.Items = list;
+			r.Items = await q.ToListAsync();
 
 			// The source filter applies to two or more ids or to a single positive id; a lone 0
 			// means no source filter.
@@ -341,10 +339,8 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 				}
 			}
 
-			var items = r.Items;
-
 			// 검색 결과 반환 자료 보강
-			foreach (var item in items)
+			foreach (var item in r.Items)
 			{
 				// Evaluations with no entry in the counter get HasComment false and CommentCount
 				// 0.
@@ -398,14 +394,12 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 			q = q.OrderByDescending(x => x.EvaluatedOn);
 			var all = q;
 
-			List<Evaluation> list;
 			if (input.SkipCount > 0)
 				q = q.Skip(input.SkipCount);
 			if (input.MaxResultCount > 0)
 				q = q.Take(input.MaxResultCount);
 
-			list = await q.ToListAsync();
-			r.Items = list;
+			r.Items = await q.ToListAsync();
 
 			// evals is sized to the page and filled up to gaIndex. Only the first gaIndex slots
 			// are passed on, so without a source filter none are.
@@ -482,10 +476,8 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 
 			r.SourceList = await LdiEvaluationMatchResult.GetSourcesBySourceKindAsync(cntx, tenantId, evals, gaIndex);
 
-			var items = r.Items;
-
 			// 검색 결과 반환 자료 보강
-			foreach (var item in items)
+			foreach (var item in r.Items)
 			{
 				item.HasComment = ldiUserCommentCounter.ContainsKey(item.Id);
 				item.CommentCount = ldiUserCommentCounter.ContainsKey(item.Id) ? ldiUserCommentCounter[item.Id] : 0;
