@@ -45,7 +45,7 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 	{
 		public LdiEvaluationsApplicationService(
 			IWebHostEnvironment hostingEnvironment,
-			ITempFileCacheManager tempFileChangeManager,
+			ITempFileCacheManager tempFileCacheManager,
 			IFeatureChecker featureChecker,
 			EvaluationRepository evaluationRepo,
 			EvaluationMatchRepository evaluationMatchRepo,
@@ -54,7 +54,7 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 			WebHostEnv = hostingEnvironment;
 			EvaluationRepo = evaluationRepo;
 			EvaluationMatchRepo = evaluationMatchRepo;
-			TempFileCacheManager = tempFileChangeManager;
+			TempFileCacheManager = tempFileCacheManager;
 		}
 
 		/// <summary>
