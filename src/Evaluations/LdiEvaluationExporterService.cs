@@ -26,9 +26,9 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
                 var writerProperties = PdfDocumentInfoGenerator.get().getPdfWriterProperties();
                 var writer = new PdfWriter(memoryStream, writerProperties);
                 var pdfDocument = new PdfDocument(writer);
-                var page = new PageSize(EvaluationPageExportDefinitions.Size);
+                var pageSize = new PageSize(EvaluationPageExportDefinitions.Size);
 
-                pdfDocument.SetDefaultPageSize(page);
+                pdfDocument.SetDefaultPageSize(pageSize);
 
                 // The carriage-return runs act as spacing in the header passed to the page event
                 // handler; changing their count moves the layout.
