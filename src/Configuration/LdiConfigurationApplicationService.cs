@@ -98,8 +98,7 @@ namespace Peltafen.Compliance.LdiModule.Configuration
         [HttpGet]
         public async Task<ClientSourceEditInput> GetClientSourceForEdit(EntityDto input)
         {
-            int id = input.Id;
-            var entity = await HostSourceRepo.GetAsync(id);
+            var entity = await HostSourceRepo.GetAsync(input.Id);
             return GetClientSourceForEdit(entity);
         }
 
@@ -184,8 +183,7 @@ namespace Peltafen.Compliance.LdiModule.Configuration
                                       .ToListAsync();
 
             var items = entities.Select(ObjectMapper.Map<SearchConfigurationDto>).ToList();
-            var result = new PagedResultDto<SearchConfigurationDto>(totalCount, items);
-            return result;
+            return new PagedResultDto<SearchConfigurationDto>(totalCount, items);
         }
 
         [HttpPost]
