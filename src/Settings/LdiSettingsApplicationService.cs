@@ -13,12 +13,10 @@ namespace Peltafen.Compliance.LdiModule.Settings
 
         public async Task<LdiSettingsEditDto> GetAllSettings()
         {
-            LdiSettingsEditDto ret = new LdiSettingsEditDto()
+            return new LdiSettingsEditDto()
             {
                 Elastic = await GetElasticSearchSettings()
             };
-
-            return ret;
         }
 
         public async Task UpdateAllSettings(LdiSettingsEditDto input)

@@ -16,13 +16,11 @@ namespace Peltafen.Compliance.LdiModule.Settings
 
         public async Task<LdiTenantSettingsEditDto> GetAllSettings()
         {
-            LdiTenantSettingsEditDto ret = new LdiTenantSettingsEditDto()
+            return new LdiTenantSettingsEditDto()
             {
                 MaximumUsers = Convert.ToInt32(await this.FeatureChecker.GetValueAsync(AppFeatures.MaxUserCount)),
                 MaximumPortfolios = Convert.ToInt32(await this.FeatureChecker.GetValueAsync(AppFeatures.MaxPortfolioCount))
             };
-
-            return ret;
         }
 
         public async Task UpdateAllSettings(LdiTenantSettingsEditDto input)
