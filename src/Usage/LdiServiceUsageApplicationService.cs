@@ -56,14 +56,12 @@ namespace Peltafen.Compliance.LdiModule.Usage
 
                 var serviceUsage = await batchControlRecordRepository.GetServiceUsage(fromDate, toDate, input.TenantId);
 
-                var result = new LdiServiceUsageByTenantOutput
+                return new LdiServiceUsageByTenantOutput
                 {
                     PortfolioBatchUsage = portfolioBatchUsage,
                     QueryCounts = serviceUsage.QueryCounts ?? 0,
                     ServiceErrors = serviceUsage.ServiceErrors
                 };
-
-                return result;
             }
         }
 
