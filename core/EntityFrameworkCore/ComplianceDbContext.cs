@@ -20,7 +20,6 @@ namespace Peltafen.Compliance.EntityFrameworkCore
 {
     public class ComplianceDbContext : AbpDbContext
     {
-        // DbSets: one line each, added below this comment by whoever writes the entity.
         public DbSet<Tenant> Tenants { get; set; }
         public DbSet<UserLoginAttempt> UserLoginAttempts { get; set; }
         public DbSet<User> Users { get; set; }
@@ -93,7 +92,7 @@ namespace Peltafen.Compliance.EntityFrameworkCore
             base.OnModelCreating(modelBuilder);
             // Model configuration: keys, owned types and relations that conventions can't infer.
 
-            // G5: host sources (owned sign-in/download data, child sources) and bulletin countries.
+            // Host sources (owned sign-in/download data, child sources) and bulletin countries.
             modelBuilder.Entity<HostSource>(b =>
             {
                 b.OwnsOne(x => x.Auth);
@@ -103,7 +102,7 @@ namespace Peltafen.Compliance.EntityFrameworkCore
             });
             modelBuilder.Entity<HostBulletinsCountry>().HasOne(x => x.RelatedCountryRegion).WithMany().HasForeignKey(x => x.RelatedCountryRegionId);
 
-            // G4: a match stores only the name of its source; the clob row takes its evaluation's Id.
+            // A match stores only the name of its source; the clob row takes its evaluation's Id.
             modelBuilder.Entity<EvaluationMatch>(b =>
             {
                 b.Property(x => x.Source).HasConversion(v => v.SourceName, v => new HostSourceDto { SourceName = v });
@@ -112,7 +111,7 @@ namespace Peltafen.Compliance.EntityFrameworkCore
             });
             modelBuilder.Entity<EvaluationClobData>().Property(x => x.Id).ValueGeneratedNever();
 
-            // G1: the judicial processes found by a usage are kept with it as JSON.
+            // The judicial processes found by a usage are kept with it as JSON.
             modelBuilder.Entity<ServiceUsage>().OwnsMany(x => x.JudicialProcesses, b =>
             {
                 b.ToJson();
