@@ -57,8 +57,8 @@ namespace Peltafen.Compliance.LdiModule.Tests
             Assert.Equal("B1 control renamed", (string)details["config"]["name"]);
             Assert.True((bool)details["config"]["isConfigurationComplete"]);
             Assert.Equal(1, (int)list["totalCount"]);
-            using var db2 = Db();
-            Assert.Equal(0, await db2.Set<SourceKindBatchControl>().IgnoreQueryFilters().CountAsync(k => k.BatchControlConfigId == id));
+            using var db = Db();
+            Assert.Equal(0, await db.Set<SourceKindBatchControl>().IgnoreQueryFilters().CountAsync(k => k.BatchControlConfigId == id));
         }
 
         [Fact]
@@ -108,7 +108,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
             var (configId, recordId) = await MakeRun("B4 control");
 
             var records = await _host.ResultAsync(Api + "GetBatchControlRecordsForUIList", new { controlId = configId, maxResultCount = 10 });
-            var alertsUnanswered = await _host.ResultAsync(Api + "GetPeopleEvaluatedByControlForUIList", new { controlRecordId = recordId, evalResult = 6, sorting = "EntityId", maxResultCount = 10 });
+            var alertsUnanswered = await _host.ResultAsync(Api + "GetPeopleEvaluatedByControlForUIList", new { controlRecordId = recordId, evalResult = EvaluationResultType.Undefined, sorting = "EntityId", maxResultCount = 10 });
 
             Assert.Equal(recordId, (long)records["items"][0]["id"]);
             Assert.Equal(1, (int)alertsUnanswered["totalCount"]);
