@@ -47,14 +47,14 @@ namespace Peltafen.Compliance.LdiModule.Tests
         [Fact]
         public async Task A_configuration_is_created_updated_listed_and_recovered_after_delete()
         {
-            var id = await CreateConfig("B1 control", 4);
-            await _host.ResultAsync(Api + "CreateOrUpdateBatchControlConfig", new { configId = id, name = "B1 control renamed", segmentId = 4, sources = Array.Empty<object>() });
+            var id = await CreateConfig("Edited control", 4);
+            await _host.ResultAsync(Api + "CreateOrUpdateBatchControlConfig", new { configId = id, name = "Edited control renamed", segmentId = 4, sources = Array.Empty<object>() });
             await _host.ResultAsync(Api + "DeleteBatchControlConfig", new { id });
             await _host.ResultAsync(Api + "RecoverBatchControlConfig", new { id });
 
             var details = await _host.ResultAsync($"{Api}GetBatchControlConfigForDetails?Id={id}");
-            var list = await _host.ResultAsync(Api + "GetBatchControlConfigForUIList", new { filter = "B1 control", sorting = "Name", maxResultCount = 10 });
-            Assert.Equal("B1 control renamed", (string)details["config"]["name"]);
+            var list = await _host.ResultAsync(Api + "GetBatchControlConfigForUIList", new { filter = "Edited control", sorting = "Name", maxResultCount = 10 });
+            Assert.Equal("Edited control renamed", (string)details["config"]["name"]);
             Assert.True((bool)details["config"]["isConfigurationComplete"]);
             Assert.Equal(1, (int)list["totalCount"]);
             using var db = Db();
@@ -64,8 +64,8 @@ namespace Peltafen.Compliance.LdiModule.Tests
         [Fact]
         public async Task A_configuration_without_segment_or_with_its_window_reversed_is_incomplete()
         {
-            var noSegment = await CreateConfig("B1 no segment", 0);
-            var reversed = await CreateConfig("B1 reversed", 4, new DateTime(2025, 1, 1));
+            var noSegment = await CreateConfig("No segment control", 0);
+            var reversed = await CreateConfig("Reversed window control", 4, new DateTime(2025, 1, 1));
 
             foreach (var id in new[] { noSegment, reversed })
                 Assert.False((bool)(await _host.ResultAsync($"{Api}GetBatchControlConfigForEdit?Id={id}"))["config"]["isConfigurationComplete"]);
@@ -74,7 +74,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
         [Fact]
         public async Task Scheduling_registers_the_recurring_job_and_clearing_removes_it()
         {
-            var id = await CreateConfig("B2 control", 4);
+            var id = await CreateConfig("Scheduled control", 4);
             var jobId = $"Ldi-BatchControl-{id}";
 
             await _host.ResultAsync(Api + "ScheduleBatchControlProcess", new { id, cron = "0 6 * * *" });
@@ -105,7 +105,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
         [Fact]
         public async Task Run_records_and_the_people_of_a_run_are_listed()
         {
-            var (configId, recordId) = await MakeRun("B4 control");
+            var (configId, recordId) = await MakeRun("Listed run control");
 
             var records = await _host.ResultAsync(Api + "GetBatchControlRecordsForUIList", new { controlId = configId, maxResultCount = 10 });
             var alertsUnanswered = await _host.ResultAsync(Api + "GetPeopleEvaluatedByControlForUIList", new { controlRecordId = recordId, evalResult = EvaluationResultType.Undefined, sorting = "EntityId", maxResultCount = 10 });
@@ -118,7 +118,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
         [Fact]
         public async Task The_details_name_the_newest_run_as_the_latest()
         {
-            var (configId, _) = await MakeRun("B1 latest");
+            var (configId, _) = await MakeRun("Latest run control");
             using var db = Db();
             var newer = new BatchControlRecord { TenantId = 1, ControlConfigId = configId, Type = BatchControlType.Full, CreationTime = DateTime.Now.AddMinutes(1) };
             db.Add(newer);
@@ -130,12 +130,12 @@ namespace Peltafen.Compliance.LdiModule.Tests
         [Fact]
         public async Task The_report_of_a_run_is_a_pdf_downloaded_by_its_token()
         {
-            var (configId, recordId) = await MakeRun("B5 control");
+            var (configId, recordId) = await MakeRun("Report control");
 
             var (_, answer) = await _host.CallAsync($"{Api}GetBatchControlReport?controlId={configId}&batchControlRecordId={recordId}");
             var text = await PdfDocumentTests.DownloadTextAsync(_client, answer);
 
-            Assert.StartsWith($"B5 control_{recordId:00000}_", (string)answer["result"]["fileName"]);
+            Assert.StartsWith($"Report control_{recordId:00000}_", (string)answer["result"]["fileName"]);
             Assert.Contains("Person data (Hespe2)", text);
             Assert.Contains("Full", text);
             Assert.DoesNotContain("[Ldi:", text.Replace("[Ldi:Batch:Result:", ""));
