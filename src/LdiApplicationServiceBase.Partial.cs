@@ -33,7 +33,7 @@ namespace Peltafen.Compliance.LdiModule
         private readonly IDbPerTenantConnectionStringResolver connectionStringResolver;
 
         protected readonly IFeatureChecker featureChecker;
-        protected readonly ITempFileCacheManager tempFileChangeManager;
+        protected readonly ITempFileCacheManager tempFileCacheManager;
         protected readonly IRepository<SearchConfiguration, long> searchConfigurationRepo;
         protected readonly IRepository<HostBulletinsCountry> hostBulletinsCountryRepo;
         protected readonly IRepository<HostBulletinsCountryRegion> hostBulletinsCountryRegionRepo;
@@ -74,7 +74,7 @@ namespace Peltafen.Compliance.LdiModule
             IWebHostEnvironment hostingEnvironment,
             ITimeZoneService timeZoneService,
             IFeatureChecker featureChecker,
-            ITempFileCacheManager tempFileChangeManager,
+            ITempFileCacheManager tempFileCacheManager,
             TenantManager tenantManager,
             IRepository<SearchConfiguration, long> searchConfigurationRepo,
             IRepository<HostBulletinsCountry> hostBulletinsCountryRepo,
@@ -88,7 +88,7 @@ namespace Peltafen.Compliance.LdiModule
             : this()
         {
             this.featureChecker = featureChecker;
-            this.tempFileChangeManager = tempFileChangeManager;
+            this.tempFileCacheManager = tempFileCacheManager;
             this.searchConfigurationRepo = searchConfigurationRepo;
             this.hostBulletinsCountryRepo = hostBulletinsCountryRepo;
             this.hostBulletinsCountryRegionRepo = hostBulletinsCountryRegionRepo;

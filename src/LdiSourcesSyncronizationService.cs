@@ -47,7 +47,7 @@ namespace Peltafen.Compliance.LdiModule
                 if (source.AccessKey == null)
                     source.AccessKey = SimpleStringCipher.Instance.Encrypt(source.Name, SourceExtensions.Secret);
 
-                await TryRemoveHostSourceAcrossDatabasesAsync(source);
+                await TryAddHostSourceAcrossDatabasesAsync(source);
             }
         }
 
@@ -130,7 +130,7 @@ namespace Peltafen.Compliance.LdiModule
             }
         }
 
-        public async Task TryRemoveHostSourceAcrossDatabasesAsync(HostSource source)
+        public async Task TryAddHostSourceAcrossDatabasesAsync(HostSource source)
         {
             var tenants = default(List<Tenant>);
             var presentNames = default(HashSet<string>);
@@ -199,7 +199,7 @@ namespace Peltafen.Compliance.LdiModule
             }
         }
 
-        public async Task TryRemoveHostSourceKindAcrossDatabasesAsync(HostSourceKind kind)
+        public async Task TryAddHostSourceKindAcrossDatabasesAsync(HostSourceKind kind)
         {
             var functionCount = await DatabaseHelper.ExecuteScalarAsync<int>("SELECT COUNT(*) FROM [sys].[objects] WHERE type='FN' AND name=N'GetTenantIdByAppName'");
             if(functionCount == 0)

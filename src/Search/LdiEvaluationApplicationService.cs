@@ -51,7 +51,7 @@ namespace Peltafen.Compliance.LdiModule.Search
             IWebHostEnvironment hostingEnvironment,
             ITimeZoneService timeZoneService,
             IFeatureChecker featureChecker,
-            ITempFileCacheManager tempFileChangeManager,
+            ITempFileCacheManager tempFileCacheManager,
             TenantManager tenantManager,
             IRepository<SearchConfiguration, long> searchConfigurationRepo,
             IRepository<HostBulletinsCountry> hostBulletinsCountryRepo,
@@ -62,7 +62,7 @@ namespace Peltafen.Compliance.LdiModule.Search
             IRepository<EvaluationBulletin, long> evaluationBulletinRepo,
             IRepository<Tag, long> tagRepo,
             IRepository<Tenant> tenantRepository)
-            : base(hostingEnvironment, timeZoneService, featureChecker, tempFileChangeManager, tenantManager, searchConfigurationRepo,
+            : base(hostingEnvironment, timeZoneService, featureChecker, tempFileCacheManager, tenantManager, searchConfigurationRepo,
                   hostBulletinsCountryRepo, hostBulletinsCountryRegionRepo, hostBulletinsTermRepo, evaluationRepo, evaluationMatchRepo,
                   evaluationBulletinRepo, tagRepo, tenantRepository)
         {
@@ -694,7 +694,7 @@ namespace Peltafen.Compliance.LdiModule.Search
 
             var file = new Peltafen.Compliance.Dto.FileDto($"certificate-{evaluation.Id}.pdf", "application/pdf");
 
-            tempFileChangeManager.SetFile(file.FileToken, CreatePdf(lines));
+            tempFileCacheManager.SetFile(file.FileToken, CreatePdf(lines));
 
             return file;
         }
@@ -724,7 +724,7 @@ namespace Peltafen.Compliance.LdiModule.Search
 
             var file = new Peltafen.Compliance.Dto.FileDto("evaluation.pdf", "application/pdf");
 
-            tempFileChangeManager.SetFile(file.FileToken, CreatePdf(lines));
+            tempFileCacheManager.SetFile(file.FileToken, CreatePdf(lines));
 
             return Task.FromResult(file);
         }
