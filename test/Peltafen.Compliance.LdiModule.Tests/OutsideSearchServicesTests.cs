@@ -21,7 +21,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
         private long Scalar(string sql) => Convert.ToInt64(_host.Sql(sql));
 
         [Fact]
-        public async Task O1_gafi_list_comes_from_the_gateway()
+        public async Task Gafi_list_comes_from_the_gateway()
         {
             var (_, body) = await _host.CallAsync(App + "LdiEvaluation/GetGafiInfo");
 
@@ -29,7 +29,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
         }
 
         [Fact]
-        public async Task O2_bulletins_of_the_term_are_found_and_an_unknown_term_finds_none()
+        public async Task Bulletins_of_the_term_are_found_and_an_unknown_term_finds_none()
         {
             var (_, found) = await _host.CallAsync(App + "LdiEvaluation/SearchBulletins", new { searchCriteria = "juan perez" });
             var (_, none) = await _host.CallAsync(App + "LdiEvaluation/SearchBulletins", new { searchCriteria = "nadie" });
@@ -41,7 +41,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
         }
 
         [Fact]
-        public async Task O3_O4_tax_data_and_more_information_of_the_terms_sent()
+        public async Task Tax_data_and_more_information_of_the_terms_sent()
         {
             var (_, tax) = await _host.CallAsync(App + "LdiEvaluation/GetInformacionFiscal?idTributaria=1790011674001");
             var (_, noTax) = await _host.CallAsync(App + "LdiEvaluation/GetInformacionFiscal?idTributaria=1790099999001");
@@ -53,7 +53,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
         }
 
         [Fact]
-        public async Task O5_pack_argentina_so_and_dc_through_both_branches()
+        public async Task Pack_argentina_so_and_dc_through_both_branches()
         {
             var (_, so) = await _host.CallAsync(App + "LdiEvaluation/GetPackArgentinaSO?identificacion=20123456");
             var (_, dni) = await _host.CallAsync(App + "LdiEvaluation/GetPackArgentinaDC?tipo_documento=DNI&identificacion=20123456&sexo=M");
@@ -65,7 +65,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
         }
 
         [Fact]
-        public async Task O6_ecuador_packs_find_the_record_check_the_terms_and_find_nothing_for_others()
+        public async Task Ecuador_packs_find_the_record_check_the_terms_and_find_nothing_for_others()
         {
             var (_, found) = await _host.CallAsync(App + "LdiPackEcuador/SearchAntecedentesPenales", new { identification = "1712345678", fingerprint = "V1" });
             var (_, processes) = await _host.CallAsync(App + "LdiPackEcuador/SearchProcesosJudiciales", new { identification = "1712345678", fingerprint = "V1" });
@@ -79,7 +79,7 @@ namespace Peltafen.Compliance.LdiModule.Tests
         }
 
         [Fact]
-        public async Task O7_debits_the_wallet_writes_its_rows_and_answers_403_once_the_credits_are_spent()
+        public async Task The_ecuador_api_debits_the_wallet_writes_its_rows_and_answers_403_once_the_credits_are_spent()
         {
             const string Slug = "'[api/ldi/packs/ECU/v1/antecedentes-penales] EcuadorAntecedentesPenalesPackSearch'";
             var statuses = new HttpStatusCode[4];
