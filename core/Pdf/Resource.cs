@@ -1,3 +1,4 @@
+using iText.IO.Font;
 using iText.Kernel.Font;
 
 namespace Peltafen.Compliance.Pdf
@@ -18,5 +19,13 @@ namespace Peltafen.Compliance.Pdf
         public static PdfFont NotoSans => PdfFontFactory.CreateFont(NotoSansPath);
 
         public static PdfFont NotoSansBold => PdfFontFactory.CreateFont(NotoSansBoldPath);
+
+        /// <summary>
+        /// A new NanumGothic font for Korean text, which the standard Helvetica fonts cannot show: embedded with
+        /// Identity-H encoding.
+        /// </summary>
+        public static PdfFont NanumGothic => PdfFontFactory.CreateFont(NanumGothicPath, PdfEncodings.IDENTITY_H);
+
+        public static PdfFont NanumGothicBold => PdfFontFactory.CreateFont(NanumGothicBoldPath, PdfEncodings.IDENTITY_H);
     }
 }

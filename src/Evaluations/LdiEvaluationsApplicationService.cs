@@ -25,7 +25,6 @@ using Peltafen.Compliance.LdiModule.Configuration;
 using Microsoft.EntityFrameworkCore;
 using Newtonsoft.Json;
 using Abp.UI;
-using iText.IO.Font;
 using Peltafen.Compliance.Pdf;
 using iText.Kernel.Colors;
 using iText.Kernel.Font;
@@ -540,10 +539,9 @@ namespace Peltafen.Compliance.LdiModule.Evaluations
 			{
 				var page = pdfDocument.AddNewPage(iText.Kernel.Geom.PageSize.A4);
 				var canvas = new PdfCanvas(page);
-				// The labels and values are Korean, which the standard Helvetica fonts cannot show:
-				// NanumGothic (fonts-nanum) is embedded with Identity-H encoding instead.
-				var boldFont = PdfFontFactory.CreateFont(Resource.NanumGothicBoldPath, PdfEncodings.IDENTITY_H);
-				var normalFont = PdfFontFactory.CreateFont(Resource.NanumGothicPath, PdfEncodings.IDENTITY_H);
+				// The labels and values are Korean: NanumGothic instead of the standard Helvetica fonts.
+				var boldFont = Resource.NanumGothicBold;
+				var normalFont = Resource.NanumGothic;
 
 				var pageSize = page.GetPageSize();
 				var left = pageSize.GetLeft() + 10;

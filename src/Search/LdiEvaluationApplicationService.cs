@@ -28,7 +28,6 @@ using Peltafen.Compliance.Ldi.Dto;
 using Peltafen.Compliance.LdiModule.Dto;
 using Peltafen.Compliance.LdiModule.SearchEngines;
 using Peltafen.Compliance.Diagnostics;
-using iText.IO.Font;
 using Peltafen.Compliance.Pdf;
 using iText.Kernel.Font;
 using iText.Kernel.Pdf;
@@ -741,9 +740,8 @@ namespace Peltafen.Compliance.LdiModule.Search
             {
                 using (var document = new PdfDocument(new PdfWriter(stream)))
                 {
-                    // Names and criteria may be Korean, which the default Helvetica cannot show:
-                    // NanumGothic (fonts-nanum) is embedded with Identity-H encoding instead.
-                    var font = PdfFontFactory.CreateFont(Resource.NanumGothicPath, PdfEncodings.IDENTITY_H);
+                    // Names and criteria may be Korean: NanumGothic instead of the default Helvetica.
+                    var font = Resource.NanumGothic;
                     PdfCanvas canvas = null;
                     float top = 0;
 
